@@ -1,0 +1,8 @@
+namespace AppPermission
+{
+    public class AppVersion
+    {
+        public int appId;
+        public string version;
+    }
+}

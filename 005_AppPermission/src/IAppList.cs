@@ -1,0 +1,10 @@
+namespace AppPermission
+{
+    public interface IAppList
+    {
+        /// <summary>
+        /// 获取用户可以访问的应用
+        /// </summary>
+        AppResult GetApps();
+    }
+}

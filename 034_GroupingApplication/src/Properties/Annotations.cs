@@ -1,0 +1,52 @@
+using System;
+
+// ReSharper disable InconsistentNaming
+
+
+namespace Grouping.Application.Properties
+{
+    public enum AssertionConditionType
+    {
+        IS_TRUE = 0,
+        IS_FALSE = 1,
+        IS_NULL = 2,
+        IS_NOT_NULL = 3,
+    }
+
+    [Flags]
+    public enum CollectionAccessType
+    {
+        None = 0,
+        Read = 1,
+        ModifyExistingContent = 2,
+        /// <summary>
+        /// Includes the ModifyExistingContent bit, so its value is 6.
+        /// </summary>
+        UpdatedContent = ModifyExistingContent | 4
+    }
+
+    [Flags]
+    public enum ImplicitUseKindFlags
+    {
+        /// <summary>
+        /// Combines 1, 2 and 4, so Default is 7; C# allows using members declared below.
+        /// </summary>
+        Default = Access | Assign | InstantiatedWithFixedConstructorSignature,
+        Access = 1,
+        Assign = 2,
+        InstantiatedWithFixedConstructorSignature = 4,
+        InstantiatedNoFixedConstructorSignature = 8,
+    }
+
+    [Flags]
+    public enum ImplicitUseTargetFlags
+    {
+        Default = Itself,
+        Itself = 1,
+        Members = 2,
+        /// <summary>
+        /// Itself | Members is 3.
+        /// </summary>
+        WithMembers = Itself | Members
+    }
+}

@@ -1,0 +1,10 @@
+namespace MobileTeaching.Interfaces.Business
+{
+    public interface ILinkReady
+    {
+        /// <summary>
+        /// Returns the pairing JSON shown as a QR code.
+        /// </summary>
+        string QrCodeString();
+    }
+}

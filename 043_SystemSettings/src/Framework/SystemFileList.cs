@@ -1,0 +1,13 @@
+namespace SystemSettings.Framework
+{
+    /// <summary>
+    /// Key used inside that table.
+    /// </summary>
+    public class SystemFileList
+    {
+        public static string SystemSettingsDb
+        {
+            get { return "SystemSettingsDb"; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SystemSettings.Models
+{
+    /// <summary>
+    /// Empty model with no members.
+    /// </summary>
+    public class MainWindowModel
+    {
+    }
+}

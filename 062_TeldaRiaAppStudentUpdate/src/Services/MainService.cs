@@ -1,0 +1,13 @@
+using StateManager.Interface.Model;
+using TeldaRia.App.StudentUpdate.Model;
+using TeldaRia.Core.Interface.Router.Package;
+
+namespace TeldaRia.App.StudentUpdate.Services
+{
+    /// <summary>
+    /// Holds no members; the StudentUpdate feature does not use it.
+    /// </summary>
+    public class MainService
+    {
+    }
+}

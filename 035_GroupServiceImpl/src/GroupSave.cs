@@ -5,7 +5,6 @@ using GroupService.Interface;
 using GroupService.Interface.Model.Upload;
 using System.Net;
 using Newtonsoft.Json;
-using GroupService.Interface.Common;
 using GroupService.Interface.Model;
 using GroupService.Interface.Model.Download;
 using System.Reflection;

@@ -6,7 +6,7 @@ using log4net;
 using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using Microsoft.Practices.Unity;
+using Unity;
 using DorlaTo.Platform.Core.App;
 
 namespace Valtetro.RestLib

@@ -38,7 +38,7 @@ namespace Communication.Impl
             props["name"] = appKey;
             props["portName"] = portName;
             props["typeFilterLevel"] = TypeFilterLevel.Low;
-            _ipcServerChannel = new IpcServerChannel(props, serverSinkProvider, (CommonSecurityDescriptor)null);
+            _ipcServerChannel = new IpcServerChannel(props, serverSinkProvider);
             ChannelServices.RegisterChannel(_ipcServerChannel, false);
 
             _dataOperator = new DataOperator();

@@ -20,5 +20,18 @@ namespace TeldaRia.Core.Interface.Model
         /// </summary>
         public string uid { get; set; }
 
+        public int student_id { get; set; }
+
+        public string student_num { get; set; }
+
+        public string student_name { get; set; }
+
+        /// <summary>
+        /// 答题器序列号
+        /// </summary>
+        public string card_id { get; set; }
+
+        public string class_id { get; set; }
+
     }
 }

@@ -5,7 +5,7 @@ using System.Configuration;
 using System.IO;
 using System.Xml;
 
-namespace MobileTeaching
+namespace TeldaRia.Core.Common
 {
     /// <summary>
     /// 配置助手
@@ -44,6 +44,15 @@ namespace MobileTeaching
 
                 return m_instance;
             }
+        }
+
+        /// <summary>
+        /// 重新加载配置
+        /// </summary>
+        public void Load()
+        {
+            _appSettings.Clear();
+            LoadFromFile();
         }
 
         /// <summary>

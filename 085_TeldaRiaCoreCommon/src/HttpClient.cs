@@ -1,10 +1,10 @@
 using System;
 using System.Net;
 using System.Text;
-using MobileTeaching.Model;
+using TeldaRia.Core.Interface.Model;
 using Newtonsoft.Json;
 
-namespace MobileTeaching
+namespace TeldaRia.Core.Common
 {
     public class HttpClient
     {

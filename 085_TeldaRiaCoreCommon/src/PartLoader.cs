@@ -7,14 +7,14 @@ using System.ComponentModel.Composition.Primitives;
 using System.Reflection;
 using System.IO;
 
-namespace MobileTeaching
+namespace TeldaRia.Core.Common
 {
     /// <summary>
     /// 在模块化开发中，某些模块所引用的类并不在它同一项目，如果不动态地把所依赖的项目引用进来，就会产生无法解析类所在的项目的情况
     /// 为了解决这个问题，C#提供了MEF框架
     /// 利用MEF，我们就可以指定从哪些项目、程序集或目录下寻找当前所需。MEF可以帮助我们在运行时动态查找和引用其所依赖的类
     /// </summary>
-    public class ComponentLoader
+    public class PartLoader
     {
         /// <summary>
         /// One list shared by the whole process; every later ComposeParts call sees all catalogs
@@ -33,7 +33,7 @@ namespace MobileTeaching
             }
             //指示动态加载并分析程序集的可用部分
             //可使用该类来发现所提供的类型和方法，还可用于创建类型的实例以遍历程序集
-            var tmpCatalogs = new List<DirectoryCatalog>();
+            var tmpCatalogs = new List<FolderCatalog>();
             for (int i = 0; i < paths.Length; i++)
             {
                 // Relative paths are resolved against the application base directory.
@@ -41,10 +41,10 @@ namespace MobileTeaching
 
                 // A directory already registered under the same full path is skipped, so repeated
                 // calls don't add its parts twice.
-                if (!_catalogs.Exists(item => ((item as DirectoryCatalog)?.Path) == fullPath))
+                if (!_catalogs.Exists(item => ((item as FolderCatalog)?.Path) == fullPath))
                 {
                     //表示包含从文件系统上的特定目录加载的部件
-                    tmpCatalogs.Add(new DirectoryCatalog(fullPath));
+                    tmpCatalogs.Add(new FolderCatalog(fullPath));
                 }
             }
             AddCatalog(tmpCatalogs.ToArray());

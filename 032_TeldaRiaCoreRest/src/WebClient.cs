@@ -57,7 +57,7 @@ namespace TeldaRia.Core.Rest
             // The shared container is attached before BaseUrl is set, so every client sends the
             // same session cookies.
             SetCookieContiner();
-            base.BaseUrl = HostString;
+            base.BaseUrl = new Uri(HostString);
         }
 
 

@@ -3,7 +3,6 @@ using RestSharp;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using EmitMapper;
-using TeldaRia.Core.Common.Exceptions;
 using log4net;
 
 namespace TeldaRia.Core.Rest

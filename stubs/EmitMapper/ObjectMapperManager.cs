@@ -9,13 +9,18 @@ namespace EmitMapper
 {
     public class ObjectMapperManager
     {
-        public ObjectsMapper<TFrom, TTo> GetMapper<TFrom, TTo>()
+        public IMapper<TFrom, TTo> GetMapper<TFrom, TTo>()
         {
             return new ObjectsMapper<TFrom, TTo>();
         }
     }
 
-    public class ObjectsMapper<TFrom, TTo>
+    public interface IMapper<TFrom, TTo>
+    {
+        TTo Map(TFrom from, TTo to);
+    }
+
+    public class ObjectsMapper<TFrom, TTo> : IMapper<TFrom, TTo>
     {
         private const BindingFlags Instance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 

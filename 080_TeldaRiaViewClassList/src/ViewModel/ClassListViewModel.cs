@@ -33,7 +33,7 @@ namespace TeldaRia.View.ClassList.ViewModel
                 // CurrentClass is only updated for non-null classes.
                 _currentClassInfo = value;
                 // 缓存当前班级
-                GlobalVariant.CurrentClass = new Tuple<string, string>(_currentClassInfo.class_id, _currentClassInfo.class_name);
+                GlobalVariant.CurrentClass = new Core.Interface.Model.ClassModel { class_id = _currentClassInfo.class_id, class_name = _currentClassInfo.class_name };
             }
         }
         [Import(typeof(ILocalAddress))]

@@ -10,6 +10,8 @@ namespace TeldaRia.Core.DataAccess
     /// </summary>
     abstract public class SqliteHelper
     {
+        public static SqliteDBHelper Instance { get { return SqliteDBHelper.Instance; } }
+
         public static int ExecuteNonQuery(string connectionString, CommandType cmdType, string cmdText, params SQLiteParameter[] commandParameters)
         {
             SQLiteCommand cmd = new SQLiteCommand();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TeldaRia.Common.Util;
 using TeldaRia.Core.Interface.Model;
 
 namespace TeldaRia.Core.DataAccess

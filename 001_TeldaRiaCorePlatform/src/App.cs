@@ -12,6 +12,7 @@ using System.ComponentModel.Composition;
 using TeldaRia.Core.Interface.View;
 using TeldaRia.Core.WebBrowser;
 using TeldaRia.Core.Platform.Model;
+using Constant = TeldaRia.Core.Common.Constant;
 using System.IO;
 using Xilium.CefGlue;
 using TeldaRia.App.AnswerDevice.Service;

@@ -17,9 +17,9 @@ namespace TeldaRia.Core.Common
         // 存储应用程序配置项的字典
         private static Dictionary<string, string> _appSettings = new Dictionary<string, string>();
         // 主配置文件路径
-        private static String _configPath = Path.Combine(ConfigurationManager.AppSettings["configPath"], "dorlato.app.config");
+        private static String _configPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["configPath"], "dorlato.app.config");
         // 扩展配置文件路径
-        private static String _configExPath = Path.Combine(ConfigurationManager.AppSettings["configPath"], "dorlatoEx.app.config");
+        private static String _configExPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["configPath"], "dorlatoEx.app.config");
         // 实例对象，用于单例模式
         private static ConfigAppSettingsHelper m_instance;
         // 锁对象，用于线程同步

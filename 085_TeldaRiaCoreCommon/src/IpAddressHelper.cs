@@ -4,12 +4,12 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using Microsoft.Win32;
 
-namespace MobileTeaching
+namespace TeldaRia.Core.Common
 {
     /// <summary>
     /// ip地址助手
     /// </summary>
-    class IpAddressHelper
+    public class IpAddressHelper
     {
         /// <summary>
         /// 获取有效的IP地址

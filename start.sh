@@ -1,0 +1,18 @@
+#!/usr/bin/env bash
+# Starts the program: builds it if needed, starts the stand-in servers of this machine, and runs
+# the platform (001) under Mono, inside Xvfb when there is no display.
+set -euo pipefail
+cd "$(dirname "$0")"
+[ -f dist/TeldaRia.Core.Platform.exe ] || dotnet build TeldaRia.slnx -nologo -v:q
+export MONO_IOMAP=all
+pids=()
+trap 'kill "${pids[@]}" 2>/dev/null || true' EXIT
+for server in stubs/platform-server/server.js; do
+  [ -f "$server" ] && { node "$server" & pids+=($!); }
+done
+cd dist
+if [ -n "${DISPLAY:-}" ]; then
+  mono TeldaRia.Core.Platform.exe "$@"
+else
+  xvfb-run -a -s "-screen 0 1280x800x24" mono TeldaRia.Core.Platform.exe "$@"
+fi

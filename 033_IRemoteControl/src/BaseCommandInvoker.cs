@@ -21,7 +21,12 @@ namespace IRemoteControl
         {
             On = 1,
 
-            Off = 2
+            Off = 2,
+
+            // The names the invokers raise and their hosts read, each one of the two states.
+            Executed = On, 准备好 = On, Ready = On, Set = On, Start = On, ProductionCacheShow_Cmd_Local = On,
+
+            Close = Off, Closed = Off, Unset = Off, Stop = Off
         }
 
         /// <summary>
@@ -130,7 +135,7 @@ namespace IRemoteControl
         /// </summary>
         /// <param name="state"></param>
         /// <param name="parameter"></param>
-        protected virtual bool OnStateChanged(InvokeState state, string parameter)
+        protected virtual bool OnStateChanged(InvokeState state, string parameter = null)
         {
             try
             {

@@ -1,7 +1,7 @@
 namespace IRemoteControl
 {
     /// <summary>
-    /// No explicit values, so Pause=0, Running=1, Reset=2 and Visible=0, Mini=1, Hidden=2.
+    /// No explicit values, so Pause=0, Running=1, Reset=2 and DefaultView=0, MiniView=1, None=2.
     /// Reordering changes them.
     /// </summary>
     public enum CountDownState
@@ -19,10 +19,10 @@ namespace IRemoteControl
     /// </summary>
     public enum Visibility
     {
-        Visible,//恢复展台窗口(最大化的方式)
+        DefaultView,//恢复展台窗口(最大化的方式)
 
-        Mini,//收缩成小的方式
+        MiniView,//收缩成小的方式
 
-        Hidden//隐藏
+        None//隐藏
     }
 }

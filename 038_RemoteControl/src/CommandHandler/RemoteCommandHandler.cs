@@ -40,10 +40,8 @@ namespace RemoteControl.CommandHandler
             string url = "http://localhost:7017/messages/admin";
             // The timeout of 1 is also how many milliseconds DisposeSse waits after cancelling.
             _remoteControlListener = new SseListener(url,1,"监听屏幕广播状态.");
-            // A plain substring test on the raw data: any message containing "type" and either
-            // name passes, wherever the words appear. The invokers check again for the quoted
-            // value.
-            _remoteControlListener.Register((s) => s.Contains("type") && (s.Contains("ProductionDisplay") || s.Contains("StrokeControl")), OnCommandReceived);
+            // Every message with a type passes; each invoker keeps the messages of its own type.
+            _remoteControlListener.Register((s) => s.Contains("type"), OnCommandReceived);
             _remoteControlListener.Start();
         }
     }
@@ -56,7 +54,7 @@ namespace RemoteControl.CommandHandler
     /// Queues raw SSE data on the event source's thread and drains it on one background thread.
     /// Each message goes to every callback whose filter accepts it.
     /// </summary>
-    internal class SseListener
+    public class SseListener : IDisposable
     {
         private ConcurrentQueue<string> _commandQueue;
         private Thread _loopCommandThread;
@@ -73,7 +71,7 @@ namespace RemoteControl.CommandHandler
         private EventSource4Net.EventSource _eventSource;
         private readonly Uri _uri;
 
-        internal SseListener(string url,int timeout, string name="")
+        public SseListener(string url,int timeout, string name="")
         {
             _filterCallbackDic = new ConcurrentDictionary<Func<string, bool>, Action<string>>();
             _timeout = timeout;
@@ -215,5 +213,7 @@ namespace RemoteControl.CommandHandler
             }
             _filterCallbackDic?.Clear();
         }
+
+        public void Dispose() => DisposeSse();
     }
 }

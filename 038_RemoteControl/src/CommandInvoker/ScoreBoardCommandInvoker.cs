@@ -169,6 +169,7 @@ namespace RemoteControl.CommandInvoker
                     }
                 }
                 bool result = this.OnStateChanged(InvokeState.Unset,null);
+                StateMgr.Value.showScoreBoad = !result;
                 Logger.Log.Info(string.Format("【计分板】.已通知教师端关闭窗口.通知结果:{0}", result));
                 Console.WriteLine(string.Format("【计分板】.已通知教师端关闭窗口.通知结果:{0}", result));
                 return result;

@@ -11,7 +11,7 @@ namespace RemoteControl.CommandInvoker
     /// <summary>
     /// 右侧学生状态更新命令
     /// </summary>
-    [Export(typeof(IScoreBoardClient))]
+    [Export(typeof(IStudentUpdate))]
     [Export(typeof(BaseCommandInvoker))]
     public class StudentUpdateComandInvoker : BaseCommandInvoker, IStudentUpdate
     {

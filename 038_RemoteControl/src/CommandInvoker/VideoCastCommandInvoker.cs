@@ -9,7 +9,7 @@ namespace RemoteControl.CommandInvoker
 {
     [Export(typeof(IVideoCastClient))]
     [Export(typeof(BaseCommandInvoker))]
-    public class VideoCastCommandInvoker : BaseCommandInvoker
+    public class VideoCastCommandInvoker : BaseCommandInvoker, IVideoCastClient
     {
         /// <summary>
         /// Shared across instances; starts off, so a first "off" command does nothing.

@@ -10,7 +10,7 @@ namespace TeldaRia.Core.Common
     /// <summary>
     /// Values shared by the platform and its plug-ins within one application domain.
     /// </summary>
-    public static class GlobalVariant
+    public static partial class GlobalVariant
     {
         private static readonly ConcurrentDictionary<string, object> _values = new ConcurrentDictionary<string, object>();
 

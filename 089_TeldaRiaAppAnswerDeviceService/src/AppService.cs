@@ -6,9 +6,13 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using AnswerDeviceStandIn;
+using Newtonsoft.Json;
 using TeldaRia.App.AnswerDevice.Models;
 using TeldaRia.Core.Common;
+using TeldaRia.Core.Common.Extension;
 using TeldaRia.Core.Interface;
+using TeldaRia.Core.Interface.Model;
+using TeldaRia.Core.Services;
 
 namespace TeldaRia.App.AnswerDevice.Service
 {
@@ -84,6 +88,37 @@ namespace TeldaRia.App.AnswerDevice.Service
                     g.CopyFromScreen(bounds.Location, Point.Empty, bounds.Size);
                 bmp.Save(path, ImageFormat.Png);
             }
+        }
+
+        /// <summary>
+        /// The question is keyed by its start second; saved again, its answers are replaced.
+        /// </summary>
+        public void SaveAnswerData(string answersJson)
+        {
+            var collection = JsonConvert.DeserializeObject<AnswersCollection>(answersJson);
+            var question = new QuestionRecord
+            {
+                QuestionID = DateTime.Parse(collection.BeginTime).ToUnixStamp(),
+                QuestionType = collection.QuestionType,
+                StartTime = DateTime.Parse(collection.BeginTime).ToUnixStamp(),
+                EndTime = DateTime.Parse(collection.EndTime).ToUnixStamp(),
+                ImagePath = collection.CaptureImagePath,
+                Answers = collection.AnswerResult,
+                TeachID = GlobalVariant.TeachRecordID
+            };
+            if (QARecordService.Instance.CheckQuestionRecordByID(question.QuestionID))
+                QARecordService.Instance.UpdateQuestionRecord(question);
+            else
+                QARecordService.Instance.InsertQuestionRecord(question);
+            QARecordService.Instance.InsertAnswerRecordList((collection.AnswersList ?? new List<AnswerModel>()).Select(a => new AnswerRecord
+            {
+                student = new Student { card_id = a.CardID, student_name = a.StudentName, student_num = a.StudentNumber, student_id = a.StudentID },
+                CostTime = int.Parse(a.CostTime),
+                Answers = a.Answer,
+                Status = int.Parse(a.AnswerStatus),
+                IsTrue = a.Answer == collection.AnswerResult,
+                QuestionRecord = question
+            }).ToList());
         }
 
         /// <summary>

@@ -30,5 +30,8 @@ namespace TeldaRia.App.AnswerDevice.Service
 
         /// <summary>Captures the screen into a file and gives its path.</summary>
         void StartProcess(out string path);
+
+        /// <summary>Saves a question and its answers, given as the JSON of an AnswersCollection.</summary>
+        void SaveAnswerData(string answersJson);
     }
 }

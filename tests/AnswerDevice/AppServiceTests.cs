@@ -1,17 +1,34 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
 using AnswerDeviceStandIn;
 using TeldaRia.App.AnswerDevice.Models;
 using TeldaRia.App.AnswerDevice.Service;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Interface;
 using TeldaRia.Core.Interface.Model;
+using TeldaRia.Core.Services;
 using Xunit;
 
 namespace TeldaRia.Tests.AnswerDevice
 {
-    [Collection("AnswerDevice")]
-    public class AppServiceTests
+    /// <summary>In the Data collection: saving goes to the program's database under a temp GlobalVariant.Root.</summary>
+    [Collection("Data")]
+    public class AppServiceTests : IDisposable
     {
+        private readonly string _oldRoot = GlobalVariant.Root;
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "teldaria-answer-" + Guid.NewGuid().ToString("N"));
+
+        public AppServiceTests() { GlobalVariant.Root = _root; }
+
+        public void Dispose()
+        {
+            GlobalVariant.Root = _oldRoot;
+            if (Directory.Exists(_root)) Directory.Delete(_root, true);
+        }
+
         [Fact]
         public void CardAnswersAreMatchedToStudentsOfTheCurrentClass()
         {
@@ -44,6 +61,23 @@ namespace TeldaRia.Tests.AnswerDevice
             Assert.Equal(new[] { "B", "1", "张三", "01" }, new[] { one.Answer, one.AnswerStatus, one.StudentName, one.StudentNumber });
             Assert.Equal(7, one.StudentID);
             Assert.Equal(new[] { "C1", "C1", "X9" }, submitted);
+        }
+    
+        [Fact]
+        public void SavedQuestionKeepsOneSetOfAnswersWhenSavedAgain()
+        {
+            GlobalVariant.TeachRecordID = 3;
+            var begin = DateTime.Now.AddMinutes(-1).ToString();
+            var answers = new List<AnswerModel> {
+                new AnswerModel { Answer = "A", AnswerStatus = "1", CardID = "C1", CostTime = "4", StudentName = "张三", StudentNumber = "01", StudentID = 7 },
+                new AnswerModel { Answer = "未提交", AnswerStatus = "0", CardID = "C2", CostTime = "0", StudentName = "李四", StudentNumber = "02", StudentID = 8 } };
+            var json = JsonConvert.SerializeObject(new AnswersCollection { QuestionType = "ASingle", SumStudents = "2", BeginTime = begin, EndTime = DateTime.Now.ToString(), AnswerResult = "A", AnswersList = answers });
+            AppService.Instance.SaveAnswerData(json);
+            AppService.Instance.SaveAnswerData(json);
+            var question = Assert.Single(QARecordService.Instance.GetQuestionRecordsByTeachID(3));
+            Assert.Equal("ASingle", question.QuestionType);
+            var rows = QARecordService.Instance.GetAnswerReceordsByQuestions(new List<QuestionRecord> { question });
+            Assert.Equal(new[] { "张三:A:True:4", "李四:未提交:False:0" }, rows.Select(r => $"{r.student.student_name}:{r.Answers}:{r.IsTrue}:{r.CostTime}"));
         }
     }
 }

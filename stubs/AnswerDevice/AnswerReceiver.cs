@@ -3,8 +3,13 @@
 // a question is posted the receiver reports it as the driver does, through IAnswerDevice.EventData
 // with CALLBACK_DATA.MSG_ANSWER_DATA: (receiver 0, kind, milliseconds since the question was
 // posted, "cardId,answer"). With the whitelist enabled, cards not on it are not heard.
+// In a run, cards are pressed from outside: with ANSWERDEVICE_PORT set, the open receiver takes
+// UDP datagrams "cardId,answer" on 127.0.0.1:<port> (e.g. echo -n C1,A >/dev/udp/127.0.0.1/<port>).
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using TeldaRia.Core.Interface;
 
 namespace AnswerDeviceStandIn
@@ -14,6 +19,7 @@ namespace AnswerDeviceStandIn
         private readonly List<string> _whiteList = new List<string>();
         private bool _open, _whiteListOn, _answering;
         private DateTime _postTime;
+        private UdpClient _radio;
 
         /// <summary>The receiver last created, so a run or a test can press cards on it.</summary>
         public static AnswerReceiver Current { get; private set; }
@@ -31,9 +37,34 @@ namespace AnswerDeviceStandIn
 
         public void CheckDevice(out bool isCheck) { isCheck = _open; }
 
-        public void OpenDevice() { _open = true; }
+        public void OpenDevice()
+        {
+            _open = true;
+            int port;
+            if (_radio != null || !int.TryParse(Environment.GetEnvironmentVariable("ANSWERDEVICE_PORT"), out port))
+                return;
+            _radio = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    var from = new IPEndPoint(IPAddress.Any, 0);
+                    while (true)
+                    {
+                        var parts = Encoding.UTF8.GetString(_radio.Receive(ref from)).Trim().Split(new[] { ',' }, 2);
+                        Press(parts[0], parts.Length > 1 ? parts[1] : "");
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+        }
 
-        public void CloseDevice() { _open = _answering = false; }
+        public void CloseDevice()
+        {
+            _open = _answering = false;
+            _radio?.Close();
+            _radio = null;
+        }
 
         public void CloseDevice2() { CloseDevice(); }
 

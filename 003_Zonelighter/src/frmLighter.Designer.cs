@@ -338,7 +338,7 @@ namespace Zonelighter
             this.vbtn.Size = new System.Drawing.Size(21, 21);
             this.vbtn.TabIndex = 5;
             this.vbtn.TabStop = false;
-            this.vbtn.Tag = "\"1\"";
+            this.vbtn.Tag = "1";
             this.vbtn.Click += new System.EventHandler(this.vbtn_Click);
             this.vbtn.MouseDown += new System.Windows.Forms.MouseEventHandler(this.vbtn_MouseDown);
             this.vbtn.MouseLeave += new System.EventHandler(this.vbtn_MouseLeave);

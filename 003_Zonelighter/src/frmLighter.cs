@@ -348,9 +348,6 @@ namespace Zonelighter
             
             //探照灯面板宽度和高度设置
             lighter.Width = pnl_border.Left + pnl_border.Width;
-            // With pnl_border.Left 90 and the separator at 76, the width is 90 + 1 + 76 + 1 = 168,
-            // so the form ends just past the separator.
-            lighter.Width = pnl_border.Left + pnl_tools.Left + pnl_separator.Left + 1 ;
             // 56 + 52 = 108.
             lighter.Height = pnl_border.Top + pnl_border.Height;
 

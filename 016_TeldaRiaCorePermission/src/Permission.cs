@@ -72,6 +72,7 @@ namespace TeldaRia.Core.Permission
             if (string.IsNullOrEmpty(jsonPermission))
             {
                 result = GetDefaultPermission();
+                FilterRenJiao(result);
             }
 
             // Only the top-level entries are marked as root menus. Entries reached through

@@ -21,7 +21,7 @@ namespace TeldaRia.App.RandomCall
         {
             string exePath = Path.Combine(GlobalVariant.Root, "Plugins", "Menus", "RandomCall", "RandomCall.Application.exe");
             StartExe(exePath, state);
-            if (state == MenuState.Running)
+            if (state == MenuState.On)
             {
                 UploadAction("点名");
             }
@@ -42,8 +42,8 @@ namespace TeldaRia.App.RandomCall
             var user = GlobalVariant.GetUser();
             sp.teacherId = user.id;
             sp.teacherName = user.name;
-            sp.classId = GlobalVariant.CurrentClass.Item1;
-            sp.className = GlobalVariant.CurrentClass.Item2;
+            sp.classId = GlobalVariant.CurrentClass.class_id;
+            sp.className = GlobalVariant.CurrentClass.class_name;
             sp.grade_level = user.grade_level;
             sp.grade_level_id = user.grade_level_id;
             sp.subject_id = user.subject_id;

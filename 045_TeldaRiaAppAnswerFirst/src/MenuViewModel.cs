@@ -21,7 +21,7 @@ namespace TeldaRia.App.AnswerFirst
     {
         public void MenuClick(MenuState state, params object[] parameters)
         {
-            if (state == MenuState.Selected)
+            if (state == MenuState.On)
             {
                 // Only a click that selects the menu records the action; the program is started
                 // for every state.
@@ -45,8 +45,8 @@ namespace TeldaRia.App.AnswerFirst
             app_user user = GlobalVariant.GetUser();
             startParameter.teacherId = user.id;
             startParameter.teacherName = user.name;
-            startParameter.classId = GlobalVariant.CurrentClass.Item1;
-            startParameter.className = GlobalVariant.CurrentClass.Item2;
+            startParameter.classId = GlobalVariant.CurrentClass.class_id;
+            startParameter.className = GlobalVariant.CurrentClass.class_name;
             startParameter.grade_level = user.grade_level;
             startParameter.grade_level_id = user.grade_level_id;
             startParameter.subject_id = user.subject_id;

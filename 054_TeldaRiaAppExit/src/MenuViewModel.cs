@@ -16,7 +16,7 @@ namespace TeldaRia.App.Exit
         public void MenuClick(MenuState state, params object[] parameters)
         {
             // Only a click that selects the button asks to end the class; a deselect does nothing.
-            if (state == MenuState.UnSelected)
+            if (state == MenuState.Off)
             {
                 return;
             }

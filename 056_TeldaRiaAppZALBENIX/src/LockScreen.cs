@@ -36,7 +36,7 @@ namespace TeldaRia.App.ZALBENIX
 
         public void MenuClick(MenuState state, params object[] parameters)
         {
-            this.Operator(state == MenuState.Checked);
+            this.Operator(state == MenuState.On);
         }
     }
 }

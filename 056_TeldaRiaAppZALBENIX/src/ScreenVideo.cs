@@ -31,7 +31,7 @@ namespace TeldaRia.App.ZALBENIX
             // An unset flag with an unchecked menu is stored as false without posting; a click
             // matching the stored state returns early, so repeats post nothing.
             var isChecked = GlobalVariant.GetValue<bool?>("ScreenBroadcast");
-            var ext = state == MenuState.Checked;
+            var ext = state == MenuState.On;
             if (!isChecked.HasValue && !ext)
             {
                 GlobalVariant.SetValue("ScreenBroadcast", false);

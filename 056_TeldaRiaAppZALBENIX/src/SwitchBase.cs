@@ -14,7 +14,7 @@ namespace TeldaRia.App.ZALBENIX
     {
         protected static ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        [Import(typeof(IRecordInClass))]
+        [Import(typeof(IRecordInClass), AllowDefault = true)]
         private Lazy<IRecordInClass> recordService;
 
         public abstract bool Operator(bool ison);
@@ -54,7 +54,7 @@ namespace TeldaRia.App.ZALBENIX
         protected void UploadAction(string actionID, string actionName)
         {
             // Recording is skipped when the imported service resolves to null.
-            if (this.recordService.Value != null)
+            if (this.recordService?.Value != null)
             {
                 this.recordService.Value.UploadAction(actionID, actionName);
             }

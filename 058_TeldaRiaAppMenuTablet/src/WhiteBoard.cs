@@ -61,7 +61,7 @@ namespace TeldaRia.App.Menu.Tablet
             // The item is hidden before CopyScreen so it does not appear in the captured image.
             IVisiable vi = GlobalVariant.GetValue<IVisiable>("MainMenuToolVisiable");
             if (vi != null)
-                vi.SetVisiable(name: "电子白板", isVisiable: false);
+                vi.SetVisiable(caller: "电子白板", visiable: false);
 
             CopyScreen(); //获取一个屏幕截图
             // CopyScreen reports no result, so the file's existence is the only sign that a
@@ -90,7 +90,7 @@ namespace TeldaRia.App.Menu.Tablet
             // The menu item is shown again whether or not the capture and launch succeeded,
             // undoing the hide done before the screenshot.
             if (vi != null)
-                vi.SetVisiable(name: "电子白板", isVisiable: true);
+                vi.SetVisiable(caller: "电子白板", visiable: true);
             // MainWindowHandle is an IntPtr and never null, so only the Zero check filters. A
             // just-started process may not have a window yet.
             if (process?.MainWindowHandle != null && process?.MainWindowHandle != IntPtr.Zero)

@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 using StateManager.Interface.Model;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Common.Constant;
-using TeldaRia.Core.Common.Logger;
+using static TeldaRia.Core.Common.Logger;
 using TeldaRia.Core.Interface;
 using TeldaRia.Core.Interface.ViewModel;
 
@@ -137,20 +137,20 @@ namespace TeldaRia.App.MobileTeaching
 
         public void MenuClick(MenuState state, params object[] parameters)
         {
-            if (state == MenuState.Disable)
+            if (state == MenuState.Off)
             {
                 return;
             }
-            // The menu button is shown as not selected after every non-disabled click.
+            // The menu button is shown as not selected after every checking (On) click.
             ButtonStateManager.Instance.StateManager.Value.ChangeState(new MenuInfo
             {
                 Key = AppKey,
                 SyncInfo = new SyncInfo() { Selected = false }
             });
             string path = Path.Combine(GlobalVariant.Root, "Plugins", "Menus", "MobileTeaching", "MobileTeaching.exe");
-            // Only an Enable click with a live process reuses it by showing its window. Every
-            // other state starts the exe.
-            if (state == MenuState.Enable && CurrentProcess != null && !CurrentProcess.HasExited)
+            // Only an On click with a live process reuses it by showing its window; otherwise
+            // the exe is started.
+            if (state == MenuState.On && CurrentProcess != null && !CurrentProcess.HasExited)
             {
                 ConnectToMobileTeachingExe();
                 NotifyMobileTeachingExeShow();
@@ -171,7 +171,7 @@ namespace TeldaRia.App.MobileTeaching
             // Double quotes become single quotes, and the whole string is wrapped in double
             // quotes. That keeps the JSON one quoted value, e.g.
             // "{'parent':123,'userid':...,'skin':'Default'}".
-            var str = JsonConvert.SerializeObject(new { parent = GlobalVariant.GetValue<int>(GlobalObjDefine.MainProcessId), userid = GlobalVariant.GetUser().id, classid = GlobalVariant.CurrentClass.Item2, skin }).Replace('"', '\'');
+            var str = JsonConvert.SerializeObject(new { parent = GlobalVariant.GetValue<int>(GlobalObjDefine.MainProcessId), userid = GlobalVariant.GetUser().id, classid = GlobalVariant.CurrentClass.class_name, skin }).Replace('"', '\'');
             return "\"" + str + "\"";
         }
 

@@ -80,8 +80,8 @@ namespace TeldaRia.App.RenJiao
 
         private void WarningMessage(MenuState state, string msg)
         {
-            // From the start page no dialog is shown and the button state is left as is.
-            if (state == MenuState.StartPage)
+            // An unchecking click (also the reset below) shows no dialog and leaves the button as is.
+            if (state == MenuState.Off)
             {
                 return;
             }
@@ -110,8 +110,8 @@ namespace TeldaRia.App.RenJiao
 
         protected virtual void StartExeAsAdministrator(string fileFullName, MenuState state)
         {
-            // Any state other than Menu is treated as a request to close the reader.
-            if (state == MenuState.Menu)
+            // Any state other than On is treated as a request to close the reader.
+            if (state == MenuState.On)
             {
                 AdministratorRoutingService.Instance.RunAsAdministrator(new RoutingServiceParameter()
                 {
@@ -127,6 +127,7 @@ namespace TeldaRia.App.RenJiao
                 {
                     return;
                 }
+                this.ProcessStarted();
                 // Waiting blocks, so it runs off the UI thread; ProcessExited is called directly
                 // because no Exited event is wired to this handle.
                 Task.Factory.StartNew(() =>

@@ -21,7 +21,7 @@ namespace TeldaRia.App.Tools
             // GlobalVariant.Root.
             var eduTEduCountdown = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "Menus", "Countdown", "Countdown.exe");
             StartExe(eduTEduCountdown, state);
-            if (state == MenuState.ON)
+            if (state == MenuState.On)
                 UploadAction("倒计时");
         }
 

@@ -18,7 +18,7 @@ namespace TeldaRia.App.Tools
         {
             var eduTEduCountdown = Path.Combine(GlobalVariant.Root, "Plugins", "Menus", "CurtainTool", "CurtainTool.exe");
             StartExe(eduTEduCountdown, state);
-            if (state == MenuState.ON)
+            if (state == MenuState.On)
                 UploadAction("幕布");
         }
 

@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 using System.Net;
 using System.Diagnostics;
 using TeldaRia.Core.Common;
-using TeldaRia.Core.Common.Logger;
+using static TeldaRia.Core.Common.Logger;
 using TeldaRia.Core.Interface.Model;
 using TeldaRia.App.Tools.Model;
 using TeldaRia.Core.Interface.Model.UserBehavior;
@@ -32,7 +32,7 @@ namespace TeldaRia.App.Tools
         {
             // Looked up by process name so a recorder started elsewhere is also found.
             List<Process> lp = Process.GetProcessesByName("ScreenRecord").ToList();
-            if (state == MenuState.OFF)
+            if (state == MenuState.Off)
             {
                 // With no recorder running there is nothing to stop and no prompt is shown.
                 if (lp.Count == 0)

@@ -35,7 +35,7 @@ namespace TeldaRia.App.Tools
         {
             try
             {
-                if (state == MenuState.ON)
+                if (state == MenuState.On)
                 {
                     webPage = new FrmWebPage("http://localhost:3000");
                     webPage.Text = "投屏";

@@ -18,7 +18,7 @@ namespace TeldaRia.App.Tools
         {
             var eduTEduExe = Path.Combine(GlobalVariant.Root, "Plugins", "Menus", "SearchlightTool", "SearchlightTool.exe");
             StartExe(eduTEduExe, state);
-            if (state == MenuState.ON)
+            if (state == MenuState.On)
                 UploadAction("探照灯");
         }
 

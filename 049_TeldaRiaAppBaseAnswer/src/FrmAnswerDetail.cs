@@ -161,7 +161,7 @@ namespace TeldaRia.App.BaseAnswer
                     // warning appears for every such submission.
                     using (var msgDlg = new MessageBoxDlg())
                     {
-                        msgDlg.InitialData(string.Format("发现新答题器设备，该答题器未与学生绑定。请绑定！答题器序列号：{0}", answerInfo.CardID), "提示", MessageBoxButtons.OK, MessageBoxDlgIcon.Info, true);
+                        msgDlg.InitialData(string.Format("发现新答题器设备，该答题器未与学生绑定。请绑定！答题器序列号：{0}", answerInfo.CardID), "提示", MessageBoxButtons.OK, MessageBoxDlgIcon.Asterisk, true);
                         msgDlg.StartPosition = FormStartPosition.CenterScreen;
                         msgDlg.ShowDialog();
                         return;

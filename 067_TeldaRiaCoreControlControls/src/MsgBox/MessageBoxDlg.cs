@@ -336,6 +336,19 @@ namespace TeldaRia.Core.Control.Controls.MsgBox
             lblMsg.Font = font;
         }
 
+        /// <summary>
+        /// Shows the message modally, centred on the screen; by default a plain OK dialog.
+        /// </summary>
+        public static DialogResult Show(string msg, string title = "提示", MessageBoxButtons btn = MessageBoxButtons.OK, MessageBoxDlgIcon icon = MessageBoxDlgIcon.Asterisk)
+        {
+            using (var dlg = new MessageBoxDlg())
+            {
+                dlg.InitialData(msg, title, btn, icon);
+                dlg.StartPosition = FormStartPosition.CenterScreen;
+                return dlg.ShowDialog();
+            }
+        }
+
         #region 窗体按钮响应事件
         /// <summary>
         /// Setting DialogResult to any value other than None closes a dialog shown with ShowDialog.

@@ -7,7 +7,7 @@ using TeldaRia.Core.Common.Extension;
 using TeldaRia.Core.Interface.Model;
 using TeldaRia.Core.Services;
 using System.Windows.Forms;
-using TeldaRia.Core.Control.Controls;
+using MsgBox = TeldaRia.Core.Control.Controls.MsgBox;
 using System.ComponentModel.Composition;
 using TeldaRia.Core.Interface.View;
 using TeldaRia.Core.WebBrowser;
@@ -237,7 +237,7 @@ namespace TeldaRia.Core.Platform
             MsgBox.MessageBoxDlg msg = new MsgBox.MessageBoxDlg();
 
             msg.InitialData("您需要下载并安装补丁,\r\n否则无法正常显示菜单.\r\n点击【确定】下载补丁.", title: "警告",
-                buttons: MessageBoxButtons.OK, icon: MsgBox.MessageBoxDlgIcon.Exclamation, script: false);
+                btn: MessageBoxButtons.OK, icon: MsgBox.MessageBoxDlgIcon.Warning, btnCloseVisible: false);
 
             msg.StartPosition = FormStartPosition.CenterScreen;
             msg.ShowInTaskbar = false;
@@ -319,8 +319,8 @@ namespace TeldaRia.Core.Platform
         void StartCef()
         {
             IAppBrowseManager browser = new AppBrowseManager();
-            browser.BrowserManager = new BrowserManager(BrowserType.Cef);
-            browser.BrowserManager.KernelInit();
+            browser.BrowserManager = new BrowserManager(BrowserType.webkit);
+            browser.BrowserManager.KernelInit(new string[0]);
             // The browser is published globally only after the kernel and browser have
             // initialised, so readers never see a half-started instance.
             browser.BrowserManager.KernelStart("16");

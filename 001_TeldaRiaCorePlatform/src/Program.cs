@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Common.Domain;
 using TeldaRia.Core.Common.Extension;
-using TeldaRia.Core.Control.Controls;
+using MsgBox = TeldaRia.Core.Control.Controls.MsgBox;
 using TeldaRia.Core.Control.Controls.MsgBox;
 using TeldaRia.Core.Services;
 using AppDomain = System.AppDomain;

@@ -9,6 +9,7 @@ namespace TeldaRia.Core.Interface
         /// Names are lowercase and may be matched as text.
         /// </summary>
         geckofx,
-        webkit
+        webkit,
+        WebForms
     }
 }

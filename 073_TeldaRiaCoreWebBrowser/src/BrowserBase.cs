@@ -38,7 +38,7 @@ namespace TeldaRia.Core.WebBrowser
 
         public IWebPage CurrentPage { get; protected set; }
 
-        public Control View { get; protected set; }
+        public System.Windows.Forms.Control View { get; protected set; }
 
         public virtual void Init() { }
         public virtual void Navigate(IWebPage page) {}

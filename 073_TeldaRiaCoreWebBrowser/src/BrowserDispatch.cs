@@ -21,9 +21,9 @@ namespace TeldaRia.Core.WebBrowser
 
         public void Init()
         {
-            // Only form mode is created here, so GetBrowser for any other mode throws
+            // Only embed mode is created here, so GetBrowser for any other mode throws
             // KeyNotFoundException unless it was added.
-            string key = GetBrowserModeName(BrowserMode.FormMode);
+            string key = GetBrowserModeName(BrowserMode.embed);
             AddBrowser(key);
         }
 
@@ -36,7 +36,7 @@ namespace TeldaRia.Core.WebBrowser
 
         private string GetBrowserModeName( BrowserMode mode)
         {
-            // Key joins mode and engine names, for example "FormMode_WebKitBrowser".
+            // Key joins mode and engine names, for example "embed_webkit".
             return Enum.GetName(typeof(BrowserMode), mode)+"_"+Enum.GetName(typeof(TeldaRia.Core.Interface.BrowserType),_factory.BrowserType);
         }
 

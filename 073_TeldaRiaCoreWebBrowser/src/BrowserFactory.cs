@@ -24,11 +24,11 @@ namespace TeldaRia.Core.WebBrowser
         {
             IBrowserKernel kernel = null;
             // Only Geckofx and WebKit are handled; any other type throws NotImplementedException.
-            if (BrowserType == BrowserType.GeckofxBrowser)
+            if (BrowserType == BrowserType.geckofx)
             {
                 kernel = CreateGeckofxKernel();
             }
-            else if (BrowserType == BrowserType.WebKitBrowser)
+            else if (BrowserType == BrowserType.webkit)
             {
                 kernel = CreateWebkitKernel();
             }
@@ -42,13 +42,13 @@ namespace TeldaRia.Core.WebBrowser
         public IBrowser CreateBrowser(string name)
         {
             IBrowser browser = null;
-            if (BrowserType == BrowserType.GeckofxBrowser)
+            if (BrowserType == BrowserType.geckofx)
             {
                 // The Geckofx branch returns null, so callers can receive a null browser without
                 // an exception.
                 browser = CreateGeckofxBrowser(name);
             }
-            else if (BrowserType == BrowserType.WebKitBrowser)
+            else if (BrowserType == BrowserType.webkit)
             {
                 browser = CreateWebkitBrowserl(name);
             }

@@ -1,4 +1,5 @@
 using TeldaRia.Core.Interface;
+using ICore = TeldaRia.Core.Interface.ICore;
 
 namespace TeldaRia.Core.WebBrowser
 {

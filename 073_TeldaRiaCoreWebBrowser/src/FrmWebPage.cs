@@ -115,7 +115,7 @@ namespace TeldaRia.Core.WebBrowser
             var uri = new BrowserUri()
                      {
                          AbsolutePath = uriAbsolutePath,
-                         Scheme = BrowserUriScheme.HTTP
+                         Scheme = BrowserUriScheme.http
                      };
             _browserView.Navigate(uri);
         }

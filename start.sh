@@ -7,7 +7,7 @@ cd "$(dirname "$0")"
 export MONO_IOMAP=all
 pids=()
 trap 'kill "${pids[@]}" 2>/dev/null || true' EXIT
-for server in stubs/platform-server/server.js; do
+for server in stubs/node-service/node-service.js stubs/platform-server/server.js; do
   [ -f "$server" ] && { node "$server" & pids+=($!); }
 done
 cd dist

@@ -9,13 +9,13 @@ using StateManager.Interface;
 namespace TeldaRia.App.ClassroomFile
 {
     [Export(typeof(IMenuViewModel))]
-        [ExportMetadata("Name", "ClassroomRecord")]
+        [ExportMetadata("Name", "ClassroomFile")]
         public class MenuViewModel:MenuViewBase,IMenuViewModel
         {
             protected override string AppKey
             {
                 // This key names the registration, the button state entry and the export metadata.
-                get { return "ClassroomRecord"; }
+                get { return "ClassroomFile"; }
             }
 
             [TryCatch]

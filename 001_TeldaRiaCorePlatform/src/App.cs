@@ -44,6 +44,7 @@ namespace TeldaRia.Core.Platform
             GlobalVariant.ImagePath = System.IO.Path.Combine(GlobalVariant.Root, "Image");
 
             GlobalVariant.SetValue<IApp>(Constant.GlobalObjDefine.App, _instance);
+            GlobalVariant.SetValue(Constant.GlobalObjDefine.MainProcessId, System.Diagnostics.Process.GetCurrentProcess().Id);
         }
 
         /// <summary>

@@ -106,8 +106,16 @@ namespace TeldaRia.App.Menu.Tablet
         {
             try
             {
-                int nWidth = GetSystemMetrics(SM_CXSCREEN);
-                int nHeight = GetSystemMetrics(SM_CYSCREEN);
+                int nWidth = 0, nHeight = 0;
+                try
+                {
+                    nWidth = GetSystemMetrics(SM_CXSCREEN);
+                    nHeight = GetSystemMetrics(SM_CYSCREEN);
+                }
+                catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+                {
+                    // No user32 (Mono on Linux): the primary screen's bounds below give the size.
+                }
                 float currentDPIRateWidth = 0;
                 float currentDPIRateHeight = 0;
                 DpiGeter.GetDPIScale(ref currentDPIRateWidth, ref currentDPIRateHeight);

@@ -35,11 +35,12 @@ using TeldaRia.Core.Interface.Model.UserBehavior;
 using TeldaRia.Core.Rest;
 using TeldaRia.View.Main.RemoteControl;
 using TeldaRia.View.Main.ViewModels;
+using RemoteControl.CommandHandler;
 
 namespace TeldaRia.View.Main
 {
     [Export("MainView", typeof(IMainView))]
-    public partial class MainWindow : Window, IMainView
+    public partial class MainWindow : Window, IMainView, IVisiable
     {
         string skin = ConfigAppSettingsHelper.GetInstance().GetStringValue("skin", "Default");
         Brush _menuBackground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#e1f0ff"));

@@ -39,8 +39,25 @@ namespace TeldaRia.Core.Common
                 catch (ReflectionTypeLoadException ex)
                 {
                     Logger.Log.Info(string.Format("插件{0}的部分类型无法加载,已略过:{1}", file, ex.LoaderExceptions.FirstOrDefault()?.Message));
-                    Catalogs.Add(new TypeCatalog(ex.Types.Where(t => t != null)));
+                    Catalogs.Add(new TypeCatalog(ex.Types.Where(t => t != null && CanCompose(t))));
                 }
+            }
+        }
+
+        /// <summary>
+        /// A type that loaded may still name types that can't (a WPF-typed member): MEF's scan of
+        /// its members would then fail the whole composition, so such a type is left out too.
+        /// </summary>
+        private static bool CanCompose(Type type)
+        {
+            try
+            {
+                new TypeCatalog(type).Parts.ToArray();
+                return true;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
             }
         }
     }

@@ -407,8 +407,10 @@ namespace TeldaRia.View.Main
             });
             ButtonStateManager.Instance.StateManager.Value.StateChanged += Value_StateChanged;
             ButtonStateManager.Instance.StateManager.Value.Register(menuInfo.ToArray());
-            ButtonStateManager.Instance.StateManager.Value.RegisterRepelGroup("LockScreen", new[] { "AskQuestion", "AnswerFirst", "SendFile", "ScreenBroadcast" });
-            ButtonStateManager.Instance.StateManager.Value.RegisterRepelGroup("ScreenBroadcast", new[] { "AskQuestion", "AnswerFirst", "SendFile", "LockScreen" });
+            // A group holds the buttons there are: 041 refuses keys it does not manage (AskQuestion and SendFile have no menu plug-in).
+            var keys = menuInfo.Select(m => m.Key).ToArray();
+            ButtonStateManager.Instance.StateManager.Value.RegisterRepelGroup("LockScreen", new[] { "AskQuestion", "AnswerFirst", "SendFile", "ScreenBroadcast" }.Intersect(keys).ToArray());
+            ButtonStateManager.Instance.StateManager.Value.RegisterRepelGroup("ScreenBroadcast", new[] { "AskQuestion", "AnswerFirst", "SendFile", "LockScreen" }.Intersect(keys).ToArray());
         }
 
         /// <summary>
@@ -492,8 +494,10 @@ namespace TeldaRia.View.Main
                 //菜单按钮图标
                 if (string.Equals(skin, "default", StringComparison.OrdinalIgnoreCase))
                 {
-                    mtb.NormalImage = new BitmapImage(new Uri("Image\\" + menu.Name + "_Normal.png", UriKind.Relative), new RequestCachePolicy(RequestCacheLevel.CacheOnly));
-                    mtb.SelectedImage = new BitmapImage(new Uri("Image\\" + menu.Name + "_Selected.png", UriKind.Relative), new RequestCachePolicy(RequestCacheLevel.CacheOnly));
+                    // A missing image (the tree ships none) gives an empty one, as for the skins below,
+                    // rather than an exception that would leave the button unwired.
+                    mtb.NormalImage = GetBitmapImage(Path.GetFullPath("Image\\" + menu.Name + "_Normal.png"));
+                    mtb.SelectedImage = GetBitmapImage(Path.GetFullPath("Image\\" + menu.Name + "_Selected.png"));
                 }
                 else
                 {

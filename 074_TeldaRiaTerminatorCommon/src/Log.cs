@@ -1,14 +1,15 @@
+using System;
 using System.Configuration;
 using System.IO;
 using System.Reflection;
 using log4net;
 using log4net.Config;
 
-namespace TeldaRia.Terminator.Common {
-    public class Log {
-        public static readonly ILog Logger;
-        static Log() {
-            Logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+namespace TeldaRia.Terminator.Common.Log {
+    public static class Logger {
+        private static readonly ILog _log;
+        static Logger() {
+            _log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
             LoadLog4netConfig();
         }
 
@@ -21,5 +22,10 @@ namespace TeldaRia.Terminator.Common {
                 XmlConfigurator.ConfigureAndWatch(fileinfo);
             }
         }
+
+        public static void Debug(object message) { _log.Debug(message); }
+        public static void Info(object message) { _log.Info(message); }
+        public static void Warn(object message, Exception e) { _log.Warn(message, e); }
+        public static void Error(object message, Exception e = null) { _log.Error(message, e); }
     }
 }

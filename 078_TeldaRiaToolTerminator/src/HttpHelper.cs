@@ -1,7 +1,8 @@
 using System;
 using Valtetro.RestLib;
 using DorlaTo.Platform.Core.App;
-using TeldaRia.Tool.Terminator;
+using System.Configuration;
+using Log = TeldaRia.Terminator.Common.Log;
 
 namespace TeldaRia.Tool.Terminator
 {
@@ -14,7 +15,7 @@ namespace TeldaRia.Tool.Terminator
         {
             try
             {
-                var client=new Valtetro.RestLib.WebClient("http://v3.platform.example/");
+                var client=new Valtetro.RestLib.WebClient(ConfigurationManager.AppSettings["host"]);
                 var request=Valtetro.RestLib.WebRequest.Create("auth_logout","appRequest",RestSharp.Method.POST);
                 request.AddWebParam("CASTGC", castgc);
                 // Sent as an empty value on every request.

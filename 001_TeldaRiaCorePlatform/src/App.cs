@@ -156,11 +156,12 @@ namespace TeldaRia.Core.Platform
         private void StartReleaseApplication()
         {
 
-            // Uid is always sent as "0"; host falls back to an empty string when not configured.
+            // Uid is the signed-in teacher's, whose interconnected classroom the tool closes; host
+            // falls back to an empty string when not configured.
             ParameterObject parameterObject = new ParameterObject()
             {
                 Host = ConfigAppSettingsHelper.GetInstance().GetStringValue("host", ""),
-                Uid = "0",
+                Uid = GlobalVariant.GetUser()?.id,
                 ProcessIds = GlobalVariant.GetRunningProcessIds()
             };
 

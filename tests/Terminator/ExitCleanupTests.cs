@@ -1,0 +1,109 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Threading;
+using TeldaRia.Core.Common;
+using TeldaRia.Core.Common.Constant;
+using TeldaRia.Core.Interface.Model.User;
+using PlatformApp = TeldaRia.Core.Platform.App;
+using TeldaRia.Terminator.Zalbenix.Model;
+using Valtetro.RestLib;
+using Xunit;
+
+namespace TeldaRia.Tests.Terminator
+{
+    /// <summary>Alone: the terminator stops whatever listens on 7017 (026 hard-wires it) and kills by name.</summary>
+    [CollectionDefinition("Terminator", DisableParallelization = true)]
+    public class TerminatorCollection { }
+
+    [Collection("Terminator")]
+    public class ExitCleanupTests
+    {
+        private const string Host = "http://127.0.0.1:17181/";
+
+        public static string Repo()
+        {
+            var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(d.FullName, "TeldaRia.slnx"))) d = d.Parent;
+            return d.FullName;
+        }
+
+        public static Process Node(params string[] args) =>
+            Process.Start(new ProcessStartInfo("node", string.Join(" ", args)) { UseShellExecute = false });
+
+        public static bool PortOpen(int port)
+        {
+            try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); return true; } }
+            catch (SocketException) { return false; }
+        }
+
+        public static bool WaitFor(Func<bool> cond, int ms = 10000)
+        {
+            for (var end = DateTime.Now.AddMilliseconds(ms); !cond() && DateTime.Now < end;) Thread.Sleep(50);
+            return cond();
+        }
+
+        private static bool Open(string ip)
+        {
+            var request = WebRequest.Create("zalbenix_open", "appRequest");
+            request.AddWebParam("classId", "3001");
+            request.AddWebParam("userId", "1001");
+            request.AddWebParam("ipAddr", ip);
+            return new WebClient(Host).Execute<ServerResult>(request).Entity.result;
+        }
+
+        /// <summary>Runs in the platform's own domain: the teacher 1001 signed in, one helper program started.</summary>
+        private static void ExitPlatform()
+        {
+            var domain = AppDomain.CurrentDomain;
+            ConfigAppSettingsHelper.GetInstance().SetStringValue("host", Host);
+            var app = PlatformApp.Instance;
+            GlobalVariant.Root = (string)domain.GetData("root");
+            GlobalVariant.SetValue(GlobalObjDefine.UserInfo, new app_user { id = "1001" });
+            GlobalVariant.SetRunningProcess("sleep", (int)domain.GetData("pid"));
+            app.Exit();
+        }
+
+        [Fact]
+        public void ExitClosesClassroomEndsStartedProcessesAndStopsNode()
+        {
+            var repo = Repo();
+            var root = Path.Combine(Path.GetTempPath(), "teldaria-exit-" + Guid.NewGuid().ToString("N"));
+            var tool = Path.Combine(root, "Tools", "Terminator");
+            foreach (var f in Directory.GetFiles(Path.Combine(repo, "dist", "Tools", "Terminator"), "*", SearchOption.AllDirectories))
+            {
+                var to = Path.Combine(tool, f.Substring(Path.Combine(repo, "dist", "Tools", "Terminator").Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(f, to);
+            }
+            Assert.False(PortOpen(7017), "7017 is taken: the terminator would stop someone else's node service");
+            Process server = Node(Path.Combine(repo, "stubs", "platform-server", "server.js"), "17181"), node = null, sleeper = null;
+            try
+            {
+                node = Node(Path.Combine(repo, "stubs", "node-service", "node-service.js"));
+                sleeper = Process.Start(new ProcessStartInfo("sleep", "300") { UseShellExecute = false });
+                Assert.True(WaitFor(() => PortOpen(17181) && PortOpen(7017)) && !node.HasExited);
+                Assert.True(Open("10.0.0.1"));
+                Assert.False(Open("10.0.0.2"));
+
+                var domain = AppDomain.CreateDomain("platform", null, new AppDomainSetup {
+                    ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+                    ConfigurationFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeldaRia.Core.Platform.exe.config") });
+                domain.SetData("root", root);
+                domain.SetData("pid", sleeper.Id);
+                domain.DoCallBack(ExitPlatform);
+
+                Assert.True(sleeper.WaitForExit(15000), "the started program ends");
+                Assert.True(node.WaitForExit(15000), "node is stopped");
+                Assert.True(WaitFor(() => Open("10.0.0.2")), "the classroom was closed");
+            }
+            finally
+            {
+                foreach (var p in new[] { server, node, sleeper })
+                    if (p != null && !p.HasExited) p.Kill();
+                Directory.Delete(root, true);
+            }
+        }
+    }
+}

@@ -156,12 +156,12 @@ namespace TeldaRia.Core.Platform
         private void StartReleaseApplication()
         {
 
-            // Uid is the signed-in teacher's, whose interconnected classroom the tool closes; host
-            // falls back to an empty string when not configured.
+            // Uid is the signed-in teacher's ("0" before sign-in), whose interconnected classroom
+            // the tool closes; host falls back to an empty string when not configured.
             ParameterObject parameterObject = new ParameterObject()
             {
                 Host = ConfigAppSettingsHelper.GetInstance().GetStringValue("host", ""),
-                Uid = GlobalVariant.GetUser()?.id,
+                Uid = GlobalVariant.GetUser()?.id ?? "0",
                 ProcessIds = GlobalVariant.GetRunningProcessIds()
             };
 

@@ -22,13 +22,6 @@ namespace TeldaRia.Tests.Terminator
     {
         private const string Host = "http://127.0.0.1:17181/";
 
-        public static string Repo()
-        {
-            var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(d.FullName, "TeldaRia.slnx"))) d = d.Parent;
-            return d.FullName;
-        }
-
         public static Process Node(params string[] args) =>
             Process.Start(new ProcessStartInfo("node", string.Join(" ", args)) { UseShellExecute = false });
 
@@ -68,7 +61,7 @@ namespace TeldaRia.Tests.Terminator
         [Fact]
         public void ExitClosesClassroomEndsStartedProcessesAndStopsNode()
         {
-            var repo = Repo();
+            var repo = RepoPaths.Root;
             var root = Path.Combine(Path.GetTempPath(), "teldaria-exit-" + Guid.NewGuid().ToString("N"));
             var tool = Path.Combine(root, "Tools", "Terminator");
             foreach (var f in Directory.GetFiles(Path.Combine(repo, "dist", "Tools", "Terminator"), "*", SearchOption.AllDirectories))

@@ -197,7 +197,8 @@ namespace CheckUpdate.Service
                     if (!Directory.Exists(unCompressionPath))
                         Directory.CreateDirectory(unCompressionPath);
 
-                    AsycDownLoad(url, path,
+                    // The download starts once the dialog is up, so its end can close it.
+                    this._downdlg.Shown += (o, ev) => AsycDownLoad(url, path,
                                  (c, m) =>
                                      {
                                          _downdlg.Progress = Convert.ToInt32(((double)c/(double)m)*1.0*100);

@@ -80,8 +80,8 @@ namespace Teacher.DorlaTo.Updater
                 appName = arr[2];
             }
             // With no arguments appName stays empty, so the check runs with an empty product name
-            // and not silent.
-            bool updateFlag = UpdateService.Instance.GetUpdateInfo(appName.Replace(".exe", ""), isSilence);
+            // and not silent. Only a check that is not silent says when there is no update.
+            bool updateFlag = UpdateService.Instance.GetUpdateInfo(appName.Replace(".exe", ""), !isSilence);
             // Runs after the check and before the start, so a helper left running never overlaps
             // the one launched next.
             CheckUpdateService();

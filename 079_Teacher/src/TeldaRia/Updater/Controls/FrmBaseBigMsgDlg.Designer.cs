@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using TeldaRia.Updater.Common.Controls.CustomButton;
+using TeldaRia.Core.Control.Controls.Button;
 
 namespace TeldaRia.Updater.Controls
 {

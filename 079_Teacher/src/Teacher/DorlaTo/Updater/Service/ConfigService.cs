@@ -68,7 +68,7 @@ namespace Teacher.DorlaTo.Updater.Service
             //dorlato.app.config
             try
             {
-                XElement xappconfig = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Replace("\\bin", "").Replace("\\Tools\\Update", ""), @"config\\dorlato.app.config"));
+                XElement xappconfig = XElement.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Replace(Path.DirectorySeparatorChar + "bin", "").Replace(Path.Combine(Path.DirectorySeparatorChar + "Tools", "Update"), ""), "Config", "dorlato.app.config"));
                 XElement appconfig = xappconfig.Element("appSettings");//获取数据
                 var settings = appconfig.Elements();
                 XElement product = settings.Where(i => i.Attribute("key").Value== "productType").First();

@@ -6,7 +6,7 @@ using Teldaria.WebProxy.Services;
 using Timer = System.Timers.Timer;
 using Teldaria.WinProxy.Model;
 using log4net;
-using Teldaria.WinProxy.Common;
+using TeldaRia.Core.Common.Domain;
 using System.Diagnostics;
 using System.Threading;
 

@@ -24,7 +24,11 @@ namespace TeldaRia.Core.Interface
         /// </summary>
         AVote = 0xA1,
         RollCall = 0xA2,
-        Other = 0x00
+        Other = 0x00,
+        /// <summary>
+        /// Question types by the names the classroom record stores (question_type) and reads.
+        /// </summary>
+        单选题 = 0x100, 多选题, 判断题, 投票, 抢答, 点名, 客观题抢答, 客观题多选题抢, 判断题抢答, 文本抢答
     }
 
     public interface IAnswerDevice

@@ -39,8 +39,26 @@ namespace TeldaRia.Core.Common
                 catch (ReflectionTypeLoadException ex)
                 {
                     Logger.Log.Info(string.Format("插件{0}的部分类型无法加载,已略过:{1}", file, ex.LoaderExceptions.FirstOrDefault()?.Message));
-                    Catalogs.Add(new TypeCatalog(ex.Types.Where(t => t != null)));
+                    Catalogs.Add(new TypeCatalog(ex.Types.Where(t => t != null && MembersLoad(t))));
                 }
+            }
+        }
+
+        /// <summary>
+        /// A type that loaded may still hold a field or property of a type that cannot (a window
+        /// in a menu plug-in); MEF reads them all, so such a type is left out too.
+        /// </summary>
+        private static bool MembersLoad(Type type)
+        {
+            var flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            try
+            {
+                type.GetProperties(flags);
+                return type.GetFields(flags).All(f => f.FieldType != null);
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
     }

@@ -8,5 +8,7 @@ namespace TeldaRia.Core.Interface.Enums
         Picture = 0,
         Video = 1,
         Answer = 2,
+        截图 = Picture,
+        录像 = Video,
     }
 }

@@ -12,7 +12,7 @@ using System.Windows.Input;
 using TeldaRia.App.AnswerDevice.Service;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Common.Extension;
-using TeldaRia.Core.Common.Logger;
+using static TeldaRia.Core.Common.Logger;
 using TeldaRia.Core.Control.Controls.MsgBox;
 using TeldaRia.Core.Interface.Model;
 using TeldaRia.Core.Services;
@@ -135,10 +135,9 @@ namespace TeldaRia.App.ClassManage
                         var sheet = wk.GetSheet("学生列表");
                         if (sheet == null)
                             sheet = wk.GetSheetAt(0);
-                        // LastRowNum is the zero-based index of the last row, so this rejects any
-                        // sheet whose last row index is 0 or 1; a header plus a single student row
-                        // is refused.
-                        if (sheet.LastRowNum < 2)
+                        // LastRowNum is the zero-based index of the last row, so this rejects a
+                        // sheet with no row after the header.
+                        if (sheet.LastRowNum < 1)
                         {
                             MessageBoxDlg.Show("未读取到学生信息,请按样例填写", "文件错误", System.Windows.Forms.MessageBoxButtons.OK, MessageBoxDlgIcon.Error);
                             return false;

@@ -3,7 +3,7 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using TeldaRia.App.ClassManage.ViewModel;
-using TeldaRia.Core.Common.Logger;
+using static TeldaRia.Core.Common.Logger;
 using TeldaRia.Core.Control.Controls.MsgBox;
 using TeldaRia.Core.Interface;
 using TeldaRia.Core.Interface.Model;

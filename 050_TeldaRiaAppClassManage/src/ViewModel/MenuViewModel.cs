@@ -27,7 +27,7 @@ namespace TeldaRia.App.ClassManage.ViewModel
         Window _mainWindow;
         public void MenuClick(MenuState state, params object[] parameters)
         {
-            if (state == MenuState.show)
+            if (state == MenuState.On)
             {
                 if (_mainWindow == null)
                 {

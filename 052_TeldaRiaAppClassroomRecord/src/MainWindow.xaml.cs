@@ -13,12 +13,9 @@ using TeldaRia.Core.Interface.Enums;
 using System.Collections;
 using TeldaRia.Core.Interface;
 using TeldaRia.Core.Common;
-using TeldaRia.Core.Control.Controls.ControlEx;
 using System.Windows.Threading;
 using System.IO;
-using TeldaRia.Core.Interface.Language;
 using TeldaRia.Core.Services;
-using TeldaRia.Core.Common.Update;
 
 namespace TeldaRia.App.ClassroomRecord
 {
@@ -349,7 +346,7 @@ namespace TeldaRia.App.ClassroomRecord
                         {
                             var option = new AnswerChartModel();
                             option.Option = item;
-                            if (question.QuestionType == "ATorF" && item != "未提交")
+                            if (question.QuestionType == WorkMode.判断题.ToString() && item != "未提交")
                             {
                                 option.Option = item == "0" ? "×" : "√";
                             }
@@ -377,7 +374,7 @@ namespace TeldaRia.App.ClassroomRecord
                         answerStudentList = list.Select(d => new AnswerStudentModel
                         {
                             studentName = d.student.student_name,
-                            answers = d.Answers == "未提交" ? "未" : (question.QuestionType.Contains("TorF") ? (d.Answers == "0" ? "×" : "√") : d.Answers),
+                            answers = d.Answers == "未提交" ? "未" : (question.QuestionType.Contains(WorkMode.判断题.ToString()) ? (d.Answers == "0" ? "×" : "√") : d.Answers),
                             color = (question.QuestionType == WorkMode.投票.ToString() && d.Answers != "未提交") ? optionColors[2] : AnswerColor(d.Answers, question.Answers)
                         }).OrderBy(ar => optionColors.IndexOf(ar.color));
                         AnswerStudentListbox.ItemsSource = answerStudentList;

@@ -19,7 +19,7 @@ namespace TeldaRia.App.ClassroomRecord
 
         public void MenuClick(MenuState state, params object[] parameters)
         {
-            if (state == MenuState.Selected)
+            if (state == MenuState.On)
             {
                 // The window is built once and then reused across Show and Hide. Only Closed drops
                 // it, so the next selection after a close builds a new one.
@@ -32,7 +32,7 @@ namespace TeldaRia.App.ClassroomRecord
                 _mainWindow.Show();
                 return;
             }
-            // Any state other than Selected hides the window instead of closing it.
+            // Any state other than On hides the window instead of closing it.
             if (_mainWindow != null)
                 _mainWindow.Hide();
         }

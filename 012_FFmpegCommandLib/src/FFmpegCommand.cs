@@ -20,9 +20,8 @@ namespace FFmpegCommandLib
         }
         private void RecordProcess_Exited(object sender, EventArgs e)
         {
-            // Disposing the sender here frees the process once it exits, so the instance cannot be
-            // queried afterwards.
-            using (var process = sender as Process)
+            // The sender is not disposed here: Run may still be in WaitForExit on it.
+            var process = sender as Process;
             {
                 process.Exited -= this.RecordProcess_Exited;
                 process.Exited -= new System.EventHandler(this.RecordProcess_Exited);

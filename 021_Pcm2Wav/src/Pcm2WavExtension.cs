@@ -15,7 +15,7 @@ namespace Pcm2Wav
                 ffCmdLib.RunCompletedCallback = completeCallback;
                 // Stream copy assumes every listed wave file shares one format, as they do when
                 // made by one instance.
-                ffCmdLib.RunAsync(string.Format(" -y -f concat -i \"{0}\" -c copy \"{1}\"", recordTextFile, targetWavFileName),ffCmdLib);
+                ffCmdLib.RunAsync(string.Format(" -y -f concat -safe 0 -i \"{0}\" -c copy \"{1}\"", recordTextFile, targetWavFileName),ffCmdLib);
          }
 
         public static void CombinedAudioAndVideo(this Pcm2WavClass pcm, string mp4FileFullName, string audioFileFullName, string targetMp4FileFullName, Action<FFmpegCompleteEventArgs> completeCallback)

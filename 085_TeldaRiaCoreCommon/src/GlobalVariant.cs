@@ -76,6 +76,11 @@ namespace TeldaRia.Core.Common
         /// </summary>
         public static int TeachRecordID { get; set; }
 
+        /// <summary>
+        /// 登录时间 (the server's time at sign-in)
+        /// </summary>
+        public static string LoginTime { get; set; }
+
         public static app_user GetUser()
         {
             return GetValue<app_user>(GlobalObjDefine.UserInfo);

@@ -16,9 +16,7 @@ using TeldaRia.Core.Rest;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Control;
 using TeldaRia.Core.Control.Controls.Browser;
-using mshtml;
 using RestSharp;
-using TeldaRia.Core.Styles;
 
 namespace TeldaRia.View.Login
 {
@@ -55,6 +53,17 @@ namespace TeldaRia.View.Login
             this.TopMost = true;
         }
       
+        private void FrmPassword_Load(object sender, EventArgs e)
+        {
+            wbNavigate.Navigated += this_Navigated;
+            wbNavigate.Navigating += this_Navigating;
+            ieWebBrowser = wbNavigate.ActiveXInstance as SHDocVw.WebBrowser;
+            if (ieWebBrowser == null)
+                return;
+            ieWebBrowser.NavigateError += iethis_NavigateError;
+            ieWebBrowser.NavigateComplete2 += ieWebBrowser_NavigateComplete2;
+        }
+
         private void SetFormStyle()
         {
             pbxClose.Location = new Point(700, 12);

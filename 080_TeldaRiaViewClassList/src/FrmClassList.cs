@@ -21,7 +21,7 @@ namespace TeldaRia.View.ClassList
     [Export("ClassList", typeof(IMainView))]
     public class FrmClassList : Form, IMainView
     {
-        private readonly ListBox _lstClasses = new ListBox { Dock = DockStyle.Fill, DisplayMember = "class_name" };
+        private readonly ListBox _lstClasses = new ListBox { Dock = DockStyle.Fill, FormattingEnabled = true };
         private readonly Button _btnAttend = new Button { Text = "上课", Dock = DockStyle.Bottom, Height = 40, Enabled = false };
         private readonly Label _lblStatus = new Label { Dock = DockStyle.Bottom, Height = 24, TextAlign = ContentAlignment.MiddleCenter };
         private ClassListViewModel _viewModel;
@@ -41,6 +41,8 @@ namespace TeldaRia.View.ClassList
             Controls.Add(_lstClasses);
             Controls.Add(_lblStatus);
             Controls.Add(_btnAttend);
+            // ClassInfo holds fields, which DisplayMember can't name.
+            _lstClasses.Format += (s, e) => e.Value = ((ClassInfo)e.ListItem).class_name;
             _lstClasses.SelectedIndexChanged += (s, e) => _btnAttend.Enabled = _lstClasses.SelectedItem != null;
             _btnAttend.Click += (s, e) => Attend((ClassInfo)_lstClasses.SelectedItem);
         }

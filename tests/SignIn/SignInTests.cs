@@ -125,7 +125,8 @@ namespace TeldaRia.Tests.SignIn
             view.ShowView();
             var classes = view.Controls.OfType<ListBox>().Single();
             Assert.True(Pump(() => classes.Items.Count == 2));
-            classes.SelectedItem = classes.Items.Cast<ClassInfo>().Single(c => c.class_name == "三年级一班");
+            Assert.Equal("三年级一班", classes.GetItemText(classes.Items[0]));
+            classes.SelectedIndex = 0;
             view.Controls.OfType<Button>().Single().PerformClick();
             Assert.True(Pump(() => !view.Visible));
             answer.Dispose();

@@ -17,15 +17,13 @@ namespace TeldaRia.Tests.SignIn
 
         public PlatformServer()
         {
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "TeldaRia.slnx")))
-                root = root.Parent;
-            _nodes = new[] { Start(root, "platform-server/server.js 7118 " + Path.Combine(root.FullName, "stubs/platform-server/data.json"), 7118), Start(root, "node-service/node-service.js 7017", 7017) };
+            var stubs = Path.Combine(RepoPaths.Root, "stubs");
+            _nodes = new[] { Start(stubs, "platform-server/server.js 7118 " + Path.Combine(stubs, "platform-server/data.json"), 7118), Start(stubs, "node-service/node-service.js 7017", 7017) };
         }
 
-        private static Process Start(DirectoryInfo root, string args, int port)
+        private static Process Start(string stubs, string args, int port)
         {
-            var node = Process.Start(new ProcessStartInfo("node", Path.Combine(root.FullName, "stubs", args)) { UseShellExecute = false, RedirectStandardOutput = true });
+            var node = Process.Start(new ProcessStartInfo("node", Path.Combine(stubs, args)) { UseShellExecute = false, RedirectStandardOutput = true });
             for (var end = DateTime.Now.AddSeconds(10); DateTime.Now < end; Thread.Sleep(100))
             {
                 try { using (new TcpClient("127.0.0.1", port)) return node; }

@@ -86,7 +86,7 @@ namespace TeldaRia.Tests.Platform
             for (int i = 0; i < 50 && !File.Exists(args); i++)
                 Thread.Sleep(100);
             var parameter = JObject.Parse(File.ReadAllText(args).Replace('\'', '"'));
-            Assert.Equal("http://127.0.0.1:7018/", (string)parameter["Host"]);
+            Assert.Equal("http://127.0.0.1:7118/", (string)parameter["Host"]);
             Assert.Equal("0", (string)parameter["Uid"]);
             Assert.Contains("4242", parameter["ProcessIds"].Select(p => (string)p));
             Assert.NotEqual(0, TeachRecordService.Instance.GetLastClass().EndTime);

@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using Xunit;
+
+// WinForms under Mono (libgdiplus, fontconfig) and the shared node port 7017 are not safe to use
+// from several test collections at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TeldaRia.Tests
 {

@@ -11,7 +11,7 @@ using SystemSettings.Controls;
 using SystemSettings.Pages;
 using SystemSettings.Framework;
 using SystemSettings.Common;
-using SystemSettings.Common.Log;
+using static SystemSettings.Common.Log;
 using System.Security.Policy;
 using System.Windows.Threading;
 

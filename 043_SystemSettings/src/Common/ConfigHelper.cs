@@ -1,5 +1,5 @@
 using System;
-using SystemSettings.Common.Log;
+using static SystemSettings.Common.Log;
 using System.ComponentModel;
 using System.Configuration;
 using System.IO;

@@ -5,7 +5,7 @@ namespace SystemSettings.Models
     /// <summary>
     /// Process-wide values that are set from outside this window.
     /// </summary>
-    public static class AppModel
+    public static partial class AppModel
     {
         public static int MainProcessId { get; set; }
         public static string Version { get; set; }

@@ -6,7 +6,7 @@ using System.Windows.Shapes;
 using IOPath = System.IO.Path;
 using Path = System.Windows.Shapes.Path;
 using SystemSettings.ViewModel;
-using SystemSettings.Common.Log;
+using static SystemSettings.Common.Log;
 using SystemSettings.Common;
 using SystemSettings.Models;
 

@@ -1,6 +1,6 @@
 using System;
 using SystemSettings.Common;
-using SystemSettings.Common.Log;
+using static SystemSettings.Common.Log;
 using SystemSettings.Framework;
 using SystemSettings.Models;
 

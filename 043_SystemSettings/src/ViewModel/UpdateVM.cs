@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Xml.Linq;
 using SystemSettings.Common;
-using SystemSettings.Common.Log;
+using static SystemSettings.Common.Log;
 
 namespace SystemSettings.ViewModel
 {

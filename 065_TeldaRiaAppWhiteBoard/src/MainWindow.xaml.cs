@@ -156,26 +156,7 @@ namespace TeldaRia.App.WhiteBoard
                 _defaultColor = value;
             }
         }
-        /// <summary>
-        /// 构造白板 Window
-        /// </summary>
-        /// <param name="userDir">用户文件夹</param>
-        public MainWindow(string userDir) : this()
-        {
-            _userDir = userDir;
-            // The editing folder sits inside the classroom folder. ExportPages lists only
-            // top-level files, so working copies and stroke files are not exported.
-            editingPath = Path.Combine(userDir, "editing");
-             classroomDir = userDir;
-            if (!Directory.Exists(classroomDir)) Directory.CreateDirectory(classroomDir);
-        }
         private log4net.ILog log = log4net.LogManager.GetLogger(typeof(MainWindow));
-        private MainWindow()
-        {
-            InitializeComponent();
-            Closed += MainWindow_Closed;
-            PageGrid.DataContext = ImgPagerViewModel.Instance;
-        }
         #region 析构区
         //析构函数
         ~MainWindow()
@@ -186,28 +167,6 @@ namespace TeldaRia.App.WhiteBoard
         }
         #endregion
         #region WinUI
-        private void BoardWindow_Loaded(object sender, RoutedEventArgs e)
-        {
-            DrawingAttributes attrs = new DrawingAttributes();
-            attrs.Color = DefaultColor;
-            attrs.Height = DefaultSize;
-            attrs.Width = DefaultSize;
-            attrs.StylusTip = StylusTip.Ellipse;
-            inkContent.DefaultDrawingAttributes = attrs;
-            // ForceCursor makes the InkCanvas show its Cursor property instead of its own mode
-            // cursor. The pen and eraser cursors set in InkContent_EditingModeChanged rely on
-            // this.
-            inkContent.ForceCursor = true;
-            inkContent.EditingModeChanged += InkContent_EditingModeChanged;
-            //全屏
-            SetWinMax();
-            inkContent.Cursor = System.Windows.Input.Cursors.Pen;
-            ColorButton.CheckedColor = new SolidColorBrush(DefaultColor);
-             WidthButton.PenSize = DefaultSize;
-            inkContent.StrokeCollected += Strokes_Changed;
-            inkContent.StrokeErased += Strokes_Changed;
-            StateChanged += MainWindow_StateChanged;
-        }
         private void MainWindow_StateChanged(object sender, EventArgs e)
         {
             // On restore the page state is announced again. On minimize a presenter message with
@@ -233,40 +192,6 @@ namespace TeldaRia.App.WhiteBoard
         {
             StrokesIsChanged = true;
         }
-        private void MainWindow_Closed(object sender, EventArgs e)
-        {
-            OnWindowClosed?.Invoke(sender, e);
-
-        }
-        /// <summary>
-        /// 编辑模式切换时更新光标和按钮状态
-        /// </summary>
-        private void InkContent_EditingModeChanged(object sender, RoutedEventArgs e)
-        {
-            // Keeps the toolbar in step with the mode, whatever changed it. Ink mode leaves the
-            // pen panel's visibility alone so btnPen_Click can toggle it.
-            switch (inkContent.EditingMode)
-            {
-                case InkCanvasEditingMode.None:
-                    inkContent.Cursor = System.Windows.Input.Cursors.Arrow;
-                    btnDefault.IsChecked = true;
-                    setEraser.Visibility = SetPen.Visibility = Visibility.Collapsed;
-                    break;
-                case InkCanvasEditingMode.Ink:
-                    inkContent.Cursor = System.Windows.Input.Cursors.Pen;
-                    rdoEraser.IsChecked = false;
-                    setEraser.Visibility = Visibility.Collapsed;
-                    btnPen.IsChecked = true;
-                    break;
-                case InkCanvasEditingMode.EraseByPoint:
-                    inkContent.Cursor = new System.Windows.Input.Cursor(new MemoryStream(Properties.Resources.earser));
-                    rdoEraser.IsChecked = true;
-                    btnEraser.IsChecked = true;
-                    SetPen.Visibility = Visibility.Collapsed;
-                    break;
-            }
-        }
-
         #region 磨砂UI设定
         private void ExtendAeroGlass(Window window)
         {
@@ -381,39 +306,6 @@ namespace TeldaRia.App.WhiteBoard
         private void btnDel_Click(object sender, RoutedEventArgs e)
         {
             DeletePage();
-        }
-        /// <summary>
-        /// 创建一个新页
-        /// </summary>
-        private void btnInsert_Click(object sender, RoutedEventArgs e)
-        {
-            // The blank page is rendered once as a white bitmap at the window size and then
-            // reused. InsertPage copies it under a unique name, so each insert is its own file.
-            var savePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "teldaria", "Whitescreen");
-            if (!System.IO.Directory.Exists(savePath))
-                System.IO.Directory.CreateDirectory(savePath);
-            var newPath = System.IO.Path.Combine(savePath, "newPage.bmp");
-            if (System.IO.File.Exists(newPath))
-            {
-                InsertPage(newPath);
-            }
-            else
-            {
-                DrawingVisual visual = new DrawingVisual();
-                using (DrawingContext context = visual.RenderOpen())
-                {
-                    context.DrawRectangle(Brushes.White, null, new System.Windows.Rect(0, 0, this.Width, this.Height));
-                }
-                // Width and Height are in DIPs and rendered at 96 DPI, giving one pixel per DIP.
-                var renderer = new RenderTargetBitmap(Convert.ToInt32(Width), Convert.ToInt32(Height), 96, 96, System.Windows.Media.PixelFormats.Pbgra32);
-                renderer.Render(visual);
-                FileStream fs = new FileStream(newPath, FileMode.Create, FileAccess.Write);
-                BitmapEncoder encoder = GenerateEncoder(Path.GetExtension(newPath));
-                encoder.Frames.Add(BitmapFrame.Create(renderer));
-                encoder.Save(fs);
-                fs.Close();
-                InsertPage(newPath);
-            }
         }
         //隐藏
         private void button_Click(object sender, RoutedEventArgs e)
@@ -872,20 +764,6 @@ namespace TeldaRia.App.WhiteBoard
        
         bool isMT = false;
        
-        void PostMsg(string jsonStr)
-        {
-            // Posts only while the presenter link is marked active. A null response marks it
-            // inactive until the next received event. Encoding.Default is the system ANSI code
-            // page.
-            if (isMT)
-            {
-                if (SSEHelper.PostHttpResponse("http://localhost:7017/presenter", jsonStr, encoding: Encoding.Default) == null)
-                {
-                    isMT = false;
-                }
-            }
-        }
-
         private void Listener_OnEventReceived(ServerSentEvent obj)
         {
             // The first event after the link was marked inactive marks it active again and
@@ -1222,81 +1100,6 @@ namespace TeldaRia.App.WhiteBoard
         #endregion
 
         #region 笔触设置
-        //下面的是笔、擦、选择颜色，这些功能的实现
-        //控制颜色
-        private void btnPen_Click(object sender, RoutedEventArgs e)
-        {
-            //如果再次点击笔迹 则打开/关闭setpen
-            if (inkContent.EditingMode == InkCanvasEditingMode.Ink)
-            {
-                // A second click while already in Ink mode toggles the pen settings. The first
-                // click only changes mode, because the test runs before the mode is set.
-                SetPen.Visibility = SetPen.Visibility == Visibility.Collapsed ? Visibility.Visible : Visibility.Collapsed;
-            }
-            inkContent.EditingMode = InkCanvasEditingMode.Ink;
-            // 关闭setEraser //不管点了什么按钮 /关闭setEraser 
-            setEraser.Visibility = Visibility.Collapsed;
-        }
-
-        /// <summary>
-        /// 笔颜色选择器
-        /// </summary>
-        /// <param name="obj"></param>
-        private void UcColorButton_OnChecked(RadioButton obj)
-        {
-            // The chosen button's Background must be a SolidColorBrush, otherwise .Value throws
-            // InvalidOperationException.
-            DefaultColor = ((obj.Background as SolidColorBrush)?.Color).Value;
-            SetPen.Visibility = Visibility.Collapsed;
-        }
-        /// <summary>
-        /// 笔宽选择器
-        /// </summary>
-        /// <param name="obj"></param>
-        private void BrushWidth_OnChecked(RadioButton obj)
-        {
-            // 两者是同样大小
-            DefaultSize = obj.FontSize;
-            SetPen.Visibility = Visibility.Collapsed;
-        }
-        /// <summary>
-        /// 橡皮
-        /// </summary>
-        private void btnEraser_Click(object sender, RoutedEventArgs e)
-        {
-            inkContent.EditingMode = InkCanvasEditingMode.EraseByPoint;
-            if (inkContent.EditingMode == InkCanvasEditingMode.EraseByPoint)
-            {
-                setEraser.Visibility = setEraser.Visibility == Visibility.Collapsed ? Visibility.Visible : Visibility.Collapsed;
-            }
-
-        }
-
-        /// <summary>
-        /// 切换至清除笔迹
-        /// </summary>
-        private void rdoClear_Click(object sender, RoutedEventArgs e)
-        {
-            //清除笔迹
-            inkContent.Strokes.Clear();
-            // Unchecked at once so the option acts as a one-shot command. The eraser radio is
-            // checked again below while erasing is still the mode.
-            rdoClear.IsChecked = false;
-            setEraser.Visibility = Visibility.Collapsed;
-            //切换检查框
-            if (inkContent.EditingMode == InkCanvasEditingMode.EraseByPoint)
-            {
-                rdoEraser.IsChecked = true;
-            }
-        }
-        /// <summary>
-        /// 切换至橡擦
-        /// </summary>
-        private void rdoEraser_Checked(object sender, RoutedEventArgs e)
-        {
-            inkContent.EditingMode = InkCanvasEditingMode.EraseByPoint;
-            setEraser.Visibility = Visibility.Collapsed;
-        }
         #endregion
         /// <summary>
         /// 最小化窗口
@@ -1304,15 +1107,6 @@ namespace TeldaRia.App.WhiteBoard
         private void btnMin_Click(object sender, RoutedEventArgs e)
         {
             WindowState = WindowState.Minimized;
-        }
-
-        private void btnDefault_Click(object sender, RoutedEventArgs e)
-        {
-            inkContent.EditingMode = InkCanvasEditingMode.None;
-        }
-        private void SetPen_LostFocus(object sender, RoutedEventArgs e)
-        {
-            SetPen.Visibility = Visibility.Collapsed;
         }
 
         public void ShowWindow()
@@ -1352,9 +1146,6 @@ namespace TeldaRia.App.WhiteBoard
             PageGrid.Visibility = Visibility.Collapsed;
         }
 
-        private void LblPageNum_OnMouseDown(object sender, MouseButtonEventArgs e)
-        {
-        }
         #endregion
     }
 

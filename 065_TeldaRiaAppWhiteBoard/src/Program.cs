@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using TeldaRia.App.WhiteBoard.ViewModel;
 
 namespace TeldaRia.App.WhiteBoard
 {
@@ -30,12 +31,15 @@ namespace TeldaRia.App.WhiteBoard
             {
                 LoggerConfigure();
                 string importPath = args[0];
+                // 057 and 058 pass the skin as a fourth argument; the board's styles need it.
+                if (args.Length > 3 && args[3] != "")
+                    ImgPagerViewModel.skin = args[3];
                 // The factory runs only in the first instance, so only that copy builds a
                 // StartForm.
                 tracker = new SingleInstanceTracker("BrareRix", () => new StartForm(importPath, args[1]));
                 if (tracker.IsFirstInstance)
                 {
-                    if (args.Length == 3)
+                    if (args.Length >= 3)
                     {
                         int id = 0;
                         // An optional third argument is a parent process id; when that process

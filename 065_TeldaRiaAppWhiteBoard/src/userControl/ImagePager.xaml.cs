@@ -114,6 +114,8 @@ namespace TeldaRia.App.WhiteBoard.userControl
 
         public void SelectItem(int index)
         {
+            // The board selects its first page before this control's Loaded has run.
+            view = view ?? CollectionViewSource.GetDefaultView(listBox.ItemsSource) as ListCollectionView;
             view.MoveCurrentToPosition(index);
 
             listBox.ScrollIntoView(listBox.SelectedItem);

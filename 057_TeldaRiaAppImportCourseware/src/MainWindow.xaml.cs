@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Forms;
 using TeldaRia.App.ImportCourseware.ViewModel;
-using TeldaRia.Core.Common.Logger;
+using static TeldaRia.Core.Common.Logger;
 using MessageBox = TeldaRia.Core.Control.Controls.MsgBox.MessageBoxDlg;
 
 namespace TeldaRia.App.ImportCourseware

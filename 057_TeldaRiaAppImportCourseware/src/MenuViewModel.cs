@@ -68,7 +68,7 @@ namespace TeldaRia.App.ImportCourseware
             this.CurrentProcess = null;
 
             // Clears the menu button's selected state once the tool has exited.
-            Common.ButtonStateManager.Instance.StateManager.Value.ChangeState(new StateManager.Interface.Model.MenuInfo()
+            Core.Common.ButtonStateManager.Instance.StateManager.Value.ChangeState(new StateManager.Interface.Model.MenuInfo()
             {
                 Key = this.AppKey,
                 SyncInfo = new StateManager.Interface.Model.SyncInfo()

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
-using TeldaRia.Core.Common.Logger;
+using static TeldaRia.Core.Common.Logger;
 
 namespace TeldaRia.App.ImportCourseware.ViewModel
 {

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 namespace TeldaRia.Core.Common
 {
-    public class HttpClient
+    public partial class HttpClient
     {
         /// <summary>
         /// Posts the message as JSON with null members omitted to baseUrl + source and decodes the

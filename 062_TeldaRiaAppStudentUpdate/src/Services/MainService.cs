@@ -1,6 +1,5 @@
 using StateManager.Interface.Model;
 using TeldaRia.App.StudentUpdate.Model;
-using TeldaRia.Core.Interface.Router.Package;
 
 namespace TeldaRia.App.StudentUpdate.Services
 {

@@ -69,7 +69,8 @@ namespace TeldaRia.App.StudentUpdate.ViewModel
 
         private void StudentUpdateMessage_DataReceived(string obj)
         {
-            if (obj.Contains("UpdateStudent"))
+            // The student-update invoker (038) passes on the Join and Leave messages.
+            if (obj.Contains("Join") || obj.Contains("Leave"))
             {
                 UpdateInfos = GetUpdateInfos();
             }
@@ -537,7 +538,9 @@ namespace TeldaRia.App.StudentUpdate.ViewModel
 
         public void Dispose()
         {
-            RemoveAllEvent(studentUpdateMessage);
+            // Only this view model's handler: the invoker is shared with the main window.
+            if (studentUpdateMessage != null)
+                studentUpdateMessage.DataReceived -= StudentUpdateMessage_DataReceived;
 
         }
         private void RemoveAllEvent(object source)

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace TeldaRia.Core.Common.WindowsSdk
 {
-    public static class WinApi
+    public static partial class WinApi
     {
         [DllImport("user32.dll", EntryPoint = "SetForegroundWindow")]
         private static extern bool NativeSetForegroundWindow(IntPtr hWnd);

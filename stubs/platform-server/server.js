@@ -3,7 +3,8 @@
 // under GroupHost (appclassgroup/..., zalbenix/saveHLTKInteraction.anys) and the app centre under
 // `services` (service/appcenter/getAppList: nothing is bought). Every answer is computed from a data
 // file (teachers with their classes, students and groups) and the state of this run (sign-ins, open
-// classrooms). Sign-in is a plain stand-in: the password is compared as given.
+// classrooms). Sign-in is a plain stand-in: the password is compared as given. The update service
+// (getUpdatePackInfo) offers the zip of data.update, served at GET /update/<zip>.
 // Usage: node server.js [port] [datafile]; else PLATFORM_PORT / PLATFORM_DATA; else 7018, data.json.
 'use strict';
 const http = require('http');
@@ -55,6 +56,19 @@ function closeClass(p) {
   return { result: closed };
 }
 
+// The update service (079 getUpdatePackInfo): the package of data.update (a zip, its path relative
+// to this folder) is offered when its version is newer than the one asked about; GET /update/<zip>.
+const newer = (a, b) => { const x = a.split('.').map(Number), y = b.split('.').map(Number);
+  for (let i = 0; i < Math.max(x.length, y.length); i++) if ((x[i] || 0) !== (y[i] || 0)) return (x[i] || 0) > (y[i] || 0);
+  return false; };
+const pack = u => u && path.resolve(__dirname, u.file);
+function updatePack(p) {
+  const u = data.update;
+  return { _APP_RESULT_OPT_CODE: 1, resultMsg: '', result: !u ? { isUpdate: false } : { isUpdate: newer(u.packageVersion, p.version || ''),
+    isCoerce: !!u.isCoerce, packageVersion: u.packageVersion, description: u.description || '', appType: 1,
+    appHost: '127.0.0.1', appPort: port, appUrl: 'update/' + path.basename(pack(u)) } };
+}
+
 const services = {
   auth_login: login,
   auth_logout: p => { const t = [...sessions].find(([, v]) => v === p.CASTGC); if (t) sessions.delete(t[0]); return [1, { result: !!t }]; },
@@ -67,7 +81,8 @@ const services = {
   },
   zalbenix_open: p => [1, openClass(p)],
   zalbenix_close: p => [1, closeClass(p)],
-  ali_deviceinfo: () => [1, data.device || {}]
+  ali_deviceinfo: () => [1, data.device || {}],
+  getUpdatePackInfo: p => [1, updatePack(p)]
 };
 
 function appRequest(form) {
@@ -92,6 +107,11 @@ http.createServer((req, res) => {
   req.on('data', c => chunks.push(c));
   req.on('end', () => {
     const url = new URL(req.url, 'http://localhost');
+    if (data.update && url.pathname === '/update/' + path.basename(pack(data.update))) {
+      res.writeHead(200, { 'Content-Type': 'application/zip', 'Content-Length': fs.statSync(pack(data.update)).size });
+      fs.createReadStream(pack(data.update)).pipe(res);
+      return;
+    }
     const form = new URLSearchParams(Buffer.concat(chunks).toString('utf8'));
     let answer;
     if (url.pathname.endsWith('/appRequest')) answer = appRequest(form);

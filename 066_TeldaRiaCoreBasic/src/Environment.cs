@@ -16,10 +16,6 @@ using System.Runtime.Remoting;
 using System.Timers;
 using TeldaRia.Core.Interface.Model;
 using System.Net.NetworkInformation;
-using TeldaRia.Core.Common.CustomException;
-using TeldaRia.Core.Interface.Contract;
-using TeldaRia.Core.Common.CustomException.WCFException;
-using TeldaRia.Core.Interface.Model.Setting;
 namespace TeldaRia.Core.Basic
 {
   /// <summary>
@@ -82,7 +78,7 @@ namespace TeldaRia.Core.Basic
     #endregion
 
     #region status 文件操作
-    NetworkStatFlag _currentNetworkState;
+    NetworkStatFlag _currentNetworkState = NetworkStatFlag.unknow;
     #endregion
 
     #region 检查更新
@@ -246,9 +242,9 @@ namespace TeldaRia.Core.Basic
       {
         // Any value other than 1, including 0 or a negative number, means offline.
         if (online == 1)
-          CurrentNetworkState = NetworkStatFlag.online;
+          CurrentNetworkState = NetworkStatFlag.Online;
         else
-          CurrentNetworkState = NetworkStatFlag.offline;
+          CurrentNetworkState = NetworkStatFlag.Offline;
         ChangeNetworkState(online);//同步状态
       }
     }

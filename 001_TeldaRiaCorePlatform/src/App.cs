@@ -61,6 +61,9 @@ namespace TeldaRia.Core.Platform
         [Import("ClassList", AllowDefault = true, AllowRecomposition = true)]
         public Lazy<IMainView> MainView { get; set; }
 
+        [Import(AllowDefault = true)]
+        public IRecordInClass RecordInClass { get; set; }
+
         /// <summary>
         /// 在程序开始界面加载之前发生.
         /// </summary>
@@ -263,7 +266,7 @@ namespace TeldaRia.Core.Platform
         /// </summary>
         void UserBehaviroInit()
         {
-
+            RecordInClass?.AutoUploadRecord();
         }
 
         /// <summary>

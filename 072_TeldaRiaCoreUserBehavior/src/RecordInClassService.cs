@@ -27,10 +27,10 @@ namespace TeldaRia.Core.UserBehavior
     public class RecordInClassService : IRecordInClass
     {
         /// <summary>
-        /// Stays null when GlobalVariant.UserDir was null at construction; UploadRecordFile then
-        /// returns early because the directory check fails.
+        /// The signed-in user's record folder; null while nobody is signed in, and UploadRecordFile
+        /// then returns early because the directory check fails.
         /// </summary>
-        readonly string RecordPath;
+        string RecordPath => GlobalVariant.UserDir == null ? null : Path.Combine(GlobalVariant.UserDir, "RecordInClass");
 
         System.Timers.Timer timer;
 
@@ -58,10 +58,6 @@ namespace TeldaRia.Core.UserBehavior
             try
             {
                 _log.Debug("RecordInClassService初始化");
-                if (GlobalVariant.UserDir != null)
-                {
-                    RecordPath = Path.Combine(GlobalVariant.UserDir, "RecordInClass");
-                }
                 AliDevice = GlobalVariant.NetDevice;
             }
             catch (Exception ex)
@@ -459,10 +455,10 @@ namespace TeldaRia.Core.UserBehavior
                         actionId=actionId,
                         actionName = actionName,
                         batch = GlobalVariant.InteractionID,
-                        classId=GlobalVariant.CurrentClass.Item1,
-                        className=GlobalVariant.CurrentClass.Item2,
+                        classId=GlobalVariant.CurrentClass.class_id,
+                        className=GlobalVariant.CurrentClass.class_name,
                         clientType="sk",
-                        clientVersion=XmlHelper.XMlHelperForVType.Instance.Version,
+                        clientVersion=Common.XmlHelper.XMlHelperForVType.Instance.Version,
                         gradeLevel=user.grade_level??"",
                         gradeLevelId=user.grade_level_id??"",
                         phase=user.phase??"",

@@ -5,17 +5,17 @@ namespace TeldaRia.Core.Interface.Model.UserBehavior
     public enum ActionType : int
     {
         /// <summary>
-        /// Numeric values are fixed, 1 to 4, so stored or sent records stay meaningful.
+        /// Numeric values are fixed, 1 to 5, so stored or sent records stay meaningful.
         /// </summary>
-        Ask=1, Answer=2, RandomName=3, Group=4
+        Ask=1, Answer=2, RandomName=3, Group=4, FaceIdentifyTest=5
     }
 
     public enum TopicType : int
     {
         /// <summary>
-        /// Fixed numeric codes, 1 to 4, matching the topicType comment.
+        /// Fixed numeric codes: 1 to 4 as the topicType comment lists them, ImageLink 5.
         /// </summary>
-        Single = 1, Multiple = 2, TorF = 3, Subjective = 4
+        Single = 1, Multiple = 2, TorF = 3, Subjective = 4, ImageLink = 5
     }
 
     /// <summary>

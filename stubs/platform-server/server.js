@@ -3,7 +3,8 @@
 // under GroupHost (appclassgroup/..., zalbenix/saveHLTKInteraction.anys) and the app centre under
 // `services` (service/appcenter/getAppList: nothing is bought). Every answer is computed from a data
 // file (teachers with their classes, students and groups) and the state of this run (sign-ins, open
-// classrooms). Sign-in is a plain stand-in: the password is compared as given.
+// classrooms). Sign-in is a plain stand-in: the password is compared as given. The in-class records
+// (saveHLTKInteraction.anys) and interactions (addBehaviorRecord) it accepts are listed by GET /received.
 // Usage: node server.js [port] [datafile]; else PLATFORM_PORT / PLATFORM_DATA; else 7018, data.json.
 'use strict';
 const http = require('http');
@@ -15,6 +16,7 @@ const data = JSON.parse(fs.readFileSync(process.argv[3] || process.env.PLATFORM_
 const sessions = new Map();   // account -> CASTGC of its last sign-in
 const opened = new Map();     // classId -> the open classroom
 const interactions = [];
+const behaviors = [];         // interactions reported through addBehaviorRecord
 let openId = 0;
 
 const pad = n => String(n).padStart(2, '0');
@@ -67,7 +69,8 @@ const services = {
   },
   zalbenix_open: p => [1, openClass(p)],
   zalbenix_close: p => [1, closeClass(p)],
-  ali_deviceinfo: () => [1, data.device || {}]
+  ali_deviceinfo: () => [1, data.device || {}],
+  addBehaviorRecord: p => { behaviors.push(...JSON.parse(p.interaction || '[]')); return [1, { Code: '110', Msg: '' }]; }
 };
 
 function appRequest(form) {
@@ -98,6 +101,7 @@ http.createServer((req, res) => {
     else if (url.pathname.endsWith('/appclassgroup/getGroupInfoByTeaClaId.anys')) answer = groups(url.searchParams);
     else if (url.pathname.endsWith('/zalbenix/saveHLTKInteraction.anys')) { interactions.push(form.get('interaction')); answer = { result: true, msg: '' }; }
     else if (url.pathname.includes('/service/appcenter/getAppList/')) answer = { info: '', result: 1, data: [] };
+    else if (url.pathname === '/received') answer = { interactions, behaviors };
     if (!answer) { res.writeHead(404); res.end(); return; }
     res.writeHead(200, { 'Content-Type': 'application/json; charset=utf-8' });
     res.end(JSON.stringify(answer));

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using SystemSettings.Models;
 using SystemSettings.ViewModel;
@@ -26,9 +25,6 @@ namespace TeldaRia.Tests.Settings
         {
             string oldRoot = GlobalVariant.Root, root = Path.Combine(Path.GetTempPath(), "teldaria-settings-" + Guid.NewGuid().ToString("N"));
             string db = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "db", "SystemSettingsDb");
-            Directory.CreateDirectory(Path.Combine(root, "Plugins", "Menus"));
-            // The install tree: the settings program's folder is Root\Plugins\Menus\Settings.
-            Process.Start("ln", "-s \"" + AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "\" \"" + Path.Combine(root, "Plugins", "Menus", "Settings") + "\"").WaitForExit(5000);
             try
             {
                 GlobalVariant.Root = root;
@@ -36,6 +32,11 @@ namespace TeldaRia.Tests.Settings
                 SystemSettingsModel model;
                 new SystemSettingsVM().GetData(out model);
                 Assert.True(model.UseAppSoundInput);
+                // The install tree: the settings program's folder is Root\Plugins\Menus\Settings.
+                string installed = Path.Combine(root, "Plugins", "Menus", "Settings", "db", "SystemSettingsDb");
+                Directory.CreateDirectory(installed);
+                foreach (var file in Directory.GetFiles(db))
+                    File.Copy(file, Path.Combine(installed, Path.GetFileName(file)));
                 var loader = SettingsLoaderHelper.Instance.SettingsLoader.Value;
                 Assert.True(loader.GetValue<bool>("UseAppSoundInput"));
                 Assert.True(loader.GetValue<bool>("MobileTeachingStartWithWisdomClassroom"));

@@ -62,6 +62,9 @@ namespace TeldaRia.Core.Platform
         [Import("ClassList", AllowDefault = true, AllowRecomposition = true)]
         public Lazy<IMainView> MainView { get; set; }
 
+        [Import(AllowDefault = true)]
+        public IRecordInClass RecordInClass { get; set; }
+
         /// <summary>
         /// 在程序开始界面加载之前发生.
         /// </summary>
@@ -157,11 +160,12 @@ namespace TeldaRia.Core.Platform
         private void StartReleaseApplication()
         {
 
-            // Uid is always sent as "0"; host falls back to an empty string when not configured.
+            // Uid is the signed-in teacher's ("0" before sign-in), whose interconnected classroom
+            // the tool closes; host falls back to an empty string when not configured.
             ParameterObject parameterObject = new ParameterObject()
             {
                 Host = ConfigAppSettingsHelper.GetInstance().GetStringValue("host", ""),
-                Uid = "0",
+                Uid = GlobalVariant.GetUser()?.id ?? "0",
                 ProcessIds = GlobalVariant.GetRunningProcessIds()
             };
 
@@ -264,7 +268,7 @@ namespace TeldaRia.Core.Platform
         /// </summary>
         void UserBehaviroInit()
         {
-
+            RecordInClass?.AutoUploadRecord();
         }
 
         /// <summary>

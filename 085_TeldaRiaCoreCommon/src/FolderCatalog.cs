@@ -39,23 +39,24 @@ namespace TeldaRia.Core.Common
                 catch (ReflectionTypeLoadException ex)
                 {
                     Logger.Log.Info(string.Format("插件{0}的部分类型无法加载,已略过:{1}", file, ex.LoaderExceptions.FirstOrDefault()?.Message));
-                    Catalogs.Add(new TypeCatalog(ex.Types.Where(t => t != null && CanCompose(t))));
+                    Catalogs.Add(new TypeCatalog(ex.Types.Where(t => t != null && MembersLoad(t))));
                 }
             }
         }
 
         /// <summary>
-        /// A type that loaded may still name types that can't (a WPF-typed member): MEF's scan of
-        /// its members would then fail the whole composition, so such a type is left out too.
+        /// A type that loaded may still hold a field or property of a type that cannot (a window
+        /// in a menu plug-in); MEF reads them all, so such a type is left out too.
         /// </summary>
-        private static bool CanCompose(Type type)
+        private static bool MembersLoad(Type type)
         {
+            var flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
             try
             {
-                new TypeCatalog(type).Parts.ToArray();
-                return true;
+                type.GetProperties(flags);
+                return type.GetFields(flags).All(f => f.FieldType != null);
             }
-            catch (TypeLoadException)
+            catch (Exception)
             {
                 return false;
             }

@@ -33,7 +33,9 @@ namespace AppPermission
                 string requestBodyValue = JsonConvert.SerializeObject(_parameter.appVerParameter);
                 WebClient webClient = new WebClient();
                 webClient.Encoding = Encoding.UTF8;
-                string requestUrl = _parameter.baseUrl?.ToString() + requestPath + HttpUtility.UrlEncode(requestBodyValue);
+                // WebUtility, not HttpUtility: under Mono, System.Web's first use swaps in its own
+                // configuration, and the program's appSettings read empty from then on.
+                string requestUrl = _parameter.baseUrl?.ToString() + requestPath + WebUtility.UrlEncode(requestBodyValue);
                 var jsonResult = webClient.DownloadString(requestUrl);
                 _appResult = JsonConvert.DeserializeObject<AppResult>(jsonResult);
                 return _appResult;

@@ -74,6 +74,16 @@ namespace IRemoteControl
         bool IsDeleteCommand(string command);
 
         /// <summary>
+        /// 是否为保存并分享录制的命令
+        /// </summary>
+        bool IsSaveShareCommand(string command);
+
+        /// <summary>
+        /// 通知node分享窗口已打开/关闭
+        /// </summary>
+        bool SetShareState2Node(bool share);
+
+        /// <summary>
         /// 将命令转换为对象
         /// </summary>
         /// <typeparam name="T"></typeparam>

@@ -402,6 +402,14 @@ namespace TeldaRia.App.ScreenRecord
             if (recordProcess != null) recordProcess.StandardInput.AutoFlush = true;
         }
 
+        /// <summary>
+        /// Waits for the recording process to finish its file after q.
+        /// </summary>
+        public bool WaitForExit(int milliseconds)
+        {
+            return recordProcess == null || recordProcess.WaitForExit(milliseconds);
+        }
+
         public void QuitRecord()
         {
             // This returns as soon as the key is written, and ffmpeg finishes the file after that.

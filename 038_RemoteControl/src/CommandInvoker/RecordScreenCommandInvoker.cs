@@ -122,6 +122,11 @@ namespace RemoteControl.CommandInvoker
                 //保存录屏
                 NotifyRecordScreenProcessToSave(jsonOpen);
             }
+            else if (IsSaveShareCommand(jsonOpen))
+            {
+                //保存并分享录屏
+                NotifyRecordScreenProcessToSave(jsonOpen);
+            }
             else if (IsStopCommand(jsonOpen))
             {
                 //停止录屏
@@ -286,6 +291,27 @@ namespace RemoteControl.CommandInvoker
                 return (bool)cmdObject.stop && !string.IsNullOrEmpty(cmdObject.cmd) && string.Equals(cmdObject.cmd, "autoSave", StringComparison.CurrentCultureIgnoreCase) && !string.IsNullOrEmpty(cmdObject.targetName);
             }
             return false;
+        }
+
+        /// <summary>
+        /// 通知教师端分享窗口已打开/关闭.
+        /// </summary>
+        public bool SetShareState2Node(bool share)
+        {
+            return Notify(new InvokeStateManager.RecordScreenInvokeStateManager { on = share, cmd = "share", actionName = "分享录屏" }, "/classroomControl");
+        }
+
+        /// <summary>
+        /// 检查是否为录屏保存并分享命令: a save whose cmd is "autoSaveShare".
+        /// </summary>
+        protected virtual bool IsSaveShareCommand(InvokeStateManager.RecordScreenInvokeStateManager cmdObject)
+        {
+            return cmdObject?.stop == true && string.Equals(cmdObject.cmd, "autoSaveShare", StringComparison.CurrentCultureIgnoreCase) && !string.IsNullOrEmpty(cmdObject.targetName);
+        }
+
+        public bool IsSaveShareCommand(string command)
+        {
+            return IsSaveShareCommand(ParseToStateObject(command));
         }
 
         /// <summary>

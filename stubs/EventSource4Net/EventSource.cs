@@ -65,6 +65,10 @@ namespace EventSource4Net
                     request.Accept = "text/event-stream";
                     request.Timeout = Timeout.Infinite;
                     request.ReadWriteTimeout = Timeout.Infinite;
+                    // A stream of its own: it does not hold one of the connections that the
+                    // program's other requests to the same host share (.NET Framework does not
+                    // limit loopback hosts; Mono does, to two).
+                    request.ConnectionGroupName = "EventSource-" + GetHashCode();
                     using (token.Register(request.Abort))
                     using (var response = request.GetResponse())
                     using (var reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))

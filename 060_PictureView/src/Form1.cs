@@ -12,7 +12,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using TeldaRia.Log;
-using TeldaRia.ProcessBind.JobObject;
 
 namespace PictureView {
     public class Form1 : Form, ISingleInstanceEnforcer {
@@ -141,9 +140,9 @@ namespace PictureView {
                     }));
                 }
                 if (ProductionDisplayClientLoader.Instance.ProductionDisplayClient.IsPagingCommand(message)) {
-                    var model = new { Val = "" };
+                    var model = new { pk = "" };
                     var data = Newtonsoft.Json.JsonConvert.DeserializeAnonymousType(message, model);
-                    this.Invoke(new Action(() => { imgbox.Navigate2Image(data.Val); }));
+                    this.Invoke(new Action(() => { imgbox.Navigate2Image(data.pk); }));
                 }
                 if (ProductionDisplayClientLoader.Instance.ProductionDisplayClient.IsRotationCommand(message)) {
                     this.Invoke(new Action(() => {

@@ -18,6 +18,7 @@ using PictureView.Model;
 using System.Windows.Threading;
 using PictureView.RemoteControl;
 using IRemoteControl;
+using Visibility = System.Windows.Visibility;
 
 namespace PictureView
 {
@@ -148,17 +149,17 @@ namespace PictureView
         {
             switch (actype)
             {
-                case StrokeActionEnum.GoForward:
+                case StrokeActionEnum.forward:
                     {
                         _strokeServer?.Goforward();
                         break;
                     }
-                case StrokeActionEnum.GoBackward:
+                case StrokeActionEnum.backward:
                     {
                         _strokeServer?.Gobackward();
                         break;
                     }
-                case StrokeActionEnum.Reset:
+                case StrokeActionEnum.clear:
                     {
                         break;
                     }
@@ -503,7 +504,7 @@ namespace PictureView
             rdoClear.IsChecked = false;
             setEraser.Visibility = Visibility.Collapsed;
             // Controllers are told to clear their copies as well.
-            ProductionDisplayClientLoader.Instance.StrokeControlClient?.SetStrokeActionState2Node(StrokeActionEnum.Reset);
+            ProductionDisplayClientLoader.Instance.StrokeControlClient?.SetStrokeActionState2Node(StrokeActionEnum.clear);
         }
         private void btnBack_Click(object sender, RoutedEventArgs e)
         {

@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.Diagnostics;
 
 using TeldaRia.App.Common;
+using TeldaRia.Core.Common;
 
 using TeldaRia.Core.Interface;
 using TeldaRia.Core.Interface.ViewModel;
@@ -36,10 +37,10 @@ namespace MobileTeaching
             var watch = Stopwatch.StartNew();
             try
             {
-                ComponentLoader.AddDirectoryCatalog("Plugins");
+                PartLoader.AddDirectoryCatalog("Plugins");
                 // Imports land in the shared instance; until composition succeeds, Menus stays
                 // null because the property has no initializer.
-                ComponentLoader.ComposeParts(_instance);
+                PartLoader.ComposeParts(_instance);
             }
             catch (Exception e)
             {

@@ -1,6 +1,8 @@
 using log4net;
 using MobileTeaching.Model;
 using Newtonsoft.Json;
+using RemoteControl.CommandHandler;
+using TeldaRia.Core.Common;
 using System;
 using System.Text;
 

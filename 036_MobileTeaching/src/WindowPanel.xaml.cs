@@ -20,7 +20,6 @@ using MobileTeaching.Interfaces.Business;
 using MobileTeaching.Pages;
 using MobileTeaching.ProductDisplay;
 using MobileTeaching.UAC;
-using TeldaRia.Common;
 using TeldaRia.Core.Interface.ViewModel;
 namespace MobileTeaching
 {
@@ -244,7 +243,7 @@ namespace MobileTeaching
                     Arguments =
                         Convert.ToBase64String(
                             System.Text.Encoding.UTF8.GetBytes("{'MainProcessId':" +
-                                                               Process.GetCurrentProcess().Id.ToString() + "," + "'Port':" + Implements.Business.LinkReady.QrInformation.AnalogMousePort + "}"))
+                                                               Process.GetCurrentProcess().Id.ToString() + "," + "'Port':" + Implements.Business.LinkReady.QrInformation?.AnalogMousePort + "}"))
                 };
                 AdministratorRoutingService.Instance.RunAsAdministrator(parameter);
                 faProcesses = Process.GetProcessesByName("AnalogMouseEventService");
@@ -379,8 +378,8 @@ namespace MobileTeaching
         /// <param name="state"></param>
         public void MenuClick(MenuState state, params object[] parameters)
         {
-            // Only MenuState.微课 shows the window; every other state closes it.
-            if (state == MenuState.微课)
+            // Only MenuState.On shows the window; every other state closes it.
+            if (state == MenuState.On)
             {
                 Show();
                 return;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 
 using TeldaRia.Core.Common;
-using TeldaRia.Core.Common.Language;
 
 namespace MobileTeaching.UserControls
 {

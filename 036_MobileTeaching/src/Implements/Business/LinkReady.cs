@@ -4,12 +4,15 @@ using System.Configuration;
 using System.Reflection;
 using MobileTeaching.Interfaces.Business;
 using Newtonsoft.Json;
+using TeldaRia.Core.Common;
 
 namespace MobileTeaching.Implements.Business
 {
     public class LinkReady : ILinkReady
     {
         public static QrInfo QrInformation { get; private set; }
+        // No longer called from GetQrCodeString: PortDetection is in no file and LinkReady imports
+        // nothing from it.
         private void LoadComponent()
         {
             // Loads the PortDetection assembly by name. A failure to load or compose throws out of
@@ -28,7 +31,6 @@ namespace MobileTeaching.Implements.Business
         /// </summary>
         private string GetQrCodeString()
         {
-            LoadComponent();
             var list = IpAddressHelper.GetValidIPAddress();
 
             QrInformation =

@@ -14,6 +14,8 @@ using INginxService;
 using MobileTeaching.Implements.Model;
 using MobileTeaching.Model;
 using Newtonsoft.Json;
+using RemoteControl.CommandHandler;
+using TeldaRia.Core.Common;
 
 namespace MobileTeaching.Implements.Business
 {

@@ -18,6 +18,7 @@ namespace TeldaRia.App.AnswerDevice
         private void InitializeComponent()
         {
             this.pnl_Content = new System.Windows.Forms.Panel();
+            this.lblQuestionNum = new System.Windows.Forms.Label();
             this.btn_Min = new TeldaRia.Core.Control.Controls.Button.ButtonEx();
             this.rebtnClose = new TeldaRia.Core.Control.Controls.Button.ButtonEx();
             this.SuspendLayout();
@@ -33,6 +34,15 @@ namespace TeldaRia.App.AnswerDevice
             this.pnl_Content.Name = "pnl_Content";
             this.pnl_Content.Size = new System.Drawing.Size(368, 173);
             this.pnl_Content.TabIndex = 5;
+            // 
+            // lblQuestionNum
+            // 
+            this.lblQuestionNum.Font = new System.Drawing.Font("宋体", 24F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel, ((byte)(134)));
+            this.lblQuestionNum.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(248)))), ((int)(((byte)(144)))), ((int)(((byte)(9)))));
+            this.lblQuestionNum.Name = "lblQuestionNum";
+            this.lblQuestionNum.Size = new System.Drawing.Size(100, 24);
+            this.lblQuestionNum.Text = "题 号：";
+            this.lblQuestionNum.Visible = false;
             // 
             // btn_Min
             // 
@@ -108,6 +118,7 @@ namespace TeldaRia.App.AnswerDevice
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.SystemColors.Control;
             this.ClientSize = new System.Drawing.Size(368, 210);
+            this.Controls.Add(this.lblQuestionNum);
             this.Controls.Add(this.btn_Min);
             this.Controls.Add(this.rebtnClose);
             this.Controls.Add(this.pnl_Content);
@@ -127,5 +138,6 @@ namespace TeldaRia.App.AnswerDevice
         protected System.Windows.Forms.Panel pnl_Content;
         protected TeldaRia.Core.Control.Controls.Button.ButtonEx btn_Min;
         protected TeldaRia.Core.Control.Controls.Button.ButtonEx rebtnClose;
+        protected System.Windows.Forms.Label lblQuestionNum;
     }
 }

@@ -5,7 +5,7 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using TeldaRia.App.AnswerDevice.Service;
 using TeldaRia.Core.Common;
-using TeldaRia.Core.Common.Constant;
+using Constant = TeldaRia.Core.Common.Constant;
 using TeldaRia.Core.Common.ResourceManager;
 using TeldaRia.Core.Common.WindowsSdk;
 using TeldaRia.Core.Control.Controls.Button;
@@ -221,7 +221,12 @@ namespace TeldaRia.App.AnswerDevice
             browserView = (GlobalVariant.GetValue<IAppBrowseManager>(Constant.GlobalObjDefine.Browser)).BrowserManager.BrowserFactory.CreateBrowser(brwsName??"Browser");
             browserView.View.BackColor = Color.White;
             browserView.View.Dock = DockStyle.Fill;
+            browserView.MessageReceivedEvent += BrowserView_MessageReceivedEvent;
             browserView.Init();
+        }
+
+        protected virtual void BrowserView_MessageReceivedEvent(string url, string msg)
+        {
         }
         
 

@@ -31,7 +31,7 @@ namespace TeldaRia.App.AnswerInternetMonitor
                 IAppService app = AppService.Instance;
                 // A window opens only on Start when none exists. Every other case, including a
                 // repeated Start, takes the stop path below.
-                if (state == MenuState.Start && frm == null)
+                if (state == MenuState.On && frm == null)
                 {
                     //互斥启动情况1 当前工作模式下
                     if (GlobalVariant.GetValue<bool>("isWorking"))

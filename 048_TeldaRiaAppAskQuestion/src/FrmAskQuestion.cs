@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using TeldaRia.App.AnswerDevice;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Control.Controls.Button;
 using TeldaRia.Core.Interface;
@@ -37,6 +38,12 @@ namespace TeldaRia.App.AskQuestion
             ShowWebPage();
         }
 
+        /// <summary>Closes the window, as its own FrmQuizBase copy did.</summary>
+        protected override void btnClose_Click(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+
         /// <summary>
         /// 程序准备好
         /// </summary>
@@ -67,7 +74,7 @@ namespace TeldaRia.App.AskQuestion
         {
             var windowName = GetType().ToString();
             InsertBrowseView(windowName);
-            uriAbsolutePath = $"http://localhost:7017/client/tiwen.html?user_id={GlobalVariant.GetUser().id}&class_id={GlobalVariant.CurrentClass.Item1}";
+            uriAbsolutePath = $"http://localhost:7017/client/tiwen.html?user_id={GlobalVariant.GetUser().id}&class_id={GlobalVariant.CurrentClass.class_id}";
             NavigateHttpUri();
         }
 
@@ -120,7 +127,7 @@ namespace TeldaRia.App.AskQuestion
                                 // own number.
                                 btnNum.Click += (s, e) =>
                                 {
-                                    _browserView.InvokeScript($"changeNum({btnNum.Text})");
+                                    browserView.InvokeScript($"changeNum({btnNum.Text})");
                                 };
                                 btnNum.Location = new System.Drawing.Point(lblQuestionNum.Location.X + lblQuestionNum.Width + i * 72, lblQuestionNum.Location.Y - (btnNum.Height - lblQuestionNum.Height) / 2);
                                 if (i == 0)
@@ -178,11 +185,11 @@ namespace TeldaRia.App.AskQuestion
         public string InvokeJsFunction(string action, params object[] param)
         {
             // With no browser, the caller gets an empty id instead of a message id.
-            if (_browserView == null) return string.Empty;
+            if (browserView == null) return string.Empty;
 
             var messageId = JsonHelper.GenerateMessageId();
             var message = JsonHelper.SerializeMsg(messageId, null, action, param);
-            _browserView.InvokeScript(message);
+            browserView.InvokeScript(message);
 
             return messageId;
         }
@@ -237,8 +244,8 @@ namespace TeldaRia.App.AskQuestion
                 param = JsonConvert.SerializeObject(user);
             }
 
-            if (!IsHandleCreated || IsDisposed || Disposing || _browserView == null) return;
-            var browser = _browserView?.View as Xilium.CefGlue.WindowsForms.CefWebBrowser;
+            if (!IsHandleCreated || IsDisposed || Disposing || browserView == null) return;
+            var browser = browserView?.View as Xilium.CefGlue.WindowsForms.CefWebBrowser;
             try
             {
                 // Runs on a pool thread from WebReady, so polling every 100 ms until the browser
@@ -261,7 +268,7 @@ namespace TeldaRia.App.AskQuestion
             // single-quoted script literal; in the reverse order the added backslashes would be
             // doubled too. With no images, param is null and the page gets an empty argument.
             var scriptParam = param == null ? null : param.Replace("\\", "\\\\").Replace("'", "\\'");
-            _browserView.InvokeScript($"getAskQuestionImages('{scriptParam}')");
+            browserView.InvokeScript($"getAskQuestionImages('{scriptParam}')");
             Logger.Log.DebugFormat("通知前端页面题干图片的名称.{0}", param);
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using TeldaRia.Core.Common;
-using TeldaRia.Core.Common.Logger;
+using static TeldaRia.Core.Common.Logger;
 using TeldaRia.Core.Interface;
 using TeldaRia.Core.Interface.View;
 using TeldaRia.Core.Interface.ViewModel;

@@ -24,6 +24,7 @@ namespace TeldaRia.Core.Interface
         /// </summary>
         AVote = 0xA1,
         RollCall = 0xA2,
+        SubmitAnswer = 0xA3,
         Other = 0x00,
         /// <summary>
         /// Question types by the names the classroom record stores (question_type) and reads.

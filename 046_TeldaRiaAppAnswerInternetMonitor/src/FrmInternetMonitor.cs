@@ -36,9 +36,10 @@ namespace TeldaRia.App.AnswerInternetMonitor
         {
             this.InitializeComponent();
             this.Text = "互联监控详情";
-            // Handlers are attached from construction, before the form is shown. They are detached
-            // only in FrmClose, which is reached from the close button.
+            // Handlers are attached from construction, before the form is shown, and detached when
+            // it closes, however it is closed.
             this.RegisterEvent();
+            this.FormClosed += (s, e) => this.UnregisterEvent();
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Newtonsoft.Json.Linq;
+using TeldaRia.App.AnswerDevice.Service;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Interface.Model;
 using TeldaRia.Core.Services;
@@ -90,6 +91,10 @@ namespace TeldaRia.Tests.Platform
             Assert.Equal("0", (string)parameter["Uid"]);
             Assert.Contains("4242", parameter["ProcessIds"].Select(p => (string)p));
             Assert.NotEqual(0, TeachRecordService.Instance.GetLastClass().EndTime);
+            bool deviceOpen;
+            AppService.Instance.AnswerDevice.CheckDevice(out deviceOpen);
+            AppService.Instance.AnswerDevice.OpenDevice();
+            Assert.False(deviceOpen);
         }
 
         [Fact]

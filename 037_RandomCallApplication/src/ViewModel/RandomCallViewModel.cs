@@ -20,7 +20,7 @@ namespace RandomCall.Application.ViewModel
     /// Singleton view model shared by every page. Picking runs on a thread-pool delegate and a
     /// one-shot timer, and the result is announced through CurrentStudentChanged.
     /// </summary>
-    public class RandomCallViewModel : ViewModelBase
+    public partial class RandomCallViewModel : ViewModelBase
     {
         private static RandomCallViewModel _randomCallViewModel;
         /// <summary>
@@ -37,6 +37,7 @@ namespace RandomCall.Application.ViewModel
         private Random _random = new Random();
         private string _forgroundColor;
         private Timer _timer;
+        private IAsyncResult _spin;
         /// <summary>
         /// Filled by MEF from the Plugins folder. If no export is found composition fails in the
         /// constructor, so Instance throws.
@@ -78,15 +79,15 @@ namespace RandomCall.Application.ViewModel
                             // example, a 7-character name shows at 40.
                             FontSize = (student.StudentName.Length >= 6) ? 40 : 64;
                             CurrentStudent = student;
-                            // The flag is checked after each name is shown, so the final pick
-                            // replaces the cycling name within one 50 ms tick.
+                            Thread.Sleep(50);
+                            // The flag is checked after each name has shown for 50 ms, so the
+                            // final pick replaces the cycling name within one tick, on the last
+                            // name of a pass too.
                             if (_isCancelRandom)
                             {
                                 CurrentStudent = GetStudent();
                                 break;
                             }
-
-                            Thread.Sleep(50);
                         }
 
                         if (_isCancelRandom)
@@ -101,7 +102,7 @@ namespace RandomCall.Application.ViewModel
                 };
 
             // Runs the loop on a thread pool thread so the UI stays responsive.
-            randomAction.BeginInvoke(null, null);
+            _spin = randomAction.BeginInvoke(null, null);
         }
 
         /// <summary>
@@ -351,9 +352,9 @@ namespace RandomCall.Application.ViewModel
                                     IsRandomming = false;
                                     ForgroundColor = "#333333";
                                     _timer = null;
-                                    // Gives the spin loop one 50 ms tick to apply the final pick
-                                    // before CurrentStudent is saved and reported.
-                                    Thread.Sleep(50);
+                                    // Waits for the spin loop to apply the final pick before
+                                    // CurrentStudent is saved and reported.
+                                    _spin.AsyncWaitHandle.WaitOne();
                                     SaveBehavior();
                                     RandomCallClientLoader.Instance.RandomCallClient?.RandomSelectCompletedToNode(CurrentStudent.StudentName, CurrentStudent.StudentId.ToString());
                                 }, null, 3000, 0);
@@ -492,7 +493,7 @@ namespace RandomCall.Application.ViewModel
                 {
                     classId = ClassId
                     , className = ClassName
-                    , actionType = ActionType.术语选定
+                    , actionType = ActionType.RandomName
                     , interactId = interactId
                     , interactionRecords = GetInteractionRecords(interactId)
                     , sCreateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")

@@ -77,7 +77,10 @@ namespace Countdown_V2
             // exception is swallowed so the click does nothing.
             try
             {
+                var at = new Point(Left, Top);
                 this.DragMove();
+                // DragMove takes the button-up, so a click that moved nothing restores here.
+                if (at == new Point(Left, Top)) Window_MouseLeftButtonUp(sender, e);
             }
             catch (Exception)
             {

@@ -9,6 +9,7 @@ using System.Windows.Input;
 using Grouping.Application.Controls;
 using Grouping.Application.Controls.Validation;
 using Grouping.Application.Model;
+using GroupItem = Grouping.Application.Model.GroupItem;
 
 namespace Grouping.Application.Controls
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Grouping.Application.Model;
+using GroupItem = Grouping.Application.Model.GroupItem;
 using System.Windows;
 using System.Windows.Controls;
 using Grouping.Interface.Model;
@@ -168,9 +169,8 @@ namespace Grouping.Application.Pages
             App.Instance.ViewModelInstance.LoadStudents();
             if (NavigationService.CanGoBack)
             {
-                // RemoveBackEntry drops the most recent history entry, so GoBack lands on the page
-                // before it. With no history, the page goes to the start page instead.
-                NavigationService?.RemoveBackEntry();
+                // Back to the page before, the start page. With no history, the page goes to the
+                // start page instead.
                 NavigationService?.GoBack();
                 return;
             }

@@ -31,7 +31,11 @@ namespace AnswerFirst.Application.ViewModel
         public string TeacherId { get; set; }
         public string TeacherName { get; set; }
 
-        private readonly EventSource _events = new EventSource(new Uri("http://localhost:7017/messages/admin"), 1000);
+        /// <summary>
+        /// On 127.0.0.1, while HttpClient posts to localhost: the long-lived stream does not hold up
+        /// the posts (two connections per host).
+        /// </summary>
+        private readonly EventSource _events = new EventSource(new Uri("http://127.0.0.1:7017/messages/admin"), 1000);
         private UserInfo _winner;
         private bool _isEvaluated;
 

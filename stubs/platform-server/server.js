@@ -90,6 +90,18 @@ function groups(q) {
   return { code: 1, msg: '', classGroup: { classId: c.class_id, groups: c.groups.map((g, i) => ({ groupId: g.groupId, localGroupId: i + 1, groupName: g.groupName, memberList: g.members.map(id => ({ userId: String(id) })) })) } };
 }
 
+// The grouping program's save (035 GroupSave.Upload: form field params, a GroupModel): the class's
+// groups become the ones getGroupInfoByTeaClaId answers.
+function saveGroups(form) {
+  let m = {};
+  try { m = JSON.parse(form.get('params') || '{}'); } catch (e) { }
+  const c = findClass(m.classId);
+  const t = teacherBy('id', m.teacherId);
+  if (!c || !t || !classesOf(t).includes(c)) return { code: 0, msg: '班级不存在' };
+  c.groups = (m.groups || []).map(g => ({ groupId: g.groupId, groupName: g.groupName, members: (g.memberList || []).map(s => s.userId) }));
+  return { code: 200, msg: '' };
+}
+
 http.createServer((req, res) => {
   const chunks = [];
   req.on('data', c => chunks.push(c));
@@ -99,6 +111,7 @@ http.createServer((req, res) => {
     let answer;
     if (url.pathname.endsWith('/appRequest')) answer = appRequest(form);
     else if (url.pathname.endsWith('/appclassgroup/getGroupInfoByTeaClaId.anys')) answer = groups(url.searchParams);
+    else if (url.pathname.endsWith('/appclassgroup/saveGroupInfo.anys')) answer = saveGroups(form);
     else if (url.pathname.endsWith('/zalbenix/saveHLTKInteraction.anys')) { interactions.push(form.get('interaction')); answer = { result: true, msg: '' }; }
     else if (url.pathname.includes('/service/appcenter/getAppList/')) answer = { info: '', result: 1, data: [] };
     else if (url.pathname === '/received') answer = { interactions, behaviors };

@@ -66,10 +66,10 @@ namespace TeldaRia.Tests.HelperPrograms
                 Assert.Equal("1", countdown.Minutes);
                 Assert.Equal("30", countdown.Seconds);
                 Post("/classroomControl", M("\"paused\":true,\"elapsedTime\":20000,\"hidden\":false,\"mute\":false"));
-                Assert.True(WaitFor(() => countdown.IsPaused && !countdown.Mute && countdown.Visibility == "Visible"), $"{countdown.IsPaused} {countdown.Mute} {countdown.Visibility} {countdown.ElapsedTime}");
+                Assert.True(WaitFor(() => countdown.IsPaused && !countdown.Mute && countdown.Visibility == "Visible"));
                 Assert.Equal(20000, countdown.ElapsedTime);
                 Post("/classroomControl", M("\"paused\":false,\"elapsedTime\":90000"));
-                Assert.True(WaitFor(() => countdown.IsFinished), $"{countdown.IsPaused} {countdown.IsRunning} {countdown.Visibility} {countdown.ElapsedTime}");
+                Assert.True(WaitFor(() => countdown.IsFinished));
             }
             finally
             {

@@ -1,11 +1,10 @@
 using System;
-using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using RandomCall.Application.Model;
 using RandomCall.Application.ViewModel;
-using TeldaRia.Core.Interface;
+using Newtonsoft.Json;
 using TeldaRia.Core.Interface.Model.UserBehavior;
 using TeldaRia.Tests.RemoteCommands;
 using Xunit;
@@ -23,9 +22,9 @@ namespace TeldaRia.Tests.HelperPrograms
         {
             _f = f;
             Beside.LayOut();
-            // The view model composes the in-class record service from the Plugins folder beside its
-            // assembly (072 is not built here): this assembly's recorder stands in there.
-            Beside.LayOut(Path.GetDirectoryName(typeof(RandomCallViewModel).Assembly.Location), "TeldaRia.Tests.dll");
+            // The view model composes the in-class record service (072) from the Plugins folder
+            // beside its assembly.
+            Beside.LayOut(Path.GetDirectoryName(typeof(RandomCallViewModel).Assembly.Location), "TeldaRia.Core.UserBehavior.dll");
         }
 
         public void Dispose()
@@ -39,10 +38,10 @@ namespace TeldaRia.Tests.HelperPrograms
             _f.WaitListening();
             // 029's argument: its StartParameter as JSON with the double quotes turned into single ones.
             RandomCallViewModel.Start("{'MainProcessId':0,'teacherId':'1001','userDir':'" + _userDir + "','teacherName':'王老师','subject_id':'2','subject':'语文','grade_level_id':'3','grade_level':'三年级','classId':'c1','className':'一班','students':[{'StudentId':7,'StudentName':'张三'},{'StudentId':8,'StudentName':'李四'}],'RemoteParameter':null,'skin':'default'}");
-            AppDomain.CurrentDomain.SetData(RecordedInClass.Key, null);
             var first = Pick();
-            Assert.True(WaitFor(() => AppDomain.CurrentDomain.GetData(RecordedInClass.Key) != null));
-            var record = (RecordInClassModel)AppDomain.CurrentDomain.GetData(RecordedInClass.Key);
+            var records = Path.Combine(_userDir, "RecordInClass");
+            Assert.True(WaitFor(() => Directory.Exists(records) && Directory.GetFiles(records, "*.ric").Length == 1));
+            var record = JsonConvert.DeserializeObject<RecordInClassModel[]>(File.ReadAllText(Directory.GetFiles(records).Single())).Single();
             Assert.Equal(ActionType.RandomName, record.actionType);
             Assert.Equal("c1", record.classId);
             Assert.Equal(first.StudentId, record.interactionRecords.Single().userId);
@@ -73,20 +72,5 @@ namespace TeldaRia.Tests.HelperPrograms
             RandomCallViewModel.Instance.CurrentStudentChanged -= onPicked;
             return picked.Task.Result;
         }
-    }
-
-    /// <summary>The in-class record service as the roll call composes it; keeps what it is given.</summary>
-    [Export(typeof(IRecordInClass))]
-    public class RecordedInClass : IRecordInClass
-    {
-        public const string Key = "RandomCall.RecordInClass";
-        public void Save2File(RecordInClassModel model, string directoryName) => AppDomain.CurrentDomain.SetData(Key, model);
-        public void AutoUploadRecord() { }
-        public void Save2File(RecordInClassModel[] model) { }
-        public void Save2File(RecordInClassModel model) { }
-        public void Save2File(InteractionModel model) { }
-        public void Save2File(RecordInClassModel[] model, string directoryName) { }
-        public T GetRecordFromFile<T>(string fileName) => default(T);
-        public void UploadAction(string actionId, string actionName) { }
     }
 }

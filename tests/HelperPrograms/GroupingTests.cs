@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+using Grouping.Application.ViewModel;
+using Grouping.Interface.Model;
+using TeldaRia.Tests.RemoteCommands;
+using TeldaRia.Tests.UserBehavior;
+using Xunit;
+using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
+
+namespace TeldaRia.Tests.HelperPrograms
+{
+    [Collection("NodeService")]
+    public class GroupingTests : IClassFixture<PlatformServer>, IDisposable
+    {
+        private readonly NodeServiceFixture _f;
+        private readonly string _userDir = Path.Combine(Path.GetTempPath(), "grouping-" + Guid.NewGuid().ToString("N"));
+
+        public GroupingTests(NodeServiceFixture f)
+        {
+            _f = f;
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(_userDir)) Directory.Delete(_userDir, true);
+        }
+
+        [Fact]
+        public void StudentsAreSplitAndTheGroupingIsUploadedAndKeptOrTheFailureTold()
+        {
+            _f.WaitListening();
+            Post("/classroomControl", "{\"type\":\"Reset\",\"classInfo\":{\"className\":\"三年级一班\",\"students\":[{\"connected\":true,\"uid\":\"5001\",\"uname\":\"张三\"},{\"connected\":false,\"uid\":\"5002\",\"uname\":\"李四\"},{\"connected\":true,\"uid\":\"5003\",\"uname\":\"王五\"}]}}");
+            // 055's arguments; the group service of the platform stand-in.
+            var grouping = new GroupingViewModel(new[] { "1001", _userDir, "3001", "三年级一班", "0" }) { GroupHost = "http://127.0.0.1:7118/" };
+            grouping.LoadStudents();
+            Assert.Equal(3, grouping.NumberOfStudents);
+            Assert.Equal(2, grouping.NumberOfOnline);
+            Assert.False(grouping.ExistsLocalGroup);
+
+            grouping.GroupCount = 2;
+            grouping.Start();
+            Assert.Equal(new[] { 2, 1 }, grouping.Groups.Values.Select(g => g.Count).OrderByDescending(n => n));
+            Assert.Equal(3, grouping.Groups.Values.SelectMany(g => g).Select(s => s.uid).Distinct().Count());
+
+            // What the page saves after a drag and a rename: 李四 alone in 红队.
+            var saved = grouping.Groups.Keys.ToDictionary(g => new Group { Id = g.Id, Name = g.Id == 1 ? "红队" : g.Name },
+                g => grouping.AllStudents.Where(s => (s.uid == "5002") == (g.Id == 1)).ToList());
+            Assert.Equal(Tuple.Create(200, ""), Save(grouping, saved));
+            using (var web = new WebClient { Encoding = Encoding.UTF8 })
+                Assert.Contains("\"groupName\":\"红队\",\"memberList\":[{\"userId\":\"5002\"}]", web.DownloadString("http://127.0.0.1:7118/appclassgroup/getGroupInfoByTeaClaId.anys?teacherId=1001&classId=3001"));
+            grouping.LoadStudents();
+            Assert.True(grouping.ExistsLocalGroup);
+            Assert.Equal("李四", grouping.Groups.Single(g => g.Key.Name == "红队").Value.Single().uname);
+
+            grouping.GroupHost = "http://127.0.0.1:1/";
+            Assert.Equal(Tuple.Create(0, "上传失败"), Save(grouping, saved));
+        }
+
+        private static Tuple<int, string> Save(GroupingViewModel grouping, System.Collections.Generic.Dictionary<Group, System.Collections.Generic.List<Student>> groups)
+        {
+            var done = new TaskCompletionSource<Tuple<int, string>>();
+            Action<int, string> completed = (code, msg) => done.TrySetResult(Tuple.Create(code, msg));
+            grouping.UploadGroupCompleted += completed;
+            grouping.Save(groups);
+            Assert.True(done.Task.Wait(15000));
+            grouping.UploadGroupCompleted -= completed;
+            return done.Task.Result;
+        }
+    }
+}

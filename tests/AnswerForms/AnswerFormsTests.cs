@@ -28,12 +28,14 @@ namespace TeldaRia.Tests.AnswerForms
     public class AnswerFormsTests : IDisposable
     {
         private readonly string _oldRoot = GlobalVariant.Root;
+        private readonly Core.Interface.Model.User.app_user _oldUser = GlobalVariant.GetUser();
         private readonly string _root = Path.Combine(Path.GetTempPath(), "teldaria-answerforms-" + Guid.NewGuid().ToString("N"));
 
         public AnswerFormsTests()
         {
             GlobalVariant.Root = _root;
             GlobalVariant.ImagePath = Path.Combine(_root, "Image");
+            GlobalVariant.SetValue(Core.Common.Constant.GlobalObjDefine.UserInfo, new Core.Interface.Model.User.app_user { id = "t1" });
             GlobalVariant.SetValue(Core.Common.Constant.GlobalObjDefine.Browser, new AppBrowseManager { BrowserManager = new BrowserManager(BrowserType.webkit) });
             GlobalVariant.SetValue("isWorking", false);
             GlobalVariant.CurrentClass = new ClassModel { class_id = "1", class_name = "一班", studentList = new List<Student> {
@@ -45,6 +47,7 @@ namespace TeldaRia.Tests.AnswerForms
         public void Dispose()
         {
             GlobalVariant.Root = _oldRoot;
+            GlobalVariant.SetValue(Core.Common.Constant.GlobalObjDefine.UserInfo, _oldUser);
             if (Directory.Exists(_root)) Directory.Delete(_root, true);
         }
 

@@ -29,7 +29,8 @@ namespace TeldaRia.Tests.HelperPrograms
 
         public void Dispose()
         {
-            if (Directory.Exists(_userDir)) Directory.Delete(_userDir, true);
+            // The record service may still be writing its last file there.
+            try { Directory.Delete(_userDir, true); } catch (IOException) { }
         }
 
         [Fact]

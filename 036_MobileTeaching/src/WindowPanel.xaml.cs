@@ -19,7 +19,7 @@ using IRemoteControl;
 using MobileTeaching.Interfaces.Business;
 using MobileTeaching.Pages;
 using MobileTeaching.ProductDisplay;
-using MobileTeaching.UAC;
+using TeldaRia.Core.Common.UAC;
 using TeldaRia.Core.Interface.ViewModel;
 namespace MobileTeaching
 {

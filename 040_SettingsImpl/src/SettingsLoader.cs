@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using System.IO;
-using System.Web;
+using System.Runtime.Caching;
 using Newtonsoft.Json.Linq;
 using Settings.Interface;
 using TeldaRia.Core.Common;
@@ -14,7 +14,8 @@ namespace Settings.Impl
     [Export(typeof(ISettingsLoader))]
     public class SettingsLoader:ISettingsLoader
     {
-        private readonly string _configFile =
+        // Taken from GlobalVariant.Root when read, so a loader made before Root is set finds the file.
+        private string _configFile =>
             Path.Combine(GlobalVariant.Root, "Plugins", "Menus", "Settings", "db", "SystemSettingsDb",
                 "SystemSettingsDb.jdb");
 
@@ -30,14 +31,16 @@ namespace Settings.Impl
             {
                 // Cached values are keyed by the bare setting key and removed when the settings
                 // file changes.
-                if (HttpRuntime.Cache.Get(key) != null)
+                // MemoryCache, not HttpRuntime.Cache: under Mono, System.Web's first use swaps in its
+                // own configuration, and the program's appSettings read empty from then on.
+                if (MemoryCache.Default.Get(key) != null)
                 {
-                    return (T) HttpRuntime.Cache.Get(key);
+                    return (T) MemoryCache.Default.Get(key);
                 }
 
                 // The dependency is created before the file is read, so an edit made during the
                 // read still evicts the cached value.
-                var cd = new System.Web.Caching.CacheDependency(_configFile);
+                var cd = new CacheItemPolicy { ChangeMonitors = { new HostFileChangeMonitor(new[] { _configFile }) } };
 
                 var jsonFormat = Newtonsoft.Json.JsonConvert.DeserializeObject(File.ReadAllText(_configFile));
                 if (jsonFormat is Newtonsoft.Json.Linq.JObject)
@@ -46,11 +49,11 @@ namespace Settings.Impl
                     // A missing key makes json[key] null, so Value<T> throws and the catch returns
                     // the default.
                     var t = json[key].Value<T>();
-                    HttpRuntime.Cache.Insert(key, t, cd);
+                    MemoryCache.Default.Set(key, t, cd);
                     return t;
                 }
 
-                return (T) HttpRuntime.Cache.Get(key);
+                return (T) MemoryCache.Default.Get(key);
             }
             catch (Exception exception)
             {

@@ -58,7 +58,7 @@ namespace TeldaRia.Core.Settings
 
         protected virtual void StartExeAsAdministrator(string fileFullName, MenuState state)
         {
-            if (state == MenuState.Open/*启动*/)
+            if (state == MenuState.On/*启动*/)
             {
                 AdministratorRoutingService.Instance.RunAsAdministrator(new RoutingServiceParameter() { FileFullName = fileFullName, Arguments = GetParameter() });
                 // The elevated launch gives no handle back, so the tool is found by name and the

@@ -63,6 +63,8 @@ namespace TeldaRia.Tests.Menus
         private readonly string _root = Path.Combine(Path.GetTempPath(), "teldaria-menus-" + Guid.NewGuid().ToString("N"));
         private readonly string _oldRoot = GlobalVariant.Root;
         private readonly IApp _oldApp = GlobalVariant.GetValue<IApp>(GlobalObjDefine.App);
+        private readonly app_user _oldUser = GlobalVariant.GetUser();
+        private readonly ClassModel _oldClass = GlobalVariant.CurrentClass;
         private readonly ConcurrentQueue<string> _states = new ConcurrentQueue<string>();
         private readonly ButtonViewModelInvoker _invoker;
         private int _exits;
@@ -82,6 +84,8 @@ namespace TeldaRia.Tests.Menus
         {
             ButtonStateManager.Instance.StateManager.Value.StateChanged -= OnStateChanged;
             GlobalVariant.SetValue(GlobalObjDefine.App, _oldApp);
+            GlobalVariant.SetValue(GlobalObjDefine.UserInfo, _oldUser);
+            GlobalVariant.CurrentClass = _oldClass;
             GlobalVariant.Root = _oldRoot;
             Directory.Delete(_root, true);
         }

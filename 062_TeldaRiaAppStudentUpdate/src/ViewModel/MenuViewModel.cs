@@ -35,9 +35,9 @@ namespace TeldaRia.App.StudentUpdate.ViewModel
         /// </summary>
         public void MenuClick(MenuState state, params object[] parameters)
         {
-            // Any state other than Active is treated as deactivation and closes the window if one
+            // Any state other than On is treated as deactivation and closes the window if one
             // is open.
-            if (state == MenuState.Active)
+            if (state == MenuState.On)
             {
                 // An open window is reused, so a second activation only brings it forward and logs
                 // again without querying the service.

@@ -17,7 +17,7 @@ namespace TeldaRia.App.SystemSettings.ViewModel
         {
             try
             {
-                if (state == MenuState.ClickMenu)
+                if (state == MenuState.On)
                 {
                     // A second click while open does nothing, keeping one instance.
                     if (window == null)

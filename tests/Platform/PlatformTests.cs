@@ -77,7 +77,10 @@ namespace TeldaRia.Tests.Platform
             GlobalVariant.SetRunningProcess("RandomCall", 4242);
             try
             {
-                Core.Platform.App.Instance.Exit();
+                // Application.Exit ends the message loops of the thread it runs on: not the tests' own.
+                var exit = new Thread(() => Core.Platform.App.Instance.Exit());
+                exit.Start();
+                exit.Join();
             }
             finally
             {

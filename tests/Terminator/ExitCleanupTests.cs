@@ -85,8 +85,10 @@ namespace TeldaRia.Tests.Terminator
                     ConfigurationFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeldaRia.Core.Platform.exe.config") });
                 domain.SetData("root", root);
                 domain.SetData("pid", sleeper.Id);
-                domain.DoCallBack(ExitPlatform);
-
+                // Application.Exit ends the message loops of the thread it runs on: not the tests' own.
+                var exit = new System.Threading.Thread(() => domain.DoCallBack(ExitPlatform));
+                exit.Start();
+                exit.Join();
                 Assert.True(sleeper.WaitForExit(15000), "the started program ends");
                 Assert.True(node.WaitForExit(15000), "node is stopped");
                 Assert.True(WaitFor(() => Open("10.0.0.2")), "the classroom was closed");

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using Xunit;
 
 // WinForms under Mono (libgdiplus, fontconfig) and the shared node port 7017 are not safe to use
@@ -16,6 +18,21 @@ namespace TeldaRia.Tests
         public static string Dist
         {
             get { return Path.Combine(Root, "dist"); }
+        }
+
+        /// <summary>
+        /// Runs a WinForms test body on a thread of its own: a quit that an Application.Exit left
+        /// pending on a shared test thread would end its dialogs at once.
+        /// </summary>
+        public static void OnOwnThread(Action body)
+        {
+            Exception error = null;
+            var thread = new Thread(() => { try { body(); } catch (Exception ex) { error = ex; } });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
         }
 
         private static string Find()

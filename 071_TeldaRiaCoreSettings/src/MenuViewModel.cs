@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using TeldaRia.Core.Common;
+using Constant = TeldaRia.Core.Common.Constant;
 using TeldaRia.Core.Common.UAC;
 using TeldaRia.Core.Interface.Settings;
 using TeldaRia.Core.Interface.ViewModel;

@@ -54,6 +54,9 @@ namespace TeldaRia.Core.Common
             try
             {
                 type.GetProperties(flags);
+                // MEF asks this of every part; the runtime lays the type out for it, which fails
+                // where a field's type could not be loaded.
+                typeof(IDisposable).IsAssignableFrom(type);
                 return type.GetFields(flags).All(f => f.FieldType != null);
             }
             catch (Exception)

@@ -54,29 +54,34 @@ namespace TeldaRia.Tests.CoreUi
         [Fact]
         public void ShowOpensOkDialogThatClosesWithOk()
         {
-            string clicked = null;
-            int ticks = 0;
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
+            RepoPaths.OnOwnThread(() =>
             {
-                var dlg = Application.OpenForms.OfType<MessageBoxDlg>().FirstOrDefault();
-                var ok = dlg?.Controls.OfType<PictureButton>().FirstOrDefault(b => b.Visible);
-                if (ok != null && clicked == null)
+                string clicked = null;
+                int ticks = 0;
+                // Dialogs other tests left open are not this one.
+                var earlier = Application.OpenForms.OfType<MessageBoxDlg>().ToList();
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
                 {
-                    clicked = ok.Text;
-                    ((IButtonControl)ok).PerformClick();
-                }
-                else if (++ticks > 50)
-                {
-                    timer.Stop();
-                    dlg?.Close();
-                }
-            };
-            timer.Start();
-            var result = MessageBoxDlg.Show("当前程序已运行!");
-            timer.Dispose();
-            Assert.Equal("确定", clicked);
-            Assert.Equal(DialogResult.OK, result);
+                    var dlg = Application.OpenForms.OfType<MessageBoxDlg>().FirstOrDefault(d => !earlier.Contains(d));
+                    var ok = dlg?.Controls.OfType<PictureButton>().FirstOrDefault(b => b.Visible);
+                    if (ok != null && clicked == null)
+                    {
+                        clicked = ok.Text;
+                        ((IButtonControl)ok).PerformClick();
+                    }
+                    else if (++ticks > 50)
+                    {
+                        timer.Stop();
+                        dlg?.Close();
+                    }
+                };
+                timer.Start();
+                var result = MessageBoxDlg.Show("当前程序已运行!");
+                timer.Dispose();
+                Assert.Equal("确定", clicked);
+                Assert.Equal(DialogResult.OK, result);
+            });
         }
     }
 }

@@ -242,6 +242,27 @@ namespace TeldaRia.Tests.Menus
         }
 
         [Fact]
+        public void SettingsStartsTheSettingsProgramThroughTheElevationBroker()
+        {
+            string dir = StandIn(Path.Combine(_root, "Plugins", "Menus", "Settings", "SystemSettings.Application.exe"));
+            var broker = Process.Start(new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AsAdministratorRoutingService.exe")) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true });
+            try
+            {
+                Assert.Equal("listening", broker.StandardOutput.ReadLine());
+                Assert.True(_invoker.OnMenuClick("Settings"));
+                Assert.True(WaitFor(() => File.Exists(Path.Combine(dir, "pid"))));
+                // version$"the platform's path"$its process id$skin, as 043's App reads it (the quotes
+                // keep the path one argument).
+                Assert.Matches("^[^$]*\\$[^$]+\\$\\d+\\$", File.ReadAllText(Path.Combine(dir, "args")));
+            }
+            finally
+            {
+                File.WriteAllText(Path.Combine(dir, "stop"), "");
+                broker.Kill();
+            }
+        }
+
+        [Fact]
         public void RenJiaoStartsTheRegisteredReaderElseOffersTheDownload()
         {
             // Reached as it would be where the app centre granted it (here it has nothing bought).

@@ -104,39 +104,45 @@ namespace TeldaRia.Tests.SignIn
         [Fact]
         public void ChosenClassIsSavedAndOpenedAfterTheOpenElsewhereQuestion()
         {
-            new SysAuthenticate().Authenticate("teacher", "123456");
-            var elsewhere = WebRequest.Create("zalbenix_open");
-            elsewhere.AddWebParam("userId", "1001");
-            elsewhere.AddWebParam("classId", "3001");
-            elsewhere.AddWebParam("ipAddr", "127.0.0.2:7017");
-            Assert.True(new WebClient().Execute<ServerResult>(elsewhere).Entity.result);
-
-            var view = (FrmClassList)Views().GetExportedValue<IMainView>("ClassList");
-            string question = null;
-            var answer = new System.Windows.Forms.Timer { Interval = 50 };
-            answer.Tick += (s, e) =>
+            RepoPaths.OnOwnThread(() =>
             {
-                var dlg = Application.OpenForms.OfType<MessageBoxDlg>().FirstOrDefault(f => f.Visible);
-                if (dlg == null) return;
-                question = Texts(dlg);
-                dlg.DialogResult = DialogResult.Yes;
-            };
-            answer.Start();
-            view.ShowView();
-            var classes = view.Controls.OfType<ListBox>().Single();
-            Assert.True(Pump(() => classes.Items.Count == 2));
-            Assert.Equal("三年级一班", classes.GetItemText(classes.Items[0]));
-            classes.SelectedIndex = 0;
-            view.Controls.OfType<Button>().Single().PerformClick();
-            Assert.True(Pump(() => !view.Visible));
-            answer.Dispose();
+                new SysAuthenticate().Authenticate("teacher", "123456");
+                var elsewhere = WebRequest.Create("zalbenix_open");
+                elsewhere.AddWebParam("userId", "1001");
+                elsewhere.AddWebParam("classId", "3001");
+                elsewhere.AddWebParam("ipAddr", "127.0.0.2:7017");
+                Assert.True(new WebClient().Execute<ServerResult>(elsewhere).Entity.result);
 
-            Assert.Contains("127.0.0.2:7017", question);
-            var dir = Path.Combine(_root, "UserData", "1001", "classes", "3001");
-            Assert.Contains("李四", File.ReadAllText(Path.Combine(dir, "class.json")));
-            Assert.Contains("\"groupName\":\"第二组\",\"memberList\":[{\"userId\":\"5003\",\"userName\":\"王五\"}", File.ReadAllText(Path.Combine(dir, "group.json")));
-            Assert.Contains("赵六", new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadString("http://127.0.0.1:7017/classInfo"));
-            Assert.Equal("3001", TeachRecordService.Instance.GetLastClass().ClassID);
+                var view = (FrmClassList)Views().GetExportedValue<IMainView>("ClassList");
+                string question = null;
+                // Dialogs other tests left open are not this one.
+                var earlier = Application.OpenForms.OfType<MessageBoxDlg>().ToList();
+                var answer = new System.Windows.Forms.Timer { Interval = 50 };
+                answer.Tick += (s, e) =>
+                {
+                    var dlg = Application.OpenForms.OfType<MessageBoxDlg>().FirstOrDefault(f => f.Visible && !earlier.Contains(f));
+                    if (dlg == null) return;
+                    question = Texts(dlg);
+                    dlg.DialogResult = DialogResult.Yes;
+                };
+                answer.Start();
+                view.ShowView();
+                var classes = view.Controls.OfType<ListBox>().Single();
+                Assert.True(Pump(() => classes.Items.Count == 2));
+                Assert.Equal("三年级一班", classes.GetItemText(classes.Items[0]));
+                classes.SelectedIndex = 0;
+                view.Controls.OfType<Button>().Single().PerformClick();
+                Assert.True(Pump(() => !view.Visible));
+                answer.Dispose();
+
+                Assert.Contains("127.0.0.2:7017", question);
+                var dir = Path.Combine(_root, "UserData", "1001", "classes", "3001");
+                Assert.Contains("李四", File.ReadAllText(Path.Combine(dir, "class.json")));
+                Assert.Contains("\"groupName\":\"第二组\",\"memberList\":[{\"userId\":\"5003\",\"userName\":\"王五\"}", File.ReadAllText(Path.Combine(dir, "group.json")));
+                Assert.Contains("赵六", new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadString("http://127.0.0.1:7017/classInfo"));
+                Assert.Equal("3001", TeachRecordService.Instance.GetLastClass().ClassID);
+
+            });
         }
     }
 }

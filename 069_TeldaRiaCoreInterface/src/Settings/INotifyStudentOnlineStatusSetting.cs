@@ -23,6 +23,7 @@ namespace TeldaRia.Core.Interface.Settings
     public enum StudentOnlineStatusSetting
     {
         Notification,
-        NoNotification
+        NoNotification,
+        AggressiveMode
     }
 }

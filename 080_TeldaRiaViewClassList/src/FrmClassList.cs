@@ -133,15 +133,16 @@ namespace TeldaRia.View.ClassList
                 ClassID = GlobalVariant.CurrentClass.class_id
             });
             _lblStatus.Text = string.Empty;
+            // A main view that cannot be shown here is passed over as a missing one is.
             try
             {
                 MainView?.Value?.ShowView();
-                Hide();
             }
             catch (Exception ex)
             {
                 Logger.Log.Error("无法打开主界面.", ex);
             }
+            Hide();
         }
     }
 }

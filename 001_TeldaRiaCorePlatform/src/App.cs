@@ -45,6 +45,8 @@ namespace TeldaRia.Core.Platform
 
             GlobalVariant.SetValue<IApp>(Constant.GlobalObjDefine.App, _instance);
             GlobalVariant.SetValue(Constant.GlobalObjDefine.MainProcessId, System.Diagnostics.Process.GetCurrentProcess().Id);
+            // The plug-ins' windows read the configured skin from here.
+            GlobalVariant.SetValue("skin", ConfigAppSettingsHelper.GetInstance().GetStringValue("skin", "default"));
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using GroupService.Impl;
 using TeldaRia.Core.Authenticate;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Common.Constant;
@@ -53,7 +52,7 @@ namespace TeldaRia.Tests.SignIn
         // The imports the class-list view model composes through PartLoader (Plugins\Platform in the program).
         private static bool AddParts()
         {
-            PartLoader.AddCatalog(new TypeCatalog(typeof(LocalAddress), typeof(GroupQuery), typeof(GroupSave)));
+            PartLoader.AddDirectoryCatalog(Path.Combine(RepoPaths.Dist, "Plugins", "Platform"));
             return true;
         }
 

@@ -54,11 +54,7 @@ namespace TeldaRia.Tests.RemoteCommands
             Assert.True(Task.Run(() => Node.StartNodeService("/usr/bin/node", Script(), "127.0.0.1")).Wait(20000));
         }
 
-        public static bool PortOpen()
-        {
-            try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", 7017); return true; } }
-            catch (SocketException) { return false; }
-        }
+        public static bool PortOpen() => Terminator.ExitCleanupTests.PortOpen(7017);
 
         public BaseCommandInvoker Invoker(string name) =>
             Invokers.Concat(MobileTeaching).First(bci => bci.ToString().Contains(name));

@@ -31,11 +31,7 @@ namespace TeldaRia.Tests.Terminator
             catch (SocketException) { return false; }
         }
 
-        public static bool WaitFor(Func<bool> cond, int ms = 10000)
-        {
-            for (var end = DateTime.Now.AddMilliseconds(ms); !cond() && DateTime.Now < end;) Thread.Sleep(50);
-            return cond();
-        }
+        public static bool WaitFor(Func<bool> cond, int ms = 10000) => RemoteCommands.NodeServiceFixture.WaitFor(cond, ms);
 
         private static bool Open(string ip)
         {

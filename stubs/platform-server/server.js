@@ -3,7 +3,8 @@
 // under GroupHost (appclassgroup/..., zalbenix/saveHLTKInteraction.anys) and the app centre under
 // `services` (service/appcenter/getAppList: nothing is bought). Every answer is computed from a data
 // file (teachers with their classes, students and groups) and the state of this run (sign-ins, open
-// classrooms). Sign-in is a plain stand-in: the password is compared as given. The in-class records
+// classrooms). Sign-in is a plain stand-in: the password is compared as given, and an account's
+// validity window (deadline_start_date … deadline_end_date) is answered only as the data holds it. The in-class records
 // (saveHLTKInteraction.anys) and interactions (addBehaviorRecord) it accepts are listed by GET /received.
 // The update service (getUpdatePackInfo) offers the zip of data.update, served at GET /update/<zip>.
 // Usage: node server.js [port] [datafile]; else PLATFORM_PORT / PLATFORM_DATA; else 7018, data.json.
@@ -35,8 +36,7 @@ function login(p) {
   sessions.set(t.account, castgc);
   return [1, {
     user_id: t.id, account: t.account, name: t.name, user_type: t.user_type || 27, org_name: t.org_name || '',
-    deadline_start_date: t.deadline_start_date || '2000-01-01T00:00:00',
-    deadline_end_date: t.deadline_end_date || '2099-12-31T23:59:59',
+    deadline_start_date: t.deadline_start_date, deadline_end_date: t.deadline_end_date,
     currentdate: stamp(now, 'T'), CASTGC: castgc, serversessionId: token(), CASPRIVACY: token(), jsessionid: token()
   }];
 }

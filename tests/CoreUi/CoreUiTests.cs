@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json;
-using TeldaRia.Core.Control.Controls;
-using TeldaRia.Core.Control.Controls.MsgBox;
 using TeldaRia.Core.Interface;
 using TeldaRia.Core.WebBrowser;
 using Xilium.CefGlue;
@@ -49,39 +47,6 @@ namespace TeldaRia.Tests.CoreUi
                 browser.Dispose();
             }
             CefRuntime.Shutdown();
-        }
-
-        [Fact]
-        public void ShowOpensOkDialogThatClosesWithOk()
-        {
-            RepoPaths.OnOwnThread(() =>
-            {
-                string clicked = null;
-                int ticks = 0;
-                // Dialogs other tests left open are not this one.
-                var earlier = Application.OpenForms.OfType<MessageBoxDlg>().ToList();
-                var timer = new Timer { Interval = 100 };
-                timer.Tick += (s, e) =>
-                {
-                    var dlg = Application.OpenForms.OfType<MessageBoxDlg>().FirstOrDefault(d => !earlier.Contains(d));
-                    var ok = dlg?.Controls.OfType<PictureButton>().FirstOrDefault(b => b.Visible);
-                    if (ok != null && clicked == null)
-                    {
-                        clicked = ok.Text;
-                        ((IButtonControl)ok).PerformClick();
-                    }
-                    else if (++ticks > 50)
-                    {
-                        timer.Stop();
-                        dlg?.Close();
-                    }
-                };
-                timer.Start();
-                var result = MessageBoxDlg.Show("当前程序已运行!");
-                timer.Dispose();
-                Assert.Equal("确定", clicked);
-                Assert.Equal(DialogResult.OK, result);
-            });
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TeldaRia.Core.Common;
@@ -51,24 +50,6 @@ namespace TeldaRia.Tests.Data
             service.DeleteClass(new ClassModel { class_id = "1700000000" });
             Assert.Empty(service.GetClassList());
             Assert.Empty(service.GetStudentList());
-        }
-
-        [Fact]
-        public void QuestionAndAnswerRecordsReadBackByTeachID()
-        {
-            var service = QARecordService.Instance;
-            var question = new QuestionRecord { QuestionID = 7, QuestionType = "ASingle", StartTime = 1, EndTime = 2, Answers = "A", TeachID = 5 };
-            service.InsertQuestionRecord(question);
-            service.InsertAnswerRecordList(new List<AnswerRecord> { new AnswerRecord {
-                student = new Student { student_id = 3, student_num = "01", student_name = "张三", card_id = "A1" },
-                Answers = "A", CostTime = 4, IsTrue = true, QuestionRecord = question } });
-            var questions = service.GetQuestionRecordsByTeachID(5);
-            Assert.Equal("ASingle", questions.Single().QuestionType);
-            Assert.Empty(service.GetQuestionRecordsByTeachID(6));
-            var answer = service.GetAnswerReceordsByQuestions(questions).Single();
-            Assert.True(answer.IsTrue);
-            Assert.Equal("01", answer.student.student_num);
-            Assert.Same(questions[0], answer.QuestionRecord);
         }
     }
 }

@@ -7,16 +7,16 @@ using System.Threading.Tasks;
 using Grouping.Application.ViewModel;
 using Grouping.Interface.Model;
 using TeldaRia.Tests.RemoteCommands;
-using TeldaRia.Tests.UserBehavior;
 using Xunit;
 using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
 
 namespace TeldaRia.Tests.HelperPrograms
 {
     [Collection("NodeService")]
-    public class GroupingTests : IClassFixture<PlatformServer>, IDisposable
+    public class GroupingTests : IDisposable
     {
         private readonly NodeServiceFixture _f;
+        private readonly PlatformServer _server = new PlatformServer(7118, PlatformServer.ShippedData);
         private readonly string _userDir = Path.Combine(Path.GetTempPath(), "grouping-" + Guid.NewGuid().ToString("N"));
 
         public GroupingTests(NodeServiceFixture f)
@@ -26,6 +26,7 @@ namespace TeldaRia.Tests.HelperPrograms
 
         public void Dispose()
         {
+            _server.Dispose();
             if (Directory.Exists(_userDir)) Directory.Delete(_userDir, true);
         }
 

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.ComponentModel.Composition;
 using System.Linq;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -41,18 +40,11 @@ namespace TeldaRia.Tests.Menus
                 PartLoader.AddDirectoryCatalog(Path.Combine(RepoPaths.Dist, "Plugins", "Platform"));
                 PermissionLoadHelper.Instance.LoadPermissionModuleAsync().Wait();
                 // The app centre the RenJiao entry is checked with (tests/Config: services on 7118).
-                var appCentre = Process.Start(new ProcessStartInfo("node", Path.Combine(RepoPaths.Root, "stubs", "platform-server", "server.js") + " 7118") { UseShellExecute = false, RedirectStandardOutput = true });
-                try
+                using (new PlatformServer(7118, PlatformServer.ShippedData))
                 {
-                    Assert.True(WaitFor(() => { try { using (new TcpClient("127.0.0.1", 7118)) return true; } catch (SocketException) { return false; } }));
                     var menus = PermissionLoadHelper.Instance.PermissionCom.GetMenus(string.Empty).ToList();
                     ButtonStateManager.Instance.StateManager.Value.Register(menus.Select(m => new MenuInfo { Key = m.Item2.Name, SyncInfo = new SyncInfo { Enabled = m.Item2.Enable } }).ToArray());
                     return menus;
-                }
-                finally
-                {
-                    appCentre.Kill();
-                    appCentre.WaitForExit(5000);
                 }
             });
 

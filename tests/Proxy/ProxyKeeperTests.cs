@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Microsoft.Win32;
 using SystemProxy;
-using TeldaRia.Tests.Terminator;
+using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
 using Xunit;
 
 namespace TeldaRia.Tests.Proxy
@@ -38,8 +38,8 @@ namespace TeldaRia.Tests.Proxy
             var keeper = Process.Start(new ProcessStartInfo("mono", $"Teldaria.WinProxy.exe {platform.Id}") { WorkingDirectory = dir, UseShellExecute = false });
             try
             {
-                Assert.True(ExitCleanupTests.WaitFor(() => "127.0.0.1:17183".Equals(Setting("ProxyServer")) && 1.Equals(Setting("ProxyEnable"))), "proxy applied");
-                Assert.True(ExitCleanupTests.WaitFor(() => checks >= 2, 25000), "re-checked on the timer");
+                Assert.True(WaitFor(() => "127.0.0.1:17183".Equals(Setting("ProxyServer")) && 1.Equals(Setting("ProxyEnable"))), "proxy applied");
+                Assert.True(WaitFor(() => checks >= 2, 25000), "re-checked on the timer");
                 platform.Kill();
                 Assert.True(keeper.WaitForExit(10000), "ends with the platform");
                 Assert.Equal(0, Setting("ProxyEnable"));

@@ -54,7 +54,11 @@ namespace TeldaRia.Tests.RemoteCommands
             Assert.True(Task.Run(() => Node.StartNodeService("/usr/bin/node", Script(), "127.0.0.1")).Wait(20000));
         }
 
-        public static bool PortOpen() => Terminator.ExitCleanupTests.PortOpen(7017);
+        public static bool PortOpen(int port = 7017)
+        {
+            try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); return true; } }
+            catch (SocketException) { return false; }
+        }
 
         public BaseCommandInvoker Invoker(string name) =>
             Invokers.Concat(MobileTeaching).First(bci => bci.ToString().Contains(name));
@@ -79,10 +83,11 @@ namespace TeldaRia.Tests.RemoteCommands
             Assert.True(got.IsSet, "node relays to /messages/admin");
         }
 
-        public static bool WaitFor(Func<bool> cond, int ms = 15000)
+        /// <summary>Waits for cond, at most ms; with pump, the calling thread's window messages are handled meanwhile.</summary>
+        public static bool WaitFor(Func<bool> cond, int ms = 15000, bool pump = false)
         {
-            var end = DateTime.Now.AddMilliseconds(ms);
-            while (!cond() && DateTime.Now < end) Thread.Sleep(20);
+            for (var end = DateTime.Now.AddMilliseconds(ms); !cond() && DateTime.Now < end; Thread.Sleep(20))
+                if (pump) System.Windows.Forms.Application.DoEvents();
             return cond();
         }
 

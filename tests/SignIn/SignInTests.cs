@@ -2,8 +2,8 @@ using System;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
 using TeldaRia.Core.Authenticate;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Common.Constant;
@@ -17,6 +17,7 @@ using TeldaRia.View.ClassList.Model;
 using TeldaRia.View.Login;
 using TeldaRia.View.Login.ViewModels;
 using Xunit;
+using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
 using WebClient = TeldaRia.Core.Rest.WebClient;
 using WebRequest = TeldaRia.Core.Rest.WebRequest;
 
@@ -24,12 +25,26 @@ namespace TeldaRia.Tests.SignIn
 {
     /// <summary>
     /// The login and class-list views composed as the platform composes them, against the platform
-    /// server stand-in (teacher / 123456 in its data.json).
+    /// server stand-in (teacher / 123456 in its data.json) and the node service of the collection.
     /// </summary>
-    [Collection("Data")]
-    public class SignInTests : IClassFixture<PlatformServer>, IDisposable
+    [Collection("NodeService")]
+    public class SignInTests : IDisposable
     {
         private static readonly bool _parts = AddParts();
+
+        // The shipped accounts, valid from yesterday to tomorrow: the shipped data holds no validity window.
+        private static readonly Lazy<string> ValidAccounts = new Lazy<string>(() =>
+        {
+            var data = JObject.Parse(File.ReadAllText(PlatformServer.ShippedData));
+            foreach (var teacher in data["teachers"])
+            {
+                teacher["deadline_start_date"] = DateTime.Today.AddDays(-1).ToString("s");
+                teacher["deadline_end_date"] = DateTime.Today.AddDays(2).ToString("s");
+            }
+            var file = Path.Combine(Path.GetTempPath(), "platform-valid-" + Guid.NewGuid().ToString("N") + ".json");
+            File.WriteAllText(file, data.ToString());
+            return file;
+        });
         private readonly string _oldRoot = GlobalVariant.Root;
         private readonly string _root = Path.Combine(Path.GetTempPath(), "teldaria-signin-" + Guid.NewGuid().ToString("N"));
 
@@ -61,13 +76,6 @@ namespace TeldaRia.Tests.SignIn
             return new CompositionContainer(new TypeCatalog(typeof(FrmClassList), typeof(FrmLogin), typeof(SysAuthenticate)));
         }
 
-        private static bool Pump(Func<bool> done)
-        {
-            for (var end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; Thread.Sleep(20))
-                Application.DoEvents();
-            return done();
-        }
-
         private static string Texts(Control control)
         {
             return control.Text + "|" + string.Join("|", control.Controls.Cast<Control>().Select(Texts));
@@ -81,28 +89,48 @@ namespace TeldaRia.Tests.SignIn
         [Fact]
         public void RightPasswordSignsInAndRemembersTheAccount()
         {
-            var view = Views().GetExportedValue<ILoginView>();
-            view.Login("teacher", "123456");
-            Assert.Equal("王老师", GlobalVariant.GetUser().name);
-            Assert.Equal(DialogResult.OK, ((Form)view).DialogResult);
-            Assert.Equal("teacher", new LoginModelVM().GetAccountFromFile().Account);
+            using (new PlatformServer(7118, ValidAccounts.Value))
+            {
+                var view = Views().GetExportedValue<ILoginView>();
+                view.Login("teacher", "123456");
+                Assert.Equal("王老师", GlobalVariant.GetUser().name);
+                Assert.Equal(DialogResult.OK, ((Form)view).DialogResult);
+                Assert.Equal("teacher", new LoginModelVM().GetAccountFromFile().Account);
+            }
+        }
+
+        [Fact]
+        public void ShippedAccountIsRefusedAsExpired()
+        {
+            using (new PlatformServer(7118, PlatformServer.ShippedData))
+            {
+                var view = Views().GetExportedValue<ILoginView>();
+                view.Login("teacher", "123456");
+                Assert.Null(GlobalVariant.GetUser());
+                Assert.Contains("账号已过期", Shown());
+                Assert.NotEqual(DialogResult.OK, ((Form)view).DialogResult);
+            }
         }
 
         [Fact]
         public void WrongPasswordShowsTheServersMessageAndAnEmptyFieldThePrompt()
         {
-            var view = Views().GetExportedValue<ILoginView>();
-            view.Login("teacher", "654321");
-            Assert.Null(GlobalVariant.GetUser());
-            Assert.Contains("密码错误，请重新输入", Shown());
-            view.Login("", "123456");
-            Assert.Contains("用户名/手机/账号/邮箱", Shown());
-            Assert.False(new LoginModelVM().IsFileExists(new LoginModelVM().FilePath));
+            using (new PlatformServer(7118, PlatformServer.ShippedData))
+            {
+                var view = Views().GetExportedValue<ILoginView>();
+                view.Login("teacher", "654321");
+                Assert.Null(GlobalVariant.GetUser());
+                Assert.Contains("密码错误，请重新输入", Shown());
+                view.Login("", "123456");
+                Assert.Contains("用户名/手机/账号/邮箱", Shown());
+                Assert.False(new LoginModelVM().IsFileExists(new LoginModelVM().FilePath));
+            }
         }
 
         [Fact]
         public void ChosenClassIsSavedAndOpenedAfterTheOpenElsewhereQuestion()
         {
+            using (new PlatformServer(7118, ValidAccounts.Value))
             RepoPaths.OnOwnThread(() =>
             {
                 new SysAuthenticate().Authenticate("teacher", "123456");
@@ -127,11 +155,11 @@ namespace TeldaRia.Tests.SignIn
                 answer.Start();
                 view.ShowView();
                 var classes = view.Controls.OfType<ListBox>().Single();
-                Assert.True(Pump(() => classes.Items.Count == 2));
+                Assert.True(WaitFor(() => classes.Items.Count == 2, 20000, pump: true));
                 Assert.Equal("三年级一班", classes.GetItemText(classes.Items[0]));
                 classes.SelectedIndex = 0;
                 view.Controls.OfType<Button>().Single().PerformClick();
-                Assert.True(Pump(() => !view.Visible));
+                Assert.True(WaitFor(() => !view.Visible, 20000, pump: true));
                 answer.Dispose();
 
                 Assert.Contains("127.0.0.2:7017", question);

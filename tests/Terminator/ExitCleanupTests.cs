@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Sockets;
-using System.Threading;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Common.Constant;
 using TeldaRia.Core.Interface.Model.User;
@@ -10,6 +8,7 @@ using PlatformApp = TeldaRia.Core.Platform.App;
 using TeldaRia.Terminator.Zalbenix.Model;
 using Valtetro.RestLib;
 using Xunit;
+using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
 
 namespace TeldaRia.Tests.Terminator
 {
@@ -21,17 +20,6 @@ namespace TeldaRia.Tests.Terminator
     public class ExitCleanupTests
     {
         private const string Host = "http://127.0.0.1:17181/";
-
-        public static Process Node(params string[] args) =>
-            Process.Start(new ProcessStartInfo("node", string.Join(" ", args)) { UseShellExecute = false });
-
-        public static bool PortOpen(int port)
-        {
-            try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); return true; } }
-            catch (SocketException) { return false; }
-        }
-
-        public static bool WaitFor(Func<bool> cond, int ms = 10000) => RemoteCommands.NodeServiceFixture.WaitFor(cond, ms);
 
         private static bool Open(string ip)
         {
@@ -67,12 +55,13 @@ namespace TeldaRia.Tests.Terminator
                 File.Copy(f, to);
             }
             Assert.False(PortOpen(7017), "7017 is taken: the terminator would stop someone else's node service");
-            Process server = Node(Path.Combine(repo, "stubs", "platform-server", "server.js"), "17181"), node = null, sleeper = null;
+            Process node = null, sleeper = null;
+            using (new PlatformServer(17181, PlatformServer.ShippedData))
             try
             {
-                node = Node(Path.Combine(repo, "stubs", "node-service", "node-service.js"));
+                node = Process.Start(new ProcessStartInfo("node", Script()) { UseShellExecute = false });
                 sleeper = Process.Start(new ProcessStartInfo("sleep", "300") { UseShellExecute = false });
-                Assert.True(WaitFor(() => PortOpen(17181) && PortOpen(7017)) && !node.HasExited);
+                Assert.True(WaitFor(() => PortOpen()) && !node.HasExited);
                 Assert.True(Open("10.0.0.1"));
                 Assert.False(Open("10.0.0.2"));
 
@@ -91,7 +80,7 @@ namespace TeldaRia.Tests.Terminator
             }
             finally
             {
-                foreach (var p in new[] { server, node, sleeper })
+                foreach (var p in new[] { node, sleeper })
                     if (p != null && !p.HasExited) p.Kill();
                 Directory.Delete(root, true);
             }

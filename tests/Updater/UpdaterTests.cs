@@ -4,8 +4,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using TeldaRia.Tests.Terminator;
 using Xunit;
+using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
 
 namespace TeldaRia.Tests.Updater
 {
@@ -75,12 +75,11 @@ namespace TeldaRia.Tests.Updater
             File.WriteAllText(Path.Combine(root, "data.json"), "{\"teachers\":[],\"update\":{\"packageVersion\":\"9.1\",\"description\":\"1、修复2、新增\",\"file\":\""
                 + Path.Combine(RepoPaths.Root, "stubs", "update", "bin", "update.zip") + "\"}}");
             var mb = Directory.Exists("/MBupdate") ? Directory.GetDirectories("/MBupdate") : null;
-            var server = ExitCleanupTests.Node(Path.Combine(RepoPaths.Root, "stubs", "platform-server", "server.js"), "17182", Path.Combine(root, "data.json"));
+            var server = new PlatformServer(17182, Path.Combine(root, "data.json"));
             try
             {
-                Assert.True(ExitCleanupTests.WaitFor(() => ExitCleanupTests.PortOpen(17182)));
                 Assert.Contains("新版本号：9.1", Run(tool, "0$" + app + "$NoSuch.exe"));
-                Assert.True(ExitCleanupTests.WaitFor(() => File.Exists(Path.Combine(app, "update.log")) && File.ReadAllLines(Path.Combine(app, "update.log")).Length == 4), "update.exe ran");
+                Assert.True(WaitFor(() => File.Exists(Path.Combine(app, "update.log")) && File.ReadAllLines(Path.Combine(app, "update.log")).Length == 4), "update.exe ran");
                 var log = File.ReadAllLines(Path.Combine(app, "update.log"));
                 Assert.Equal(new[] { app, Path.Combine(app, "NoSuch.exe") }, log.Skip(1).Take(2));
                 Assert.True(File.Exists(Path.Combine(log[0], "update.zip")) && File.Exists(Path.Combine(log[0], "update.exe")));
@@ -91,7 +90,7 @@ namespace TeldaRia.Tests.Updater
             }
             finally
             {
-                server.Kill();
+                server.Dispose();
                 Directory.Delete(root, true);
                 if (mb == null) { if (Directory.Exists("/MBupdate")) Directory.Delete("/MBupdate", true); }
                 else foreach (var d in Directory.GetDirectories("/MBupdate").Except(mb)) Directory.Delete(d, true);

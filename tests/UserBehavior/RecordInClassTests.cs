@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Newtonsoft.Json.Linq;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Common.Constant;
@@ -12,13 +11,15 @@ using TeldaRia.Core.Interface.Model.User;
 using TeldaRia.Core.Interface.Model.UserBehavior;
 using TeldaRia.Core.UserBehavior;
 using Xunit;
+using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
 
 namespace TeldaRia.Tests.UserBehavior
 {
     /// <summary>In-class records of a signed-in teacher (under a temp GlobalVariant.Root) sent to the platform server stand-in.</summary>
     [Collection("Data")]
-    public class RecordInClassTests : IClassFixture<PlatformServer>, IDisposable
+    public class RecordInClassTests : IDisposable
     {
+        private readonly PlatformServer _server = new PlatformServer(7118, PlatformServer.ShippedData);
         private readonly string _oldRoot = GlobalVariant.Root;
         private readonly string _root = Path.Combine(Path.GetTempPath(), "teldaria-ric-" + Guid.NewGuid().ToString("N"));
         private readonly RecordInClassService _service = (RecordInClassService)new CompositionContainer(new TypeCatalog(typeof(RecordInClassService))).GetExportedValue<IRecordInClass>();
@@ -32,6 +33,7 @@ namespace TeldaRia.Tests.UserBehavior
 
         public void Dispose()
         {
+            _server.Dispose();
             GlobalVariant.SetValue<app_user>(GlobalObjDefine.UserInfo, null);
             GlobalVariant.CurrentClass = null;
             GlobalVariant.NetDevice = null;
@@ -70,8 +72,7 @@ namespace TeldaRia.Tests.UserBehavior
             var id = Guid.NewGuid().ToString("N");
             _service.UploadAction(id, "点名");
             JToken sent = null;
-            for (var end = DateTime.Now.AddSeconds(10); sent == null && DateTime.Now < end; Thread.Sleep(100))
-                sent = Received()["behaviors"].FirstOrDefault(b => (string)b["actionId"] == id);
+            WaitFor(() => (sent = Received()["behaviors"].FirstOrDefault(b => (string)b["actionId"] == id)) != null, 10000);
             Assert.Equal("3001|三年级一班|1001|sk|" + GlobalVariant.InteractionID, string.Join("|", new[] { "classId", "className", "userId", "clientType", "batch" }.Select(k => (string)sent[k])));
             Assert.False(Directory.Exists(Dir));
         }

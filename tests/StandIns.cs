@@ -1,10 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Sockets;
-using System.Threading;
+using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
 
-namespace TeldaRia.Tests.UserBehavior
+namespace TeldaRia.Tests
 {
     /// <summary>A stand-in server process, up once its port answers, ended when disposed.</summary>
     public class StandIn : IDisposable
@@ -18,11 +17,8 @@ namespace TeldaRia.Tests.UserBehavior
             _process.ErrorDataReceived += (s, e) => { };
             _process.BeginOutputReadLine();
             _process.BeginErrorReadLine();
-            for (var end = DateTime.Now.AddSeconds(10); DateTime.Now < end && !_process.HasExited; Thread.Sleep(100))
-            {
-                try { using (new TcpClient("127.0.0.1", port)) return; }
-                catch (SocketException) { }
-            }
+            if (WaitFor(() => _process.HasExited || PortOpen(port), 10000) && !_process.HasExited)
+                return;
             Dispose();
             throw new TimeoutException(file + " " + args);
         }
@@ -55,9 +51,12 @@ namespace TeldaRia.Tests.UserBehavior
         }
     }
 
-    /// <summary>The platform server stand-in alone, on the port tests/Config/dorlato.app.config names.</summary>
-    public sealed class PlatformServer : StandIn
+    /// <summary>The platform server stand-in (stubs/platform-server) on a port, answering from a data file.</summary>
+    public class PlatformServer : StandIn
     {
-        public PlatformServer() : base("node", "\"" + Path.Combine(RepoPaths.Root, "stubs", "platform-server", "server.js") + "\" 7118", 7118) { }
+        public static readonly string ShippedData = Path.Combine(RepoPaths.Root, "stubs", "platform-server", "data.json");
+
+        public PlatformServer(int port, string data)
+            : base("node", $"\"{Path.Combine(RepoPaths.Root, "stubs", "platform-server", "server.js")}\" {port} \"{data}\"", port) { }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the PEP (人教) digital textbook reader, which its installer registers as the
 // pep.URL handler (HKCR\pep.URL\shell\open\command: "<reader>" "%1") and which 061 starts with a
 // microclass://classroom... address. "PepReader.exe --register" writes that registration (Mono
-// keeps the registry under ~/.mono/registry); otherwise it shows the address until it is closed.
+// keeps HKCR under /etc/mono/registry, or $MONO_REGISTRY_PATH); otherwise it shows the address until
+// it is closed.
 using System;
 using System.Windows.Forms;
 using Microsoft.Win32;

@@ -2,7 +2,8 @@
 // hold; 026 NodeService.StartNodeService starts it, /shutdown ends it). It relays what the
 // classroom programs and the phones post: POST /classroomControl and /presenter (any POST) are
 // passed on as server-sent events to the subscribers of GET /messages/admin, and a message with an
-// `id` also to /messages/<id> (the presenter streams of 036 and 065). GET /classInfo answers the
+// `id` also to /messages/<id> (the presenter streams of 036 and 065), and a phone's HelloPresenter
+// to every open presenter stream (/messages/device-presenter-...). GET /classInfo answers the
 // classInfo of the last Reset message, GET /updateInfo the students that joined (Join/Leave
 // messages). A POST is answered with an empty body, which the callers count as success.
 // Port: first argument, else NODE_SERVICE_PORT, else 7017.
@@ -30,6 +31,7 @@ function relay(body) {
   const text = msg ? JSON.stringify(msg) : body;
   send('admin', text);
   if (msg && typeof msg.id === 'string' && msg.id !== 'admin' && msg.type !== 'Presenter') send(msg.id, text);
+  else if (msg && msg.type === 'HelloPresenter') for (const id of streams.keys()) if (id.startsWith('device-presenter-')) send(id, text);
 }
 
 const server = http.createServer((req, res) => {

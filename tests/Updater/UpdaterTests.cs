@@ -22,6 +22,13 @@ namespace TeldaRia.Tests.Updater
                 {
                     try
                     {
+                        foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Visible).ToList())
+                            f.Invoke((Action)(() =>
+                            {
+                                // MessageBox.Show under Mono: its text, then closed.
+                                Seen += f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f) + "\n";
+                                f.Close();
+                            }));
                         foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxDlg" && f.Visible).ToList())
                             f.Invoke((Action)(() =>
                             {
@@ -88,10 +95,13 @@ namespace TeldaRia.Tests.Updater
                 File.WriteAllText(version, "<update><version>9.1</version></update>");
                 Assert.Contains("您的系统已是最新版本", Run(tool, "0$" + app + "$NoSuch.exe"));
                 Assert.Equal("", Run(tool, "1$" + app + "$NoSuch.exe"));
+                server.Kill();
+                server.WaitForExit();
+                Assert.Contains("无法连接到服务器！", Run(tool, "1$" + app + "$NoSuch.exe"));
             }
             finally
             {
-                server.Kill();
+                if (!server.HasExited) server.Kill();
                 Directory.Delete(root, true);
                 if (mb == null) { if (Directory.Exists("/MBupdate")) Directory.Delete("/MBupdate", true); }
                 else foreach (var d in Directory.GetDirectories("/MBupdate").Except(mb)) Directory.Delete(d, true);

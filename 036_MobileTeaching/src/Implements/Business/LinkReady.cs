@@ -11,8 +11,6 @@ namespace MobileTeaching.Implements.Business
     public class LinkReady : ILinkReady
     {
         public static QrInfo QrInformation { get; private set; }
-        // No longer called from GetQrCodeString: PortDetection is in no file and LinkReady imports
-        // nothing from it.
         private void LoadComponent()
         {
             // Loads the PortDetection assembly by name. A failure to load or compose throws out of
@@ -31,6 +29,7 @@ namespace MobileTeaching.Implements.Business
         /// </summary>
         private string GetQrCodeString()
         {
+            LoadComponent();
             var list = IpAddressHelper.GetValidIPAddress();
 
             QrInformation =

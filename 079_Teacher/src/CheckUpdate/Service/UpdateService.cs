@@ -62,7 +62,7 @@ namespace CheckUpdate.Service
             
             
 
-            CheckUpdateResult info = _network.GetUpdateInfo(version, productType, branchType);
+            CheckUpdateResult info = _network.GetUpdateInfo(version, productType, branchType) ?? new CheckUpdateResult();//无法连接时为null
             if (info._APP_RESULT_OPT_CODE==1)//服务器返回为正常
             {
                 if (info.result.isUpdate)

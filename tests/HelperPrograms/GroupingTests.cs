@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -6,6 +7,12 @@ using System.Text;
 using System.Threading.Tasks;
 using Grouping.Application.ViewModel;
 using Grouping.Interface.Model;
+using Newtonsoft.Json;
+using TeldaRia.Core.Common;
+using TeldaRia.Core.Common.Constant;
+using TeldaRia.Core.Interface.Model.User;
+using TeldaRia.Core.Interface.ViewModel;
+using TeldaRia.View.ClassList.Model;
 using TeldaRia.Tests.RemoteCommands;
 using TeldaRia.Tests.UserBehavior;
 using Xunit;
@@ -17,7 +24,9 @@ namespace TeldaRia.Tests.HelperPrograms
     public class GroupingTests : IClassFixture<PlatformServer>, IDisposable
     {
         private readonly NodeServiceFixture _f;
-        private readonly string _userDir = Path.Combine(Path.GetTempPath(), "grouping-" + Guid.NewGuid().ToString("N"));
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "grouping-" + Guid.NewGuid().ToString("N"));
+        private readonly string _oldRoot = GlobalVariant.Root;
+        private readonly app_user _oldUser = GlobalVariant.GetUser();
 
         public GroupingTests(NodeServiceFixture f)
         {
@@ -26,7 +35,14 @@ namespace TeldaRia.Tests.HelperPrograms
 
         public void Dispose()
         {
-            if (Directory.Exists(_userDir)) Directory.Delete(_userDir, true);
+            GlobalVariant.Root = _oldRoot;
+            GlobalVariant.SetValue(GlobalObjDefine.UserInfo, _oldUser);
+            if (Directory.Exists(_root)) Directory.Delete(_root, true);
+        }
+
+        private class Menu : TeldaRia.App.Grouping.MenuViewModel
+        {
+            public string Argument() => GetParameter();
         }
 
         [Fact]
@@ -34,8 +50,16 @@ namespace TeldaRia.Tests.HelperPrograms
         {
             _f.WaitListening();
             Post("/classroomControl", "{\"type\":\"Reset\",\"classInfo\":{\"className\":\"三年级一班\",\"students\":[{\"connected\":true,\"uid\":\"5001\",\"uname\":\"张三\"},{\"connected\":false,\"uid\":\"5002\",\"uname\":\"李四\"},{\"connected\":true,\"uid\":\"5003\",\"uname\":\"王五\"}]}}");
-            // 055's arguments; the group service of the platform stand-in.
-            var grouping = new GroupingViewModel(new[] { "1001", _userDir, "3001", "三年级一班", "0" }) { GroupHost = "http://127.0.0.1:7118/" };
+            // A signed-in teacher whose class list opened 三年级一班, and 055's click as 082 makes it.
+            GlobalVariant.Root = _root;
+            GlobalVariant.SetValue(GlobalObjDefine.UserInfo, new app_user { id = "1001" });
+            new ClassEntity().Save(new ClassEntityModel { teacherId = "1001", classId = "3001", className = "三年级一班" }, Path.Combine(GlobalVariant.UserDir, "classes", "3001", "class.json"));
+            var menu = new Menu();
+            menu.MenuClick(MenuState.Off, GlobalVariant.Root, GlobalVariant.MenusDir, JsonConvert.SerializeObject(GlobalVariant.GetUser()), "4242");
+            // The program's arguments: that command line as the runtime splits it; the group service of the platform stand-in.
+            var args = Process.Start(new ProcessStartInfo("printf", "'%s\\n' " + menu.Argument()) { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd();
+            var grouping = new GroupingViewModel(args.TrimEnd('\n').Split('\n')) { GroupHost = "http://127.0.0.1:7118/" };
+            Assert.Equal(4242, grouping.MainProcessId);
             grouping.LoadStudents();
             Assert.Equal(3, grouping.NumberOfStudents);
             Assert.Equal(2, grouping.NumberOfOnline);

@@ -18,6 +18,7 @@ using GroupService.Interface.Model.Upload;
 using Grouping.Interface.Model;
 using IGrouping.Interface;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Grouping.Application.ViewModel
 {
@@ -38,18 +39,21 @@ namespace Grouping.Application.ViewModel
         private string _teacherId, _userDir, _classId, _className;
         private int _mainProcessId, _numberOfStudents, _numberOfGroupedStudents, _numberOfOnline, _groupCount;
 
-        /// <param name="args">As 055 passes them: teacher id, user folder, class id, class name and
-        /// the id of the main process.</param>
+        /// <param name="args">As 055 passes the click's: the install root, the menus folder, the
+        /// signed-in user (JSON) and the id of the main process. The class is the one the class list
+        /// opened last: the newest class.json it keeps under UserDir\classes.</param>
         public GroupingViewModel(string[] args)
         {
             new CompositionContainer(new AssemblyCatalog(Assembly.Load("GroupService.Impl"))).ComposeParts(this);
             string Arg(int i) => args.Length > i ? args[i] : null;
             int id;
-            TeacherId = Arg(0);
-            UserDir = Arg(1);
-            ClassId = Arg(2);
-            ClassName = Arg(3);
-            MainProcessId = int.TryParse(Arg(4), out id) ? id : 0;
+            TeacherId = (string)JObject.Parse(Arg(2))["user_id"];
+            UserDir = Path.Combine(Arg(0), "UserData", TeacherId);
+            var opened = Directory.GetFiles(Path.Combine(UserDir, "classes"), "class.json", SearchOption.AllDirectories)
+                .OrderByDescending(File.GetLastWriteTime).Select(f => JObject.Parse(File.ReadAllText(f))).FirstOrDefault();
+            ClassId = (string)opened?["classId"];
+            ClassName = (string)opened?["className"];
+            MainProcessId = int.TryParse(Arg(3), out id) ? id : 0;
         }
 
         private class ClassInfo

@@ -167,6 +167,7 @@ namespace TeldaRia.Tests.Menus
         [Theory]
         [InlineData("RandomCall", "Plugins/Menus/RandomCall/RandomCall.Application.exe", "'students':[{'StudentId':7,'StudentName':'李四'}]", "reset")]
         [InlineData("AnswerFirst", "Plugins/Menus/AnswerFirst/AnswerFirst.Application.exe", "'classId':'3001','className':'三年级一班','students':[{'StudentId':7", "reset")]
+        [InlineData("ImportCourseware", "Plugins/Menus/ImportCourseware/TeldaRia.App.ImportCourseware.exe", "/Plugins/Menus/WhiteBoard/TeldaRia.App.WhiteBoard.exe','ImageSaveToDir':'", "reset")]
         [InlineData("MyCourseware", "Plugins/Menus/MyCourseware/beikedashi_xulrunner.exe", "classroom:{\"user_id\":\"1001\",\"org_account\":\"org1\"}", "reset")]
         [InlineData("Grouping", "Plugins/Menus/Grouping/Grouping.Application.exe", "\"user_id\":\"1001\"", "reset")]
         [InlineData("ClassroomFile", "./explorer.exe", "/UserData/1001/ClassroomFile", "reset")]

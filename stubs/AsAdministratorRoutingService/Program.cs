@@ -5,7 +5,10 @@
 // with the main process.
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using Communication.Impl;
 using Newtonsoft.Json.Linq;
 
@@ -14,6 +17,19 @@ namespace AsAdministratorRoutingService
     public static class Program
     {
         public static void Main(string[] args)
+        {
+            // Started by 082's path (Root + Tools\Service\...), Mono takes the install root as the
+            // base: the parts beside the program are loaded from its own folder.
+            string dir = Path.GetDirectoryName(typeof(Program).Assembly.Location.Replace('\\', Path.DirectorySeparatorChar));
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
+            {
+                string file = Path.Combine(dir, new AssemblyName(e.Name).Name + ".dll");
+                return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+            };
+            Serve(args);
+        }
+
+        private static void Serve(string[] args)
         {
             var server = new IpcServer();
             server.DataReceived += message =>
@@ -29,7 +45,13 @@ namespace AsAdministratorRoutingService
                 Console.ReadLine();
                 return;
             }
-            try { Process.GetProcessById(mainProcessId.Value).WaitForExit(); } catch (ArgumentException) { }
+            // Mono's WaitForExit returns at once for a process that is not its child: polled.
+            try
+            {
+                var main = Process.GetProcessById(mainProcessId.Value);
+                while (!main.HasExited) Thread.Sleep(500);
+            }
+            catch (ArgumentException) { }
         }
     }
 }

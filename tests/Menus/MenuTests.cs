@@ -8,10 +8,13 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
+using IProcessHold;
+using IProcessHold.Model;
 using Microsoft.Win32;
 using StateManager.Interface.Model;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Common.Constant;
+using TeldaRia.Core.Common.UAC;
 using TeldaRia.Core.Control.Controls;
 using TeldaRia.Core.Control.Controls.MsgBox;
 using TeldaRia.Core.Interface;
@@ -240,16 +243,30 @@ namespace TeldaRia.Tests.Menus
         {
             [ImportMany] public List<Lazy<IMenuViewModel, INameMetadata>> Menus { get; set; }
             [Import] public IMonitorScreen Monitor { get; set; }
+            [Import] public IHoldProcessService Hold { get; set; }
         }
+
+        /// <summary>
+        /// The elevation broker as 082 starts it: held through 009, by its path under the install
+        /// root, with the platform's pid (this process, while which it stays up); up once a request
+        /// goes through.
+        /// </summary>
+        private static readonly Lazy<bool> Broker = new Lazy<bool>(() =>
+        {
+            var exports = new Exports();
+            PartLoader.ComposeParts(exports);
+            exports.Hold.HoldProcess(new ProcessRestartEventArgs(Path.Combine(RepoPaths.Dist, @"Tools\Service\AsAdministratorRoutingService\AsAdministratorRoutingService.exe"),
+                "{'MainProcessId':" + Process.GetCurrentProcess().Id + "}"));
+            return WaitFor(() => AdministratorRoutingService.Instance.RunAsAdministrator(new RoutingServiceParameter { FileFullName = "true" }) == "true");
+        });
 
         [Fact]
         public void SettingsStartsTheSettingsProgramThroughTheElevationBroker()
         {
             string dir = StandIn(Path.Combine(_root, "Plugins", "Menus", "Settings", "SystemSettings.Application.exe"));
-            var broker = Process.Start(new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AsAdministratorRoutingService.exe")) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true });
             try
             {
-                Assert.Equal("listening", broker.StandardOutput.ReadLine());
+                Assert.True(Broker.Value);
                 Assert.True(_invoker.OnMenuClick("Settings"));
                 Assert.True(WaitFor(() => File.Exists(Path.Combine(dir, "pid"))));
                 // version$"the platform's path"$its process id$skin, as 043's App reads it (the quotes
@@ -259,7 +276,6 @@ namespace TeldaRia.Tests.Menus
             finally
             {
                 File.WriteAllText(Path.Combine(dir, "stop"), "");
-                broker.Kill();
             }
         }
 
@@ -278,12 +294,11 @@ namespace TeldaRia.Tests.Menus
             Assert.True(renJiao.OnMenuClick("RenJiao"));
 
             string dir = StandIn(Path.Combine(_root, "pep", "PepReader"));
-            var broker = Process.Start(new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AsAdministratorRoutingService.exe")) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true });
             try
             {
                 using (var key = Registry.ClassesRoot.CreateSubKey(@"pep.URL\shell\open\command"))
                     key.SetValue("", "\"" + Path.Combine(dir, "PepReader") + "\" \"%1\"");
-                Assert.Equal("listening", broker.StandardOutput.ReadLine());
+                Assert.True(Broker.Value);
                 Assert.True(renJiao.OnMenuClick("RenJiao"));
                 Assert.True(WaitFor(() => File.Exists(Path.Combine(dir, "pid"))));
                 Assert.Equal("microclass://classroom.example?uid=&id=&account=&orgid=&orgaccount=org1", File.ReadAllText(Path.Combine(dir, "args")).Trim());
@@ -291,7 +306,6 @@ namespace TeldaRia.Tests.Menus
             finally
             {
                 File.WriteAllText(Path.Combine(dir, "stop"), "");
-                broker.Kill();
                 Registry.ClassesRoot.DeleteSubKeyTree("pep.URL", false);
             }
         }

@@ -18,13 +18,19 @@ namespace TeldaRia.Tests.HelperPrograms
         public CountdownTests(NodeServiceFixture f)
         {
             _f = f;
-            Beside.LayOut();
         }
 
         [Fact]
         public void SpanCountsDownPausesResumesFinishesAndEachStateReachesNode()
         {
             _f.WaitListening();
+            Beside.InInstallFolder("Countdown", CountDown);
+            foreach (var state in new[] { "运行", "暂停", "结束", "显示默认窗口" })
+                Assert.True(WaitFor(() => _f.Admin.Any(m => m.Contains("\"CountDown\"") && m.Contains(state) && m.Contains("\"client\":\"Pc\""))), state);
+        }
+
+        private static string CountDown()
+        {
             var countdown = CountdownViewModel.Instance;
             // App without an argument: the span of Data\Countdown.xml.
             var span = CountdownConfig.GetDefaultLifeSpan();
@@ -42,14 +48,18 @@ namespace TeldaRia.Tests.HelperPrograms
             Assert.True(WaitFor(() => countdown.IsFinished, 5000));
             Assert.Equal("00:00", countdown.TimeText);
             countdown.SetVisible("Visible", false);
-            foreach (var state in new[] { "运行", "暂停", "结束", "显示默认窗口" })
-                Assert.True(WaitFor(() => _f.Admin.Any(m => m.Contains("\"CountDown\"") && m.Contains(state) && m.Contains("\"client\":\"Pc\""))), state);
+            return null;
         }
 
         [Fact]
         public void RemoteCommandsOverIpcDriveIt()
         {
             _f.WaitListening();
+            Beside.InInstallFolder("Countdown", DriveOverIpc);
+        }
+
+        private static string DriveOverIpc()
+        {
             var countdown = CountdownViewModel.Instance;
             countdown.SetLifeSpan("1", "0");
             // As MainWindow joins them: the Countdown channel 038 sends to, the command queue, the view model.
@@ -76,6 +86,7 @@ namespace TeldaRia.Tests.HelperPrograms
                 server.Close();
                 IpcCommandInvoker.Instance.Dispose();
             }
+            return null;
         }
     }
 }

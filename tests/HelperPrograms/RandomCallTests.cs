@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -16,51 +17,57 @@ namespace TeldaRia.Tests.HelperPrograms
     public class RandomCallTests : IDisposable
     {
         private readonly NodeServiceFixture _f;
-        private readonly string _userDir = Path.Combine(Path.GetTempPath(), "randomcall-" + Guid.NewGuid().ToString("N"));
+        // The same in the program's domain, where the test runs the program.
+        private static readonly string UserDir = Path.Combine(Path.GetTempPath(), "randomcall-" + Process.GetCurrentProcess().Id);
 
         public RandomCallTests(NodeServiceFixture f)
         {
             _f = f;
-            Beside.LayOut();
-            // The view model composes the in-class record service (072) from the Plugins folder
-            // beside its assembly.
-            Beside.LayOut(Path.GetDirectoryName(typeof(RandomCallViewModel).Assembly.Location), "TeldaRia.Core.UserBehavior.dll");
         }
 
         public void Dispose()
         {
             // The record service may still be writing its last file there.
-            try { Directory.Delete(_userDir, true); } catch (IOException) { }
+            try { Directory.Delete(UserDir, true); } catch (IOException) { }
         }
 
         [Fact]
         public void PickSpinsThenIsReportedRecordedPraisedOnceAndNotPickedAgain()
         {
             _f.WaitListening();
+            var first = Beside.InInstallFolder("RandomCall", PickPraiseAndPickAgain);
+            Assert.True(WaitFor(() => _f.Admin.Any(m => m.Contains("\"SelectStudent\"") && m.Contains("\"randomSelect\":true"))));
+            Assert.True(WaitFor(() => _f.Admin.Any(m => m.Contains("\"SelectStudent\"") && m.Contains("\"uname\":\"" + first + "\""))));
+            Assert.True(WaitFor(() => _f.Admin.Count(m => m.Contains("\"score\":100") && m.Contains(first)) == 1));
+        }
+
+        private static string PickPraiseAndPickAgain()
+        {
             // 029's argument: its StartParameter as JSON with the double quotes turned into single ones.
-            RandomCallViewModel.Start("{'MainProcessId':0,'teacherId':'1001','userDir':'" + _userDir + "','teacherName':'王老师','subject_id':'2','subject':'语文','grade_level_id':'3','grade_level':'三年级','classId':'c1','className':'一班','students':[{'StudentId':7,'StudentName':'张三'},{'StudentId':8,'StudentName':'李四'}],'RemoteParameter':null,'skin':'default'}");
+            RandomCallViewModel.Start("{'MainProcessId':0,'teacherId':'1001','userDir':'" + UserDir + "','teacherName':'王老师','subject_id':'2','subject':'语文','grade_level_id':'3','grade_level':'三年级','classId':'c1','className':'一班','students':[{'StudentId':7,'StudentName':'张三'},{'StudentId':8,'StudentName':'李四'}],'RemoteParameter':null,'skin':'default'}");
             var first = Pick();
-            var records = Path.Combine(_userDir, "RecordInClass");
-            Assert.True(WaitFor(() => Directory.Exists(records) && Directory.GetFiles(records, "*.ric").Length == 1));
-            var record = JsonConvert.DeserializeObject<RecordInClassModel[]>(File.ReadAllText(Directory.GetFiles(records).Single())).Single();
+            var records = Path.Combine(UserDir, "RecordInClass");
+            // Read once the service has written it (the file is there, empty, before).
+            RecordInClassModel[] written = null;
+            Assert.True(WaitFor(() => Directory.Exists(records) && Directory.GetFiles(records, "*.ric").Length == 1
+                && (written = JsonConvert.DeserializeObject<RecordInClassModel[]>(File.ReadAllText(Directory.GetFiles(records).Single()))) != null));
+            var record = written.Single();
             Assert.Equal(ActionType.RandomName, record.actionType);
             Assert.Equal("c1", record.classId);
             Assert.Equal(first.StudentId, record.interactionRecords.Single().userId);
-            Assert.True(WaitFor(() => _f.Admin.Any(m => m.Contains("\"SelectStudent\"") && m.Contains("\"randomSelect\":true"))));
-            Assert.True(WaitFor(() => _f.Admin.Any(m => m.Contains("\"SelectStudent\"") && m.Contains("\"uname\":\"" + first.StudentName + "\""))));
 
             var praised = 0;
             MainWindowViewModel.Instance.GreatViewEvent += () => praised++;
             RandomCallViewModel.Instance.EvaluateCommand.Execute(null);
             RandomCallViewModel.Instance.EvaluateCommand.Execute(null);
             Assert.Equal(1, praised);
-            Assert.True(WaitFor(() => _f.Admin.Count(m => m.Contains("\"score\":100") && m.Contains(first.StudentName)) == 1));
 
             // The history the program keeps on exit; the next start picks the other student.
             RandomCallViewModel.Instance.SaveRandomRecord();
             RandomCallViewModel.Instance.Dispose();
             Assert.NotEqual(first.StudentId, Pick().StudentId);
             RandomCallViewModel.Instance.Dispose();
+            return first.StudentName;
         }
 
         private static Student Pick()

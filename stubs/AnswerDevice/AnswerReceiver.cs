@@ -52,7 +52,9 @@ namespace AnswerDeviceStandIn
                     while (true)
                     {
                         var parts = Encoding.UTF8.GetString(_radio.Receive(ref from)).Trim().Split(new[] { ',' }, 2);
-                        Press(parts[0], parts.Length > 1 ? parts[1] : "");
+                        // A handler's exception ends only that press; closing the receiver ends the loop.
+                        try { Press(parts[0], parts.Length > 1 ? parts[1] : ""); }
+                        catch (Exception) { }
                     }
                 }
                 catch (Exception) { }

@@ -10,6 +10,7 @@ using TeldaRia.App.AnswerDevice.Models;
 using TeldaRia.App.AnswerDevice.Service;
 using TeldaRia.App.AnswerInternetMonitor;
 using TeldaRia.App.BaseAnswer;
+using TeldaRia.App.ClassManage.ViewModel;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Interface;
 using TeldaRia.Core.Interface.Model;
@@ -17,6 +18,9 @@ using TeldaRia.Core.Interface.ViewModel;
 using TeldaRia.Core.Platform;
 using TeldaRia.Core.Services;
 using TeldaRia.Core.WebBrowser;
+using TeldaRia.Tests.SignIn;
+using TeldaRia.View.ClassList.Model;
+using TeldaRia.View.ClassList.ViewModel;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
 using Xunit;
@@ -25,7 +29,7 @@ namespace TeldaRia.Tests.AnswerForms
 {
     /// <summary>The answering windows (044, 046, 049) over the device stand-in, in the Data collection (saving).</summary>
     [Collection("Data")]
-    public class AnswerFormsTests : IDisposable
+    public class AnswerFormsTests : IClassFixture<PlatformServer>, IDisposable
     {
         private readonly string _oldRoot = GlobalVariant.Root;
         private readonly Core.Interface.Model.User.app_user _oldUser = GlobalVariant.GetUser();
@@ -74,16 +78,29 @@ namespace TeldaRia.Tests.AnswerForms
         }
 
         [Fact]
-        public void MonitorOpensOverCurrentClassAndPushesEachStudentsAnswer()
+        public void MonitorOpensOverTheClassInSessionAndPushesTheAnswerOfACardBoundIn050()
         {
+            // The class attended in 080, its roster from the platform server stand-in.
+            PartLoader.AddDirectoryCatalog(Path.Combine(RepoPaths.Dist, "Plugins", "Platform"));
+            var attend = new ClassListViewModel("1001") { CurrentClassInfo = new ClassInfo { class_id = "3001", class_name = "三年级一班" } };
+            var listed = new System.Threading.ManualResetEventSlim();
+            attend.GetStudentListCompleted += (ok, error) => listed.Set();
+            attend.GetStudentListAsync();
+            Assert.True(listed.Wait(20000));
+
             var vm = new InternetMonitorVM();
             vm.MenuClick(MenuState.On);
             var form = Application.OpenForms.OfType<FrmInternetMonitor>().Single();
             var frame = Frame(form);
             Assert.EndsWith("html/AnswerDevice/checkStudentsLink.html", frame.Url);
             var roster = Pushed(WaitForScript(frame, "internetMonitoring("));
-            Assert.Equal(new[] { "张三:0", "李四:0" }, roster["StudentsList"].Select(s => s["StudentName"] + ":" + s["AnswerStatus"]));
+            Assert.Equal(new[] { "张三:0", "李四:0", "王五:0", "赵六:0" }, roster["StudentsList"].Select(s => s["StudentName"] + ":" + s["AnswerStatus"]));
 
+            // 李四's card, bound in class management.
+            var manage = new ClassManageViewModel();
+            manage.SelectedStudent = manage.StudentList.Single(s => s.student_name == "李四");
+            manage.SelectedStudent.card_id = "C2";
+            Assert.Null(manage.SaveSelectStudent());
             int seen = frame.ExecutedScripts.Count;
             Assert.True(AnswerReceiver.Current.Press("C2", "A"));
             var answer = Pushed(WaitForScript(frame, "internetMonitoring(", seen));

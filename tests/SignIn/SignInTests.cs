@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using TeldaRia.App.ClassroomRecord;
 using TeldaRia.Core.Authenticate;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Common.Constant;
@@ -11,7 +12,6 @@ using TeldaRia.Core.Control.Controls.MsgBox;
 using TeldaRia.Core.Interface.Model.User;
 using TeldaRia.Core.Interface.View;
 using TeldaRia.Core.Rest;
-using TeldaRia.Core.Services;
 using TeldaRia.View.ClassList;
 using TeldaRia.View.ClassList.Model;
 using TeldaRia.View.Login;
@@ -139,7 +139,9 @@ namespace TeldaRia.Tests.SignIn
                 Assert.Contains("李四", File.ReadAllText(Path.Combine(dir, "class.json")));
                 Assert.Contains("\"groupName\":\"第二组\",\"memberList\":[{\"userId\":\"5003\",\"userName\":\"王五\"}", File.ReadAllText(Path.Combine(dir, "group.json")));
                 Assert.Contains("赵六", new System.Net.WebClient { Encoding = System.Text.Encoding.UTF8 }.DownloadString("http://127.0.0.1:7017/classInfo"));
-                Assert.Equal("3001", TeachRecordService.Instance.GetLastClass().ClassID);
+                var records = new ClassRecordViewModel { Date = DateTime.Today.ToString("yyyy-MM-dd") };
+                Assert.Equal("三年级一班", records.SelectedClass.class_name);
+                Assert.Single(records.Lessons);
 
             });
         }

@@ -5,6 +5,7 @@ using System.Text;
 using TeldaRia.Core.Common;
 using TeldaRia.View.ClassList.Model;
 using TeldaRia.Core.Rest;
+using TeldaRia.Core.Services;
 using System.Threading.Tasks;
 using System.ComponentModel.Composition;
 using System.IO;
@@ -311,6 +312,9 @@ namespace TeldaRia.View.ClassList.ViewModel
                         // 报存班级到文件
                         SaveClassToFile(CurrentClassInfo, classData.data);
 
+                        // 当前开课班级: 本地库中的该班级及其学生(答题器编号)
+                        GlobalVariant.CurrentClass = GetLocalClass(CurrentClassInfo, classData.data);
+
                         // A null reply or a reply without classGroup gives null here, and that
                         // deletes any saved group.json for this class.
                         ClassTransModel classGroup = GetGroupingInfo(classData.data)?.classGroup;
@@ -353,6 +357,23 @@ namespace TeldaRia.View.ClassList.ViewModel
             save.Save(classEntity, Path.Combine(GlobalVariant.UserDir, "classes", current.class_id, "class.json"));
         }
         
+
+        /// <summary>
+        /// 本地库(t_class)中该ID的班级及其学生, 与班级管理读取的一样; 没有时先按服务器的ID存入班级和学生
+        /// </summary>
+        private Core.Interface.Model.ClassModel GetLocalClass(ClassInfo current, StuInfo[] stus)
+        {
+            var service = ClassManageService.Instance;
+            if (service.GetClassByID(current.class_id) == null)
+            {
+                // 答题器编号在班级管理中绑定, 存入的学生还没有答题器
+                service.InsertStudents(stus.Select(s => new Core.Interface.Model.Student { student_num = s.user_id.ToString(), student_name = s.user_name, card_id = string.Empty, class_id = current.class_id }).ToList());
+                service.InsertClass(new Core.Interface.Model.ClassModel { class_id = current.class_id, class_name = current.class_name });
+            }
+            var local = service.GetClassByID(current.class_id);
+            local.studentList = service.GetStudentsByClass(current.class_id);
+            return local;
+        }
 
         /// <summary>
         /// 获取最后访问的班级

@@ -10,6 +10,7 @@ using TeldaRia.App.AnswerDevice.Models;
 using TeldaRia.App.AnswerDevice.Service;
 using TeldaRia.App.AnswerInternetMonitor;
 using TeldaRia.App.BaseAnswer;
+using TeldaRia.App.ClassManage.ViewModel;
 using TeldaRia.Core.Common;
 using TeldaRia.Core.Interface;
 using TeldaRia.Core.Interface.Model;
@@ -17,9 +18,12 @@ using TeldaRia.Core.Interface.ViewModel;
 using TeldaRia.Core.Platform;
 using TeldaRia.Core.Services;
 using TeldaRia.Core.WebBrowser;
+using TeldaRia.View.ClassList.Model;
+using TeldaRia.View.ClassList.ViewModel;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
 using Xunit;
+using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
 
 namespace TeldaRia.Tests.AnswerForms
 {
@@ -58,13 +62,9 @@ namespace TeldaRia.Tests.AnswerForms
 
         private static string WaitForScript(CefFrame frame, string start, int skip = 0)
         {
-            for (int i = 0; i < 100; i++)
-            {
-                Application.DoEvents();
-                var script = frame.ExecutedScripts.ToList().Skip(skip).FirstOrDefault(s => s.StartsWith(start));
-                if (script != null) return script;
-                System.Threading.Thread.Sleep(50);
-            }
+            string script = null;
+            if (WaitFor(() => (script = frame.ExecutedScripts.ToList().Skip(skip).FirstOrDefault(s => s.StartsWith(start))) != null, 5000, pump: true))
+                return script;
             throw new TimeoutException(start);
         }
 
@@ -74,16 +74,32 @@ namespace TeldaRia.Tests.AnswerForms
         }
 
         [Fact]
-        public void MonitorOpensOverCurrentClassAndPushesEachStudentsAnswer()
+        public void MonitorOpensOverTheClassInSessionAndPushesTheAnswerOfACardBoundIn050()
         {
+            // The class attended in 080, its roster from the platform server stand-in.
+            PartLoader.AddDirectoryCatalog(Path.Combine(RepoPaths.Dist, "Plugins", "Platform"));
+            var attend = new ClassListViewModel("1001") { CurrentClassInfo = new ClassInfo { class_id = "3001", class_name = "三年级一班" } };
+            var listed = new System.Threading.ManualResetEventSlim();
+            attend.GetStudentListCompleted += (ok, error) => listed.Set();
+            using (new PlatformServer(7118, PlatformServer.ShippedData))
+            {
+                attend.GetStudentListAsync();
+                Assert.True(listed.Wait(20000));
+            }
+
             var vm = new InternetMonitorVM();
             vm.MenuClick(MenuState.On);
             var form = Application.OpenForms.OfType<FrmInternetMonitor>().Single();
             var frame = Frame(form);
             Assert.EndsWith("html/AnswerDevice/checkStudentsLink.html", frame.Url);
             var roster = Pushed(WaitForScript(frame, "internetMonitoring("));
-            Assert.Equal(new[] { "张三:0", "李四:0" }, roster["StudentsList"].Select(s => s["StudentName"] + ":" + s["AnswerStatus"]));
+            Assert.Equal(new[] { "张三:0", "李四:0", "王五:0", "赵六:0" }, roster["StudentsList"].Select(s => s["StudentName"] + ":" + s["AnswerStatus"]));
 
+            // 李四's card, bound in class management.
+            var manage = new ClassManageViewModel();
+            manage.SelectedStudent = manage.StudentList.Single(s => s.student_name == "李四");
+            manage.SelectedStudent.card_id = "C2";
+            Assert.Null(manage.SaveSelectStudent());
             int seen = frame.ExecutedScripts.Count;
             Assert.True(AnswerReceiver.Current.Press("C2", "A"));
             var answer = Pushed(WaitForScript(frame, "internetMonitoring(", seen));
@@ -150,8 +166,7 @@ namespace TeldaRia.Tests.AnswerForms
             question["AnswerResult"] = "A";
             var upload = JsonConvert.SerializeObject(new { action = "SaveAnswerData", arguments = new[] { question.ToString() }, id = "1" });
             frame.ExecuteJavaScript("console.log(" + JsonConvert.SerializeObject("callee.csharp:" + upload) + ")", frame.Url, 0);
-            for (int i = 0; i < 40 && !result.IsDisposed; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(50); }
-            Assert.True(result.IsDisposed);
+            Assert.True(WaitFor(() => result.IsDisposed, 2000, pump: true));
             var saved = Assert.Single(QARecordService.Instance.GetQuestionRecordsByTeachID(5));
             Assert.Equal("AVote", saved.QuestionType);
             Assert.Equal(new[] { "张三:True", "李四:False" }, QARecordService.Instance.GetAnswerReceordsByQuestions(new List<QuestionRecord> { saved })

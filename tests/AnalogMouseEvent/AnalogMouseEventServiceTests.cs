@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net.Sockets;
 using System.Text;
 using Xunit;
 using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
@@ -14,12 +13,6 @@ namespace TeldaRia.Tests.AnalogMouseEvent
 
         static Process Run(string arg) => Process.Start(new ProcessStartInfo("mono", "AnalogMouseEventService.exe " + arg) { WorkingDirectory = Dir, UseShellExecute = false });
 
-        static bool Listening(int port)
-        {
-            try { using (var c = new TcpClient()) { c.Connect("127.0.0.1", port); return true; } }
-            catch (SocketException) { return false; }
-        }
-
         [Fact]
         public void ListensUntilParentEndsAndRejectsBadArgument()
         {
@@ -29,7 +22,7 @@ namespace TeldaRia.Tests.AnalogMouseEvent
             {
                 try
                 {
-                    Assert.True(WaitFor(() => Listening(port)));
+                    Assert.True(WaitFor(() => PortOpen(port)));
                     Assert.False(service.HasExited);
                     parent.Kill();
                     Assert.True(service.WaitForExit(15000));

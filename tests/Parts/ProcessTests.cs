@@ -7,6 +7,7 @@ using IProcessHold.Model;
 using ProcessBind;
 using ProcessHold;
 using Xunit;
+using static TeldaRia.Tests.RemoteCommands.NodeServiceFixture;
 
 namespace TeldaRia.Tests.Parts
 {
@@ -44,9 +45,7 @@ namespace TeldaRia.Tests.Parts
             new HoldProcessService().HoldProcess(new ProcessRestartEventArgs(script, log));
             try
             {
-                Func<int> runs = () => File.Exists(log) ? File.ReadAllLines(log).Length : 0;
-                for (int i = 0; i < 100 && runs() < 2; i++) Thread.Sleep(250);
-                Assert.True(runs() >= 2);
+                Assert.True(WaitFor(() => File.Exists(log) && File.ReadAllLines(log).Length >= 2, 25000));
             }
             finally { Directory.Delete(dir, true); }
         }

@@ -33,10 +33,8 @@ namespace Zonelighter
         {
             base.OnLoad(e);
             // The searchlight stays above the cover; a resize drag on it only sets guy.clear and
-            // repaints it, so the hole follows its paints while clear is set. A right click on the
-            // cover opens the searchlight's menu (shape, transparency, 退出).
+            // repaints it, so the hole follows its paints while clear is set.
             guy.Owner = this;
-            ContextMenuStrip = guy.menu;
             guy.Paint += (s, a) => { if (guy.clear) DrawHole(); };
         }
 

@@ -115,18 +115,5 @@ namespace TeldaRia.Tests.ScreenTools
                 Assert.False(Lit(bak, bak.left - 1, bak.top + 150));
             });
         }
-
-        [Fact]
-        public void RightClickOnCoverShowsMenuAndQuitEndsTool()
-        {
-            // Quit is Application.Exit, which ends the loops of the thread it runs on.
-            RepoPaths.OnOwnThread(() => Run((f, bak) =>
-            {
-                Call(bak, "WndProc", Message.Create(bak.Handle, 0x205, IntPtr.Zero, (IntPtr)(5 << 16 | 5)));
-                Assert.True(f.menu.Visible);
-                f.menu.Items.OfType<ToolStripItem>().Single(i => i.Text == "退出").PerformClick();
-                Assert.True(f.IsDisposed && bak.IsDisposed);
-            }));
-        }
     }
 }

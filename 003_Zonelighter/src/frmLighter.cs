@@ -107,28 +107,28 @@ namespace Zonelighter
                         break;
                 }
                 s = sr.ReadLine();
-                // Each saved text selects the item listed opposite to it: "0%" runs rate90_Click
-                // (Opacity 0.1) and "90%" runs rate0_Click (Opacity 1). Unknown text leaves the
+                // Each saved text selects the matching item: "0%" runs rate0_Click
+                // (Opacity 1) and "90%" runs rate90_Click (Opacity 0.1). Unknown text leaves the
                 // opacity unchanged.
                 switch (s)
                 {
                     case "0%":
-                        rate90_Click(sender, e);
+                        rate0_Click(sender, e);
                         break;
                     case "10%":
-                        rate75_Click(sender, e);
-                        break;
-                    case "25%":
-                        rate50_Click(sender, e);
-                        break;
-                    case "50%":
-                        rate25_Click(sender, e);
-                        break;
-                    case "75%":
                         rate10_Click(sender, e);
                         break;
+                    case "25%":
+                        rate25_Click(sender, e);
+                        break;
+                    case "50%":
+                        rate50_Click(sender, e);
+                        break;
+                    case "75%":
+                        rate75_Click(sender, e);
+                        break;
                     case "90%":
-                        rate0_Click(sender, e);
+                        rate90_Click(sender, e);
                         break;
                 }
                 sr.Close();
@@ -372,8 +372,8 @@ namespace Zonelighter
                 // offset from being taken back.
                 if (si.Text == "椭圆")
                 {
-                    bak.left -= 30;
-                    bak.top -= 30;
+                    bak.left -= 40;
+                    bak.top -= 40;
                 }
                 bak.border.Visible = false;
                 bak.DrawHole();
@@ -391,8 +391,8 @@ namespace Zonelighter
             {
                 if (si.Text == "椭圆")
                 {
-                    bak.left -= 30;
-                    bak.top -= 30;
+                    bak.left -= 40;
+                    bak.top -= 40;
                 }
                 bak.border.Visible = false;
                 bak.DrawHole();
@@ -408,8 +408,8 @@ namespace Zonelighter
             bak.shape = "ellipse";
             if (si != null)
             {
-                // Entering the ellipse shifts the hole 40 px right and down, while leaving it
-                // takes back 30. The redraw only happens when the previous shape was not the
+                // Entering the ellipse shifts the hole 40 px right and down, and leaving it
+                // takes back 40. The redraw only happens when the previous shape was not the
                 // ellipse.
                 if (si.Text != "椭圆")
                 {
@@ -432,8 +432,8 @@ namespace Zonelighter
             {
                 if (si.Text == "椭圆")
                 {
-                    bak.left -= 30;
-                    bak.top -= 30;
+                    bak.left -= 40;
+                    bak.top -= 40;
                 }
                 bak.border.Visible = false;
                 bak.DrawHole();

@@ -56,7 +56,7 @@ namespace TeldaRia.Tests.ScreenTools
                 {
                     // left 500 - 200 - 20 + 40 (ellipse), top 400 - 100 - 20 + 40.
                     Assert.Equal(new[] { 320, 320, 200, 100 }, new[] { bak.left, bak.top, bak.width, bak.height });
-                    Assert.Equal(0.75, bak.Opacity, 2);
+                    Assert.Equal(0.50, bak.Opacity, 2);
                     Assert.True(Lit(bak, 420, 370));
                     Assert.False(Lit(bak, 322, 322));
                 });

@@ -57,9 +57,7 @@ namespace ProcessHold
         /// <param name="p"></param>
         private void RegisterMainProcessExited(Process p)
         {
-            var currentProcess = Process.GetCurrentProcess();
-            currentProcess.EnableRaisingEvents = true;
-            currentProcess.Exited += (s, e) =>
+            AppDomain.CurrentDomain.ProcessExit += (s, e) =>
             {
                 try
                 {

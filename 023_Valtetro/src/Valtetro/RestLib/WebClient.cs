@@ -92,7 +92,9 @@ namespace Valtetro.RestLib
 
         public RestRequestAsyncHandle ExecuteAsync<T>(WebRequest request, Action<IRestResponse, RestRequestAsyncHandle> callback)
         {
+            GenerateRequestParamter(request);
             PrintRequest(request);
+            SetProxy();
             return base.ExecuteAsync(request, callback);
         }
 

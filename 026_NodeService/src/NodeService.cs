@@ -44,10 +44,14 @@ namespace NodeService
                 // Reading begins only after Start and feeds both streams to the log line by line.
                 process.BeginErrorReadLine();
                 process.BeginOutputReadLine();
-                // This loop has no timeout; if the helper never listens, the calling thread waits
-                // forever, polling every 500 ms.
+                // This loop has no timeout; if the helper keeps running but never listens, the
+                // calling thread waits forever, polling every 500 ms. If the helper exits, it throws.
                 while (!IsNodePortOpen())
                 {
+                    if (process.HasExited)
+                    {
+                        throw new Exception("Node服务进程已退出.7017端口不可用!");
+                    }
                     Log.Info("Node服务未启动.7017端口暂不可用.正在尝试连接...");
                     Thread.Sleep(500);
                 }

@@ -80,7 +80,7 @@ namespace TeldaRia.App.RandomCall
         protected override string GetParameter()
         {
             string json = GetStudentsJson();
-            return "\"" + json.Replace("\"", "'") + "\"";
+            return "\"" + json.Replace("'", "\\u0027").Replace("\"", "'") + "\"";
         }
 
         /// <summary>

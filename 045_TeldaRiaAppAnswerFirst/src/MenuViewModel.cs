@@ -88,7 +88,7 @@ namespace TeldaRia.App.AnswerFirst
             // Double quotes inside the JSON become single quotes so the whole payload can be
             // wrapped as one quoted command-line argument; the receiver must accept single-quoted
             // JSON.
-            return @"""" + x.Replace(@"""", @"'") + @"""";
+            return @"""" + x.Replace("'", "\\u0027").Replace(@"""", @"'") + @"""";
         }
 
         protected override void ProcessStarted()

@@ -50,7 +50,7 @@ namespace TeldaRia.App.ImportCourseware
             };
            // The JSON is wrapped in double quotes so it travels as one command-line argument; its
            // own double quotes become single quotes so they don't end that argument early.
-           return $"\"{JsonConvert.SerializeObject(parameter).Replace("\"", "'")}\"";
+           return $"\"{JsonConvert.SerializeObject(parameter).Replace("'", "\\u0027").Replace("\"", "'")}\"";
         }
 
         protected override void ProcessStarted()

@@ -128,7 +128,7 @@ namespace TeldaRia.App.Tools
             var serializeObject = JsonConvert.SerializeObject(parameters);
             // Double quotes become single quotes so the JSON can be wrapped in one quoted
             // command-line argument, e.g. {"skin":"a"} becomes "{'skin':'a'}".
-            serializeObject = serializeObject.Replace("\"", "'");
+            serializeObject = serializeObject.Replace("'", "\\u0027").Replace("\"", "'");
             return "\"" + serializeObject + "\"";
         }
 

@@ -160,7 +160,7 @@ namespace TeldaRia.Tests.Menus
         }
 
         [Theory]
-        [InlineData("RandomCall", "Plugins/Menus/RandomCall/RandomCall.Application.exe", "'students':[{'StudentId':7,'StudentName':'李四'}]", "reset")]
+        [InlineData("RandomCall", "Plugins/Menus/RandomCall/RandomCall.Application.exe", "'students':[{'StudentId':7,'StudentName':'李\\u0027四'}]", "reset")]
         [InlineData("AnswerFirst", "Plugins/Menus/AnswerFirst/AnswerFirst.Application.exe", "'classId':'3001','className':'三年级一班','students':[{'StudentId':7", "reset")]
         [InlineData("ImportCourseware", "Plugins/Menus/ImportCourseware/TeldaRia.App.ImportCourseware.exe", "/Plugins/Menus/WhiteBoard/TeldaRia.App.WhiteBoard.exe','ImageSaveToDir':'", "reset")]
         [InlineData("MyCourseware", "Plugins/Menus/MyCourseware/beikedashi_xulrunner.exe", "classroom:{\"user_id\":\"1001\",\"org_account\":\"org1\"}", "reset")]
@@ -174,7 +174,7 @@ namespace TeldaRia.Tests.Menus
         [InlineData("Tablet", "Plugins/Menus/WhiteBoard/TeldaRia.App.WhiteBoard.exe", "/UserData/1001", "registered")]
         public void MenuStartsItsProgramWhichResetsTheButtonWhenItEnds(string menu, string exe, string arg, string tracks)
         {
-            Post("/classroomControl", "{\"type\":\"Reset\",\"classInfo\":{\"className\":\"三年级一班\",\"students\":[{\"connected\":true,\"uid\":\"7\",\"uname\":\"李四\"}]}}");
+            Post("/classroomControl", "{\"type\":\"Reset\",\"classInfo\":{\"className\":\"三年级一班\",\"students\":[{\"connected\":true,\"uid\":\"7\",\"uname\":\"李'四\"}]}}");
             GlobalVariant.SetValue("CountdownLifeSpan", "60000");
             string cwd = Environment.CurrentDirectory;
             string dir = StandIn(exe.StartsWith("./") ? Path.Combine(_root, exe.Substring(2))

@@ -128,7 +128,9 @@ namespace TeldaRia.Core.Rest
         /// <returns></returns>
         public RestRequestAsyncHandle ExecuteAsync<T>(WebRequest request, Action<IRestResponse,RestRequestAsyncHandle> callback)
         {
+            GenerateRequestParamter(request);
             PrintRequest(request);
+            SetProxy();
             return base.ExecuteAsync(request, callback);
         }
 

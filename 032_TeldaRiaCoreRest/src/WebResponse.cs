@@ -96,7 +96,11 @@ namespace TeldaRia.Core.Rest
                     
                     // On HTTP 200, the error text is taken from body.content, so it assumes the
                     // platform put a string there.
-                    return _jsonBody.SelectToken("body.content").Value<string>();
+                    JToken contentToken = _jsonBody == null ? null : _jsonBody.SelectToken("body.content");
+                    if (contentToken != null)
+                    {
+                        return contentToken.Value<string>();
+                    }
                 }
                 // Example of the output: "ResponseStatus:Error-StatusCode:0-StatusDescription:".
                 return string.Format("ResponseStatus:{0}-StatusCode:{1}-StatusDescription:{2}", this.ResponseStatus, this.StatusCode, this.StatusDescription);

@@ -113,6 +113,14 @@ namespace TeldaRia.Tests.SignIn
         }
 
         [Fact]
+        public void AnAnswerThatIsNoJsonGivesItsStatusAsTheError()
+        {
+            var answer = new RestSharp.RestResponse { ResponseStatus = RestSharp.ResponseStatus.Completed, StatusCode = System.Net.HttpStatusCode.OK, Content = "<html>busy</html>" };
+            Assert.StartsWith("ResponseStatus:Completed-StatusCode:OK", new WebResponse<JObject>(answer).PlatformError);
+            Assert.StartsWith("ResponseStatus:Completed-StatusCode:OK", new DorlaTo.Platform.Core.App.WebResponse<JObject>(answer).PlatformError);
+        }
+
+        [Fact]
         public void WrongPasswordShowsTheServersMessageAndAnEmptyFieldThePrompt()
         {
             using (new PlatformServer(7118, PlatformServer.ShippedData))

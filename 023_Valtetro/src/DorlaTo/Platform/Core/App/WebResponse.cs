@@ -68,7 +68,11 @@ namespace DorlaTo.Platform.Core.App {
                 // For a completed 200 reply the message text comes from body.content. Otherwise a
                 // summary of the transport status is returned.
                 if(ResponseStatus == ResponseStatus.Completed && StatusCode == HttpStatusCode.OK)
-                    return _jsonBody.SelectToken("body.content").Value<string>();
+                {
+                    JToken contentToken = _jsonBody == null ? null : _jsonBody.SelectToken("body.content");
+                    if (contentToken != null)
+                        return contentToken.Value<string>();
+                }
                 
                 return String.Format("ResponseStatus:{0}-StatusCode:{1}-StatusDescription:{2}", ResponseStatus, StatusCode, StatusDescription);
             }

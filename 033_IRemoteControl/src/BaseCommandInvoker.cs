@@ -100,9 +100,9 @@ namespace IRemoteControl
                 }
                 catch (Exception e)
                 {
-                    // Any exception from ExecuteCommand leaves the loop, so no later command runs
-                    // on this thread.
-                    throw new Exception("LoopCommand方法异常.当前线程已退出.", e);
+                    // Any exception from ExecuteCommand is logged and the loop goes on with the
+                    // next command.
+                    Log.Error("LoopCommand方法异常.", e);
                 }
             }
         }

@@ -109,6 +109,8 @@ namespace TeldaRia.Tests.RemoteCommands
             stroke.StrokeActionChanged += a => action = a;
             stroke.StrokeColorChanged += c => color = c;
             stroke.StrokeSizeChanged += (w, h) => size = $"{w}x{h}";
+            // A command with an action this version does not know fails alone; the invoker goes on with the next one.
+            Post("/presenter", "{\"type\":\"StrokeControl\",\"client\":\"Mobile\",\"strokeAction\":\"redo\",\"color\":\"#00FF00\"}");
             Post("/presenter", "{\"type\":\"StrokeControl\",\"client\":\"Mobile\",\"strokeAction\":\"clear\",\"color\":\"#FF0000\",\"width\":2,\"height\":3}");
             Assert.True(WaitFor(() => size != null));
             Assert.Equal(StrokeActionEnum.clear, action);

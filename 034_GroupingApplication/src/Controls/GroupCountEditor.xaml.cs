@@ -47,7 +47,7 @@ namespace Grouping.Application.Controls
                     throw new ArgumentOutOfRangeException("组数超过范围", new Exception("输入的组数不符合规范."));
                 }
 
-                return originalGroupCount;
+                return Convert.ToInt32(this.GetValue(GroupCountProperty));
             }
             set
             {

@@ -37,7 +37,7 @@ namespace GroupService.Impl
                     string messageStr = JsonConvert.SerializeObject(message);
                     // The server reads the serialized model from the single form field "params",
                     // sent as UTF-8 bytes.
-                    byte[] postData = Encoding.UTF8.GetBytes("params=" + messageStr);
+                    byte[] postData = Encoding.UTF8.GetBytes("params=" + WebUtility.UrlEncode(messageStr));
                     byte[] responseArray = wc.UploadData(uri, "POST", postData);
                     result = JsonConvert.DeserializeObject<ResponseMessage>(Encoding.UTF8.GetString(responseArray));
                 }

@@ -71,15 +71,15 @@ namespace TeldaRia.Tests.HelperPrograms
             Assert.Equal(new[] { 2, 1 }, grouping.Groups.Values.Select(g => g.Count).OrderByDescending(n => n));
             Assert.Equal(3, grouping.Groups.Values.SelectMany(g => g).Select(s => s.uid).Distinct().Count());
 
-            // What the page saves after a drag and a rename: 李四 alone in 红队.
-            var saved = grouping.Groups.Keys.ToDictionary(g => new Group { Id = g.Id, Name = g.Id == 1 ? "红队" : g.Name },
+            // What the page saves after a drag and a rename: 李四 alone in 红队 A+B&C.
+            var saved = grouping.Groups.Keys.ToDictionary(g => new Group { Id = g.Id, Name = g.Id == 1 ? "红队 A+B&C" : g.Name },
                 g => grouping.AllStudents.Where(s => (s.uid == "5002") == (g.Id == 1)).ToList());
             Assert.Equal(Tuple.Create(200, ""), Save(grouping, saved));
             using (var web = new WebClient { Encoding = Encoding.UTF8 })
-                Assert.Contains("\"groupName\":\"红队\",\"memberList\":[{\"userId\":\"5002\"}]", web.DownloadString("http://127.0.0.1:7118/appclassgroup/getGroupInfoByTeaClaId.anys?teacherId=1001&classId=3001"));
+                Assert.Contains("\"groupName\":\"红队 A+B&C\",\"memberList\":[{\"userId\":\"5002\"}]", web.DownloadString("http://127.0.0.1:7118/appclassgroup/getGroupInfoByTeaClaId.anys?teacherId=1001&classId=3001"));
             grouping.LoadStudents();
             Assert.True(grouping.ExistsLocalGroup);
-            Assert.Equal("李四", grouping.Groups.Single(g => g.Key.Name == "红队").Value.Single().uname);
+            Assert.Equal("李四", grouping.Groups.Single(g => g.Key.Name == "红队 A+B&C").Value.Single().uname);
 
             grouping.GroupHost = "http://127.0.0.1:1/";
             Assert.Equal(Tuple.Create(0, "上传失败"), Save(grouping, saved));

@@ -246,6 +246,8 @@ namespace MobileTeaching.Implements.Business
             {
                 var a = new Action(() =>
                 {
+                  try
+                  {
 
                     //1.检测遥控是否连接
                     _connectListener = new SseListener("http://localhost:7017/messages/admin", 1, "检测遥控器的连接与断开事件");
@@ -258,6 +260,11 @@ namespace MobileTeaching.Implements.Business
                     var value = RemoteKey ?? (RemoteKey = GlobalVariant.StartParameter.TeacherId);
                     NotifyRdmNoTimeOutToRemoteDevice(value);
                     Logger.Log?.Debug("当前RemoteKey:" + RemoteKey);
+                  }
+                  catch (Exception ex)
+                  {
+                      OnExceptionReceived(ex);
+                  }
                 });
                 a.BeginInvoke(null, null);
             }

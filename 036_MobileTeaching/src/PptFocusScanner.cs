@@ -112,9 +112,9 @@ namespace MobileTeaching
         private bool IsWindowFullScreen(IntPtr hwnd)
         {
             var rect = GetWindowRange(hwnd);
-            // A full-screen match needs exact equality with the primary screen size in WPF units,
-            // so a scaled display or secondary monitor never matches.
-            return rect.Left == 0 && rect.Top == 0 && rect.Right == SystemParameters.PrimaryScreenWidth && rect.Bottom == SystemParameters.PrimaryScreenHeight;
+            // A full-screen match needs exact equality with the primary screen size in pixels,
+            // so a secondary monitor never matches.
+            return rect.Left == 0 && rect.Top == 0 && rect.Right == GetSystemMetrics(SM_CXSCREEN) && rect.Bottom == GetSystemMetrics(SM_CYSCREEN);
         }
         /// <summary>
         /// 获得窗口范围
@@ -234,6 +234,12 @@ namespace MobileTeaching
         public static extern bool IsWindow(IntPtr hwnd);
         [DllImport("user32.dll")]
         private static extern int GetWindowRect(IntPtr hwnd, out Rect lpRect);
+
+        private const int SM_CXSCREEN = 0;
+        private const int SM_CYSCREEN = 1;
+
+        [DllImport("user32.dll")]
+        private static extern int GetSystemMetrics(int nIndex);
 
         /// <summary>
         /// 停止

@@ -129,11 +129,19 @@ namespace MobileTeaching
                     // can run several callbacks.
                     foreach (var callback in _filterCallbackDic)
                     {
-                        if (callback.Key.Invoke(command))
+                        try
                         {
-                            // Callbacks run on the loop thread, so UI handlers must marshal to the
-                            // dispatcher; an exception here ends the loop.
-                            callback.Value.Invoke(command);
+                            if (callback.Key.Invoke(command))
+                            {
+                                // Callbacks run on the loop thread, so UI handlers must marshal to the
+                                // dispatcher; an exception here is logged and the loop continues.
+                                callback.Value.Invoke(command);
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            // 记录异常日志
+                            Logger.Log?.Error("处理SSE命令时异常.", ex);
                         }
                     }
                 }

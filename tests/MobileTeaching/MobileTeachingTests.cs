@@ -47,6 +47,8 @@ namespace TeldaRia.Tests.MobileTeaching
                 mt.Start();
                 Assert.True(WaitFor(() => _f.Admin.Any(m => m.Contains("\"type\":\"SetRemoteKey\"") && m.Contains("\"value\":\"t42\""))));
                 Assert.True(PostUntil("/presenter", "{\"type\":\"HelloPresenter\",\"uid\":\"device-remote-1\"}", () => connected > 0));
+                // A picture path without its leading slash fails alone; the listener goes on with the next cast.
+                Post("/presenter", "{\"type\":\"ImageCast\",\"images\":[\"img/b.jpg\"]}");
                 Post("/presenter", "{\"type\":\"ImageCast\",\"images\":[\"/img/a.jpg\"]}");
                 Assert.True(WaitFor(() => pictures != null));
                 Assert.Equal(new Uri("http://localhost:7017/img/a.jpg"), pictures.Single());

@@ -153,8 +153,8 @@ namespace RemoteControl.CommandHandler
                 }
                 catch (Exception e)
                 {
-                    // Rethrowing ends the loop, so no further queued commands are dispatched.
-                    throw new Exception("【远程命令控制】.SseListener.LoopCommand方法异常.", e);
+                    // The exception is logged and the loop goes on with the next command.
+                    Logger.Log.Error("【远程命令控制】.SseListener.LoopCommand方法异常.", e);
                 }
             }
         }

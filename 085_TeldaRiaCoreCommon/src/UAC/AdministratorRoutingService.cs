@@ -70,8 +70,9 @@ namespace TeldaRia.Core.Common.UAC
         /// <returns></returns>
         public string RunAsAdministrator(RoutingServiceParameter parameter)
         {
-            var jsonStr = JsonConvert.SerializeObject(parameter);
-            // Every double quote becomes a single quote, values included, e.g.
+            var jsonStr = JsonConvert.SerializeObject(parameter, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml });
+            // Quotes inside values are escaped as \u0022 and \u0027, so every remaining double quote
+            // becomes a single quote, e.g.
             // {"FileFullName":"a.exe"} becomes {'FileFullName':'a.exe'}, before Base64.
             jsonStr = jsonStr.Replace('"', '\'');
             var base64Str = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(jsonStr));

@@ -45,11 +45,12 @@ namespace RandomCall.Application.Pages
                     Duration = TimeSpan.FromSeconds(0.5),
                 };
             // Removing the clock releases the animated value so later code can set Window.Top
-            // directly. The final position is kept by the completed animation.
+            // directly. The final position is then written to Window.Top as its base value.
             animation.Completed += (s, e) =>
                 {
                     var clock = s as AnimationClock;
                     clock?.Controller?.Remove();
+                    window.Top = animation.To.Value;
                 };
             window.BeginAnimation(Window.TopProperty, animation);
         }

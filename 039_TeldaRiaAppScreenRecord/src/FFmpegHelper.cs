@@ -200,7 +200,7 @@ namespace TeldaRia.App.ScreenRecord
             // Order matters for ffmpeg: the input options come first, output options after, and
             // the output path last. -y overwrites the temp file left by an earlier run.
             // -pause_support and the p/r keys must be accepted by the ffmpeg in ffmpegDir.
-            return " -y -pause_support -f dshow -i video=\"screen-capture-recorder\" " + audioArgs + " -pix_fmt yuv420p -c:v libx264 -r 10 " + claritys[0] + $" {audioCmdLine} \"{_tempPath}\"";
+            return " -y -pause_support -f dshow -i video=\"screen-capture-recorder\" " + audioArgs + " -pix_fmt yuv420p -c:v libx264 -r 10 " + claritys[clarity_index] + $" {audioCmdLine} \"{_tempPath}\"";
 
         }
 

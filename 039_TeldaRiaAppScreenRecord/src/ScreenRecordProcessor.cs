@@ -67,12 +67,10 @@ namespace TeldaRia.App.ScreenRecord
             try
             {
                 Log.Debug("RecordingViewModel.SaveAsFileFullName:" + RecordingViewModel.SaveAsFileFullName);
-                // Waits in 200 ms steps until the save path is set; the retry is recursive, so a
-                // path that never arrives keeps deepening the stack.
-                if (String.IsNullOrWhiteSpace(RecordingViewModel.SaveAsFileFullName))
+                // Waits in 200 ms steps until the save path is set or the processor is disposed.
+                while (String.IsNullOrWhiteSpace(RecordingViewModel.SaveAsFileFullName) && !_disposed)
                 {
                     Thread.Sleep(200);
-                    MoveScreenRecordFile(rsr);
                 }
                 if (File.Exists(rsr.path))
                 {

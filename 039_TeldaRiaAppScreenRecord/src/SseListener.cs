@@ -102,9 +102,9 @@ namespace TeldaRia.App.ScreenRecord
                 catch (Exception ex)
                 {
                     Log?.Error(ex);
-                    // Any exception from a filter or callback stops dispatching for good; later
-                    // messages only pile up in the queue.
-                    break;
+                    // An exception from a filter or callback drops that message; dispatching
+                    // carries on with later messages.
+                    continue;
                 }
             }
 

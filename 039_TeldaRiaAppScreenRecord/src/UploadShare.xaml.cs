@@ -104,6 +104,7 @@ namespace TeldaRia.App.ScreenRecord
                 PngBitmapEncoder encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(imgQR));
                 encoder.Save(stream);
+                stream.Position = 0;
                 img.BeginInit();
                 img.CacheOption = BitmapCacheOption.OnLoad;	// 图片加载完成后，文件流可以关闭
                 img.StreamSource = stream;

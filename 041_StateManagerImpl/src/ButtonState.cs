@@ -87,14 +87,9 @@ namespace StateManager.Impl
             lock (this)
             {
                 //注册互斥组
-                if (!_repelDic.ContainsKey(key))
+                if (_repelDic.ContainsKey(key))
                 {
-                    _repelDic.Add(key, repelButtonKeys);
-                }
-                else
-                {
-                    // This throw runs after the key is already added to _repelDic; the later
-                    // membership checks can also throw and leave a partly registered group.
+                    // The group is added to _repelDic only after all membership checks below pass.
                     throw new Exception("每个按钮只能注册一次与其他按钮的互斥.");
                 }
 
@@ -127,6 +122,8 @@ namespace StateManager.Impl
                         _repelRefrenceDic.Add(item, (_stateDic[item].Enabled == null || !_stateDic[item].Enabled.Value) ? 1 : 0);
                     }
                 }
+
+                _repelDic.Add(key, repelButtonKeys);
             }
         }
 

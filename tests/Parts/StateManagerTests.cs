@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using StateManager.Impl;
 using StateManager.Interface.Model;
@@ -23,6 +24,20 @@ namespace TeldaRia.Tests.Parts
             states.ChangeState(Menu("LockScreen", true, true));
             states.ChangeState(Menu("LockScreen", true, false));
             Assert.Equal(new[] { "Exit:True:True", "LockScreen:True:True", "SendFile:False:", "LockScreen:True:False", "SendFile:True:" }, events);
+        }
+
+        [Fact]
+        public void RepelGroupWithAnUnregisteredMemberIsRefusedWhole()
+        {
+            var states = new ButtonState();
+            var events = new List<string>();
+            states.StateChanged += m => events.Add(m.Key + ":" + m.SyncInfo.Enabled + ":" + m.SyncInfo.Selected);
+            states.Register(new[] { Menu("LockScreen", true), Menu("SendFile", true) });
+            Assert.ThrowsAny<Exception>(() => states.RegisterRepelGroup("LockScreen", new[] { "SendFile", "AskQuestion" }));
+
+            states.RegisterRepelGroup("LockScreen", new[] { "SendFile" });
+            states.ChangeState(Menu("LockScreen", true, true));
+            Assert.Equal(new[] { "LockScreen:True:True", "SendFile:False:" }, events);
         }
     }
 }

@@ -110,10 +110,9 @@ namespace SystemSettings.Common
             if (key == null)
             {
                 key = GetKey();
-                // Only a newly generated key is added to the cache here; saving under a given key
-                // writes the file without touching the cache.
-                dataCache.Add(key, data);
             }
+            // Both a newly generated key and a given key are stored in the cache here.
+            dataCache[key] = data;
             try
             {
                 File.WriteAllText(dbFile(key), JsonConvert.SerializeObject(data), Encoding.UTF8);
@@ -133,15 +132,17 @@ namespace SystemSettings.Common
         {
             try
             {
+                var tasks = new List<Task>();
                 foreach (var item in dataCache)
                 {
-                    // Each record is written on its own task, so this returns before the writes
-                    // finish and their exceptions are not caught here.
-                    Task.Factory.StartNew(() =>
+                    // Each record is written to its file on its own task; all tasks are waited on,
+                    // so their exceptions reach the caller.
+                    tasks.Add(Task.Factory.StartNew(() =>
                     {
-                        SaveDataByKey(item.Value, item.Key);
-                    });
+                        File.WriteAllText(dbFile(item.Key), JsonConvert.SerializeObject(item.Value), Encoding.UTF8);
+                    }));
                 }
+                Task.WaitAll(tasks.ToArray());
             }
             catch (Exception e)
             {

@@ -142,7 +142,6 @@ namespace TeldaRia.App.AnswerDevice
             Pen blackPen = new Pen(new SolidBrush(ColorTranslator.FromHtml("#b5b5b5")), 2f);
             graphics.DrawRectangle(blackPen, rect);
             blackPen.Dispose();
-            graphics.Dispose();
         }
 
 
@@ -228,7 +227,10 @@ namespace TeldaRia.App.AnswerDevice
             graphic.DrawString("结束作答", new System.Drawing.Font("微软雅黑", 18, FontStyle.Regular, GraphicsUnit.Pixel), Brushes.White, new PointF((btnStopAnswer.Width * 1.0f - btnStopAnswer.Font.Size * 4) / 2, (btnStopAnswer.Height * 1.0f - 12.5f * 2) / 2));
             // Clips both drawing and mouse hits to the pill, so clicks on the square corners do
             // not raise Click.
-            btnStopAnswer.Region = new Region(gp);
+            if (btnStopAnswer.Region == null)
+            {
+                btnStopAnswer.Region = new Region(gp);
+            }
         }
 
         private void pnBottom_Paint(object sender, PaintEventArgs e)
@@ -236,7 +238,6 @@ namespace TeldaRia.App.AnswerDevice
             var g = e.Graphics;
             Rectangle rect = new Rectangle(0, 0, pnBottom.Width, 40);
            g.FillRectangle(new SolidBrush(bottomBackColor), rect);           
-            g.Dispose();
         }
 
         private void FrmAnswerBase_Load(object sender, EventArgs e)

@@ -118,7 +118,7 @@ namespace TeldaRia.App.AppCenter.ViewModel
     
     internal void AddLocalApp(string fileName,string imgFile)
     {
-      var index = appModels.Count(app => app.Model.AppCategory == "本地应用")+90;
+      var index = appModels.Select(a => a.Model).Concat(GetAppModels()).Where(app => app.AppCategory == "本地应用").Select(app => int.TryParse(app.AppId, out var id) ? id + 1 : 90).DefaultIfEmpty(90).Max();
       var exeName = Path.GetFileNameWithoutExtension(fileName);
       var iconPath = Path.Combine(Core.Common.GlobalVariant.AppLogoPath, $"app_log_AK{Core.Common.GlobalVariant.GetUser().id}{exeName}{index}.png");
       File.Copy(imgFile, iconPath,true);
@@ -368,10 +368,12 @@ namespace TeldaRia.App.AppCenter.ViewModel
         Core.Common.FileHelper.ClearPath(Path.Combine(Core.Common.GlobalVariant.MenusDir, model.AppText.Split('/')[0]));
         Task t = Task.Factory.StartNew(() =>
         {
+          try
+          {
           Unzip(Path.Combine(Core.Common.GlobalVariant.TempDir, Path.GetFileName(model.AppdownUrl)), Core.Common.GlobalVariant.MenusDir, () =>
           {
             AppCenterDao dao = new AppCenterDao();
-            if (model.AppAction == AppStatus.Installed)
+            if (model.AppAction != AppStatus.NoInstalled)
             {
               AfterUnzip?.Invoke();
               apps.ForEach(sa => { dao.Update(sa.Model); });
@@ -387,6 +389,12 @@ namespace TeldaRia.App.AppCenter.ViewModel
             });
             Core.Common.FileHelper.DeleteFile(Path.Combine(Core.Common.GlobalVariant.TempDir, Path.GetFileName(model.AppdownUrl)));
           });
+          }
+          catch (Exception ex)
+          {
+            _logger.ErrorFormat("安装出错:{0}", ex);
+            apps.ForEach(sa => { sa.DownloadPercentage = 0; sa.ButtonStatus = sa.Model.AppAction; });
+          }
         });
 
       }

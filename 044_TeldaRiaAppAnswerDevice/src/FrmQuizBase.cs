@@ -163,6 +163,7 @@ namespace TeldaRia.App.AnswerDevice
         protected virtual void SetFormEvents()
         {
             ResolutionMonitor.Instance.ResolutionChangedEvent += Instance_ResolutionChangedEvent;
+            this.Disposed += (s, e) => ResolutionMonitor.Instance.ResolutionChangedEvent -= Instance_ResolutionChangedEvent;
             this.Load += Frm_Load;
         }
 

@@ -68,6 +68,7 @@ namespace TeldaRia.App.AskQuestion
         protected virtual void SetFormEvents()
         {
             ResolutionMonitor.Instance.ResolutionChangedEvent += Instance_ResolutionChangedEvent;
+            this.Disposed += (s, e) => ResolutionMonitor.Instance.ResolutionChangedEvent -= Instance_ResolutionChangedEvent;
             this.Load += new EventHandler(Frm_Load);
         }
 

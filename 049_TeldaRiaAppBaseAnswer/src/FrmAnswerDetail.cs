@@ -130,6 +130,11 @@ namespace TeldaRia.App.BaseAnswer
 
         void SubmitAnswerHandle(OriginalAnswerModel answerInfo)
         {
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke(new Action<OriginalAnswerModel>(SubmitAnswerHandle), answerInfo);
+                return;
+            }
             // Submissions with an empty card id are ignored.
             if (answerInfo.CardID != "")
             {

@@ -150,15 +150,15 @@ namespace TeldaRia.App.ClassManage
                             var row = sheet.GetRow(i);
                             if (row != null&&row.LastCellNum>=3)//至少3列
                             {
-                                // A row with any null entry in Cells is skipped entirely rather
-                                // than reported.
-                                if (row.Cells.Count(c => c == null) <= 0)
+                                // A row missing any of its first three cells is skipped entirely
+                                // rather than reported.
+                                if (row.GetCell(0) != null && row.GetCell(1) != null && row.GetCell(2) != null)
                                 {
                                     //校验
                                     var stu = new Student();
-                                    stu.student_num = row.Cells[0].ToString().Trim();
-                                    stu.student_name = row.Cells[1].ToString().Trim();
-                                    stu.card_id = row.Cells[2].ToString().Trim();
+                                    stu.student_num = row.GetCell(0).ToString().Trim();
+                                    stu.student_name = row.GetCell(1).ToString().Trim();
+                                    stu.card_id = row.GetCell(2).ToString().Trim();
                                     stu.class_id = _classModel.class_id;
                                     // Duplicates are only checked against earlier rows accepted
                                     // from this file. The first clash aborts the whole import, and

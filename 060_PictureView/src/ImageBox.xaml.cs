@@ -29,11 +29,17 @@ namespace PictureView
     {
         private string[] _files;
 
+        /// <summary>
+        /// Set once the current picture's notes are loaded, so an empty canvas before that removes
+        /// no note file.
+        /// </summary>
+        private bool _strokesLoaded;
+
         private Dictionary<string, double> _fileAngleDic = new Dictionary<string, double>();
 
         /// <summary>
-        /// Counts quarter turns since the current picture was loaded; LoadImage resets it to 0 even
-        /// when rtf.Angle is restored from _fileAngleDic.
+        /// Counts quarter turns of the current picture; LoadImage resets it to 0 and the F_index
+        /// setter then restores it with rtf.Angle from _fileAngleDic.
         /// </summary>
         private int angle = 0;
 
@@ -225,6 +231,8 @@ namespace PictureView
                     {
                         rtf.Angle = 0;
                     }
+                    angle = (int)(rtf.Angle / 90);
+                    stf.ScaleX = stf.ScaleY = RotateScale(angle);
                 }
 
                 lblPageNum.Content = string.Format("{0}/{1}", f_index + 1, _files?.Length);//设置当前页数
@@ -241,6 +249,7 @@ namespace PictureView
         {
             _files = files;
             f_index = 0;
+            _strokesLoaded = false;
 
             if (selectFile != null)
             {
@@ -249,7 +258,7 @@ namespace PictureView
                 f_index = Math.Max(0, _files.ToList().IndexOf(selectFile));
             }
 
-            ProductionDisplayClientLoader.Instance.ProductionDisplayClient?.SetStartState2Node(System.IO.Path.GetFileName(_files[f_index]));
+            if (_files?.Length > 0) ProductionDisplayClientLoader.Instance.ProductionDisplayClient?.SetStartState2Node(System.IO.Path.GetFileName(_files[f_index]));
         }
 
 
@@ -358,24 +367,27 @@ namespace PictureView
 
             imgBox.Stretch = Stretch.None; //图片初始化为正常大小
 
-            // The canvas is cleared first, then saved notes go to the stroke server rather than
-            // straight into inkContent.Strokes.
+            // The canvas is cleared first, then saved notes go to the stroke server when one was
+            // composed, otherwise straight into inkContent.Strokes.
             inkContent.Strokes.Clear();
 
             if (File.Exists(CurrentIsfFileName))
             {
                 FileStream fs = File.Open(this.CurrentIsfFileName, FileMode.Open, FileAccess.Read);
-                _strokeServer.InitCurrentStrokes(new System.Windows.Ink.StrokeCollection(fs));
+                var savedStrokes = new System.Windows.Ink.StrokeCollection(fs);
+                if (_strokeServer != null) _strokeServer.InitCurrentStrokes(savedStrokes);
+                else inkContent.Strokes.Add(savedStrokes);
                 fs.Close();
             }
 
             // The .isf.rmd file holds strokes removed by remote controllers.
-            if (File.Exists(this.CurrentRemovedIsfFileName))
+            if (_strokeServer != null && File.Exists(this.CurrentRemovedIsfFileName))
             {
                 FileStream fs = File.Open(this.CurrentRemovedIsfFileName, FileMode.Open, FileAccess.Read);
                 _strokeServer.InitCurrentRemovedStrokes(new System.Windows.Ink.StrokeCollection(fs));
                 fs.Close();
             }
+            _strokesLoaded = true;
         }
 
         internal void Navigate2Image(string pk)
@@ -412,10 +424,13 @@ namespace PictureView
             try
             {
                 string imageFile = _files[F_index];
-                BinaryReader binReader = new BinaryReader(File.Open(imageFile, FileMode.Open));
-                FileInfo fileInfo = new FileInfo(imageFile);
-                byte[] bytes = binReader.ReadBytes((int)fileInfo.Length);
-                binReader.Close();
+                byte[] bytes;
+                using (BinaryReader binReader = new BinaryReader(File.Open(imageFile, FileMode.Open, FileAccess.Read)))
+                {
+                    FileInfo fileInfo = new FileInfo(imageFile);
+                    bytes = binReader.ReadBytes((int)fileInfo.Length);
+                    binReader.Close();
+                }
                 bitmap = new BitmapImage();
                 bitmap.BeginInit();
                 bitmap.StreamSource = new MemoryStream(bytes);
@@ -542,6 +557,7 @@ namespace PictureView
         {
             // Removed strokes are emptied after saving so they are not carried to the next
             // picture.
+            if (_strokeServer == null) return;
             SaveStrokes(_strokeServer.GetCurrentRemovedStrokes(), CurrentRemovedIsfFileName);
             _strokeServer.EmptyCurrentRemovedStrokes();
         }
@@ -588,9 +604,15 @@ namespace PictureView
 
         private void SaveStrokes(System.Windows.Ink.StrokeCollection strokeCollection, string inkFileName)
         {
-            // A null or empty collection writes nothing, leaving any existing file as it is.
+            // A null collection writes nothing, and an empty one removes any existing file once the
+            // picture's notes are loaded.
             // Otherwise FileMode.Create overwrites it.
-            if (strokeCollection == null || strokeCollection.Count == 0) return;
+            if (strokeCollection == null) return;
+            if (strokeCollection.Count == 0)
+            {
+                if (_strokesLoaded && File.Exists(inkFileName)) File.Delete(inkFileName);
+                return;
+            }
 
             FileStream fs = null;
             try

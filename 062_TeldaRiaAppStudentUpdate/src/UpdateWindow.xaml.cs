@@ -101,12 +101,19 @@ namespace TeldaRia.App.StudentUpdate
                 string fileName = openFile.FileName;
                 if (File.Exists(fileName))
                 {
-                    Unzip(fileName, _viewModel.UploadPath, () =>
+                    try
                     {
-                        // The upload version is re-read only after extraction completes.
-                        _viewModel.UploadUpdateXml = _viewModel.ReadUpdateXml(_viewModel.UploadPath);
-                        ShowMessage("上传成功!",Colors.LimeGreen);
-                    });
+                        Unzip(fileName, _viewModel.UploadPath, () =>
+                        {
+                            // The upload version is re-read only after extraction completes.
+                            _viewModel.UploadUpdateXml = _viewModel.ReadUpdateXml(_viewModel.UploadPath);
+                            ShowMessage("上传成功!",Colors.LimeGreen);
+                        });
+                    }
+                    catch (Exception)
+                    {
+                        ShowMessage("上传失败!", Colors.Red);
+                    }
                 }
             }
         }

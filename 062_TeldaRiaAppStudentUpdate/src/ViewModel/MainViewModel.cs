@@ -217,7 +217,7 @@ namespace TeldaRia.App.StudentUpdate.ViewModel
                         Uri uri = new Uri(remoteUpdateUrl + "/" + RemoteUpdateXml.Name);
                         try
                         {
-                            var fileName = Path.Combine(GlobalVariant.TempDir, RemoteUpdateXml.Name);
+                            var fileName = Path.Combine(dir, RemoteUpdateXml.Name);
                             webClient.DownloadFileAsync(uri, fileName);
                         }
                         catch (Exception ex)
@@ -312,6 +312,9 @@ namespace TeldaRia.App.StudentUpdate.ViewModel
             if (UpdateInfos == null || UpdateInfos.Count() == 0)
             {
                 ErrorMessage = "请登录至少一个学生端后再试";
+                OnMessage?.Invoke(ErrorMessage);
+                ErrorMessage = null;
+                return xml;
             }
             var classIps = UpdateInfos.Select(info => info.updateUrl).Distinct().ToList();
             var count = classIps.Count();

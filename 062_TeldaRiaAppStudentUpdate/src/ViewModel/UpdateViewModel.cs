@@ -476,7 +476,8 @@ namespace TeldaRia.App.StudentUpdate.ViewModel
             var xml = new UpdateXml();
             if (UpdateInfos == null || UpdateInfos.Count() == 0)
             {
-                ErrorMessage = "请登录至少一个学生端后再试";
+                ErrorMsg("请登录至少一个学生端后再试");
+                return xml;
             }
             var classIps = UpdateInfos.Select(info => info.updateUrl).Distinct().ToList();
             var count = classIps.Count();

@@ -245,6 +245,7 @@ namespace TeldaRia.App.WhiteBoard
         private void rdoClear_Click(object sender, RoutedEventArgs e)
         {
             inkContent.Strokes.Clear();
+            StrokesIsChanged = true;
             rdoClear.IsChecked = false;
             setEraser.Visibility = Visibility.Hidden;
             if (inkContent.EditingMode == InkCanvasEditingMode.EraseByPoint)

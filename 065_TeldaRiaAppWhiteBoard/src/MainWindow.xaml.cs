@@ -254,6 +254,7 @@ namespace TeldaRia.App.WhiteBoard
         {
             inkContent.Strokes.Clear();
             inkContent.Children.Clear();
+            StrokesIsChanged = true;
         }
         //导出到选择的文件夹
         private void SaveDrwsing_Click(object sender, RoutedEventArgs e)
@@ -270,7 +271,11 @@ namespace TeldaRia.App.WhiteBoard
         private void CancelOnec_Click(object sender, RoutedEventArgs e)
         {
             StrokeCollection strokes = inkContent.Strokes;
-            if (strokes.Count > 0) strokes.Remove(strokes[strokes.Count - 1]);
+            if (strokes.Count > 0)
+            {
+                strokes.Remove(strokes[strokes.Count - 1]);
+                StrokesIsChanged = true;
+            }
         }
         //最小化
         private void MaxWindow_Click(object sender, RoutedEventArgs e)
@@ -289,7 +294,7 @@ namespace TeldaRia.App.WhiteBoard
         //旋转
         private void RotateWindow_Click(object sender, RoutedEventArgs e)
         {
-            Angle++;
+            RotatePage(1);
         }
         private void SelectedBtn_Click(object sender, RoutedEventArgs e)
         {
@@ -457,6 +462,12 @@ namespace TeldaRia.App.WhiteBoard
         public void RotatePage(int angle)
         {
             Angle += angle;
+            if (_currentIndex < WhiteBoard.Pages.Count)
+            {
+                // The page keeps its angle, and the turn counts as a change so it is saved.
+                CurrentPage.Angle = Angle;
+                StrokesIsChanged = true;
+            }
         }
         /// <summary>
         /// 导入文件夹
@@ -466,7 +477,10 @@ namespace TeldaRia.App.WhiteBoard
         /// <returns></returns>
         public bool ImportFolder(string folder, params string[] exts)
         {
-            return ImportPages(string.Join(";", Directory.GetFiles(folder)));
+            var filter = exts != null && exts.Length > 0 ? exts : this.exts;
+            var files = Directory.GetFiles(folder).Where(f => filter.Any(x => string.Equals(x, Path.GetExtension(f), StringComparison.OrdinalIgnoreCase))).ToArray();
+            if (files.Length == 0) return false;
+            return ImportPages(string.Join(";", files));
         }
         /// <summary>
         /// 导出文件
@@ -478,6 +492,7 @@ namespace TeldaRia.App.WhiteBoard
             try
             {
                 // 保留当前图层图片
+                CachePage();
                 CurrentIndex = CurrentIndex;
                 // Exports the classroom copies, which hold the rendered annotations. A name clash
                 // asks once per file, and a skipped file raises no ExportProcess.
@@ -806,7 +821,7 @@ namespace TeldaRia.App.WhiteBoard
             {
                 if (File.Exists(fileName))
                 {
-                    using (FileStream sr = new FileStream(fileName, FileMode.Open))
+                    using (FileStream sr = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                     {
                         log.DebugFormat("加载笔迹文件:{0}", fileName);
                         strokes = new StrokeCollection(sr);
@@ -829,7 +844,7 @@ namespace TeldaRia.App.WhiteBoard
             {
                 // The whole file is read and the reader closed before decoding, so the image file
                 // is not held open and can later be overwritten or deleted.
-                var reader = new BinaryReader(System.IO.File.Open(fileName, FileMode.Open));
+                var reader = new BinaryReader(System.IO.File.Open(fileName, FileMode.Open, FileAccess.Read));
                 FileInfo fileInfo = new FileInfo(fileName);
                 byte[] bytes = reader.ReadBytes((int)fileInfo.Length);
                 reader.Close();
@@ -944,7 +959,7 @@ namespace TeldaRia.App.WhiteBoard
         private void SaveStrokes(WhiteBoardPage page)
         {
             var tempPath = $"{page.FileName}.isf";
-            using (FileStream fs = new FileStream(tempPath, FileMode.OpenOrCreate))
+            using (FileStream fs = new FileStream(tempPath, FileMode.Create))
             {
                 page.Strokes.Save(fs);
                 fs.Close();

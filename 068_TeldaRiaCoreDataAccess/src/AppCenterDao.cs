@@ -24,6 +24,7 @@ namespace TeldaRia.Core.DataAccess
             }
             catch (Exception)
             {
+                throw;
             }
         }
         public void Update(AppModel model)

@@ -144,7 +144,7 @@ namespace TeldaRia.Core.DataAccess
             {
                 sqLiteTransaction.Rollback();
             }
-            sqLiteTransaction.Connection?.Close();
+            connUpdate.Close();
             sqLiteTransaction.Dispose();
         }
 

@@ -85,7 +85,7 @@ namespace TeldaRia.Core.DataAccess
             {
                 sqLiteTransaction.Rollback();
             }
-            sqLiteTransaction.Connection?.Close();
+            connUpdate.Close();
             sqLiteTransaction.Dispose();
         }
         public List<QuestionRecord> GetQuestionRecordsByTeachID(int teachID = -1)

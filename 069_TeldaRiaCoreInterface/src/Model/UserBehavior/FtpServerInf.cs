@@ -133,7 +133,7 @@ namespace TeldaRia.Core.Interface.Model.UserBehavior
             {
                 this.Key = attr.Value;
             }
-            attr = xe.Attribute("TransTp");
+            attr = xe.Attribute("TransTp") ?? xe.Attribute("IsFtp");
             if (attr != null)
             {
                 this.TransTp = attr.Value;

@@ -50,7 +50,7 @@ namespace TeldaRia.Core.Services
 
         /// <summary>
         /// Every data-access method in this class catches and logs exceptions instead of
-        /// rethrowing. Callers see a failure only as null, an empty list or no effect.
+        /// rethrowing. Callers see a failure only as null, an empty list, an error message or no effect.
         /// </summary>
         public void DeleteClass(Interface.Model.ClassModel model)
         {
@@ -157,8 +157,8 @@ namespace TeldaRia.Core.Services
         }
 
         /// <summary>
-        /// Returns the first validation message, or null. Null also comes back when the insert
-        /// itself threw, because that exception is only logged.
+        /// Returns the first validation message, or null. When the insert itself throws, the
+        /// exception is logged and an error message is returned.
         /// </summary>
         public string InsertStudent(Interface.Model.Student student)
         {
@@ -172,6 +172,7 @@ namespace TeldaRia.Core.Services
             catch (Exception ex)
             {
                 _log.ErrorFormat("添加学生信息出错-{0}", ex.Message);
+                message = "添加学生信息出错";
             }
             return message;
         }
@@ -202,6 +203,7 @@ namespace TeldaRia.Core.Services
             catch (Exception ex)
             {
                 _log.ErrorFormat("添加学生信息出错-{0}", ex.Message);
+                message = "更新学生信息出错";
             }
             return message;
         }
@@ -249,7 +251,10 @@ namespace TeldaRia.Core.Services
                 // accepted.
                 if (cls != null)
                 {
-                    var others = GetStudentsByClass(cls.class_id).Where(s => s.student_id != stu.student_id);
+                    var students = GetStudentsByClass(cls.class_id);
+                    if (students == null)
+                        return "获取班级学生失败";
+                    var others = students.Where(s => s.student_id != stu.student_id);
                     // Number and serial are compared exactly, so values that differ only in case
                     // or surrounding spaces count as different.
                     if (others.Count(s => s.student_num == stu.student_num) > 0)

@@ -152,6 +152,11 @@ namespace TeldaRia.Core.UserBehavior
                         // parsing fails and returns null, it is retried as one record.
                         if (models == null)
                             models = new RecordInClassModel[] { GetRecordFromFile<RecordInClassModel>(f) };
+                        if (models.Length == 0 || models[0] == null)
+                        {
+                            _log.Error("记录文件无有效内容:" + f);
+                            continue;
+                        }
 
                         //图片识别题需要上传图片
                         if (models[0].actionType == ActionType.FaceIdentifyTest)
@@ -263,6 +268,7 @@ namespace TeldaRia.Core.UserBehavior
                     // with http" is the failure signal.
                     if (!isHttpFile(model.topicContent))
                     {
+                        UploadSuccessed(models);
                         return false;
                     }
 
@@ -291,9 +297,10 @@ namespace TeldaRia.Core.UserBehavior
                                         result2[i] = UploadImg(files[i], model.interactId);
                                         // Aborting here leaves earlier answers of this record
                                         // already rewritten to URLs and their local files deleted,
-                                        // but nothing is persisted until UploadSuccessed runs.
+                                        // so the rewritten records are persisted before returning.
                                         if (!isHttpFile(result2[i]))
                                         {
+                                            UploadSuccessed(models);
                                             return false;
                                         }
                                         // Rewrites the comma-separated answer after each file so

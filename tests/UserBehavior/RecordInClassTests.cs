@@ -94,6 +94,17 @@ namespace TeldaRia.Tests.UserBehavior
             Assert.False(File.Exists(image));
             Assert.Empty(Directory.GetFiles(Dir));
             Assert.Contains(Received()["interactions"], i => ((string)i).Contains($"http://127.0.0.1:2121/interact/1001/{id}/face.png"));
+
+            // An answer picture that cannot be sent: the record is kept with the one sent before it as its address.
+            var answer = Path.Combine(_root, "a.png");
+            File.WriteAllText(answer, "png");
+            _service.Save2File(new RecordInClassModel { interactId = id, actionType = ActionType.FaceIdentifyTest, topicContent = "http://x", topicType = TopicType.ImageLink,
+                interactionRecords = new[] { new Interactionrecord { answer = answer + "," + Path.Combine(_root, "missing.png") } } });
+
+            _service.UploadRecordFile();
+
+            Assert.False(File.Exists(answer));
+            Assert.Contains($"http://127.0.0.1:2121/interact/1001/{id}/a.png", File.ReadAllText(Directory.GetFiles(Dir).Single()));
         }
     }
 }

@@ -23,7 +23,7 @@ namespace TeldaRia.Terminator.Zalbenix
         {
             // args[0] must start with "http" and args must hold exactly two items. The check runs
             // before the loop, so a rejected array has none of its values logged.
-            if (args == null || args.Length != validateLength || !args[0].StartsWith("http")) return false;
+            if (args == null || args.Length != validateLength || args[0] == null || !args[0].StartsWith("http")) return false;
             for (var indexLoop = 0; indexLoop < args.Length; indexLoop++)
             {
                 Logger.Debug(string.Format("传入UClass.Tool.Terminator.exe 的参数{0}:{1}", indexLoop, args[indexLoop]));

@@ -12,10 +12,13 @@ namespace TeldaRia.Terminator.Common {
     public class ProcessKiller {
         public static void Kill() {
             string configXmlfile = Path.Combine(ConfigurationManager.AppSettings["configDir"], "KillProcess.xml");
+            if (!File.Exists(configXmlfile)) {
+                Log.Logger.Debug(string.Format("配置文件{0}不存在.", configXmlfile));
+                return;
+            }
             var configXml = XElement.Load(configXmlfile);
-            // A pro element missing the name or type attribute throws here, which stops the whole
-            // list from being read.
-            var nameAndType = configXml.Descendants("pro").Select(c => new { name = c.Attribute("name").Value, type = c.Attribute("type").Value });
+            // A pro element without a name attribute is skipped.
+            var nameAndType = configXml.Descendants("pro").Where(c => c.Attribute("name") != null).Select(c => new { name = c.Attribute("name").Value, type = (string)c.Attribute("type") });
 
             nameAndType.AsParallel().ForAll(a => {
                 // Process names carry no extension, so "notepad.exe" becomes "notepad"; this

@@ -14,10 +14,15 @@ namespace TeldaRia.Tool.Terminator
         {
             var teldariaDir = Directory.GetParent(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)).FullName;
             var killProcessesXmlPath = Path.Combine(teldariaDir, "config\\KillProcess.xml");
+            if (!File.Exists(killProcessesXmlPath))
+            {
+                Log.Logger.Debug(string.Format("配置文件{0}不存在.", killProcessesXmlPath));
+                return;
+            }
 
-            // Each "pro" element needs both "name" and "type" attributes or the read throws;
+            // "pro" elements without a "name" attribute are skipped;
             // "type" is read but never used. Entries run in parallel, so log order is not fixed.
-            XElement.Load(killProcessesXmlPath).Descendants("pro").Select(c => new { proceName = c.Attribute("name").Value, killMethod = c.Attribute("type").Value }).AsParallel().ForAll(a=> {
+            XElement.Load(killProcessesXmlPath).Descendants("pro").Where(c => c.Attribute("name") != null).Select(c => new { proceName = c.Attribute("name").Value, killMethod = (string)c.Attribute("type") }).AsParallel().ForAll(a=> {
                 // Process lookup takes names without ".exe", so the suffix is stripped; every
                 // occurrence is removed, not only a trailing one.
                 var processes = Process.GetProcessesByName(a.proceName.Replace(".exe", string.Empty));

@@ -11,7 +11,8 @@ namespace TeldaRia.Tests.Parts
         public void KillEndsProcessesNamedInKillProcessXml()
         {
             var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "teldaria-kill-" + Guid.NewGuid().ToString("N"))).FullName;
-            File.WriteAllText(Path.Combine(dir, "KillProcess.xml"), "<pros><pro name=\"trkillme.exe\" type=\"1\"/></pros>");
+            // An entry without its type is still killed, and one without a name is passed over.
+            File.WriteAllText(Path.Combine(dir, "KillProcess.xml"), "<pros><pro name=\"trkillme.exe\"/><pro type=\"1\"/></pros>");
             // The terminator's own settings: configDir names the folder of KillProcess.xml.
             string config = Path.Combine(dir, "terminator.config");
             File.WriteAllText(config, "<configuration><appSettings><add key=\"configDir\" value=\"" + dir + "\" /></appSettings></configuration>");

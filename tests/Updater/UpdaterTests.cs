@@ -91,6 +91,16 @@ namespace TeldaRia.Tests.Updater
                 Assert.Equal(new[] { app, Path.Combine(app, "NoSuch.exe") }, log.Skip(1).Take(2));
                 Assert.True(File.Exists(Path.Combine(log[0], "update.zip")) && File.Exists(Path.Combine(log[0], "update.exe")));
 
+                // A package that is no zip: the error is shown, the updater ends and starts nothing.
+                server.Dispose();
+                var bad = Path.Combine(root, "bad.zip");
+                File.WriteAllText(bad, "no zip");
+                File.WriteAllText(Path.Combine(root, "data.json"), File.ReadAllText(Path.Combine(root, "data.json")).Replace(Path.Combine(RepoPaths.Root, "stubs", "update", "bin", "update.zip"), bad));
+                server = new PlatformServer(17182, Path.Combine(root, "data.json"));
+                var seen = Run(tool, "0$" + app + "$NoSuch.exe");
+                Assert.Contains("更新包解压出错", seen);
+                Assert.DoesNotContain("更新程序下载出错", seen);
+
                 File.WriteAllText(version, "<update><version>9.1</version></update>");
                 Assert.Contains("您的系统已是最新版本", Run(tool, "0$" + app + "$NoSuch.exe"));
                 Assert.Equal("", Run(tool, "1$" + app + "$NoSuch.exe"));

@@ -29,6 +29,7 @@ namespace CheckUpdate.Service
         private DownloadDlg _downdlg=new DownloadDlg();
 
         private CancellationTokenSource _tokenSource;
+        private volatile bool _unpacked;
         #endregion
 
         private UpdateService()
@@ -76,8 +77,7 @@ namespace CheckUpdate.Service
                             CloseProductProcess(appName);//任务管理器左侧的应用程序的名字
                             if (select.select == DialogResult.OK)//只能更新，无法取消
                             {
-                                Update(select.result);//新程序的路径
-                                result = true;
+                                result = Update(select.result);//新程序的路径
                             }
                         }
                         else//不强制升级
@@ -85,8 +85,7 @@ namespace CheckUpdate.Service
                             if (select.select == DialogResult.OK)//选择确定升级，否则不升级
                             {
                                 CloseProductProcess(appName);
-                                Update(select.result);
-                                result = true;
+                                result = Update(select.result);
                             }
                         }
                     }
@@ -170,8 +169,10 @@ namespace CheckUpdate.Service
         /// <summary>
         /// 不同类型实现升级操作
         /// </summary>
-        private void Update(CheckUpdateResult info)
+        /// <returns>Whether the package was downloaded and unpacked, so update.exe can start.</returns>
+        private bool Update(CheckUpdateResult info)
         {
+            _unpacked = false;
             InitialTokeSource();
 
             if (info.result.appType == 1)//app类型
@@ -221,6 +222,7 @@ namespace CheckUpdate.Service
                     CancelTokeSource();
                 }
             }
+            return _unpacked;
         }
 
         private void AsycDownLoad(string url,string localurl, Action<long, long> process,Action<String> complete)
@@ -291,6 +293,7 @@ namespace CheckUpdate.Service
                 _logger.ErrorFormat("下载出错:{0}", ex);
                 if (complete!=null)
                     complete("error:" + ex.Message);
+                return;
             }
             catch (Exception ex)
             {
@@ -298,7 +301,7 @@ namespace CheckUpdate.Service
                 _logger.ErrorFormat("下载出错:{0}", ex);
                 if (complete != null)
                     complete("error:" + ex.Message);
-
+                return;
             }
             finally
             {
@@ -328,7 +331,7 @@ namespace CheckUpdate.Service
         {
             MessageBox.Show("开始下载");
 
-            StreamWriter log = new StreamWriter(@"c:\updater123.log");
+            StreamWriter log = new StreamWriter(Path.Combine(Path.GetTempPath(), "updater123.log"));
             log.WriteLine(string.Format("{0}?id={1}", url, Guid.NewGuid().ToString()));
             try
             {
@@ -407,6 +410,7 @@ namespace CheckUpdate.Service
 
                 MessageBox.Show("更新程序下载出错，请稍后再试", "提示", MessageBoxButtons.OK);
                 Application.Exit();
+                return;
             }
 
             try
@@ -421,6 +425,16 @@ namespace CheckUpdate.Service
                 zip.ExtractAll(dinfo.DirectoryName);
 
                 GlobalVariant.Instance.UpdateAppPath =Path.Combine(dinfo.DirectoryName,"update.exe");
+                _unpacked = true;
+            }
+            catch (Exception ex)
+            {
+                _logger.Error("更新包解压出错！", ex);
+                MessageBox.Show("更新包解压出错！" + ex.Message);
+            }
+            finally
+            {
+                // The dialog is closed whether or not the package unpacked, so Update returns.
                 if (this._downdlg.GetValidlHandle()&&this._downdlg.InvokeRequired)
                     this._downdlg.Invoke((new MethodInvoker(() =>
                         {
@@ -429,14 +443,6 @@ namespace CheckUpdate.Service
                         ));
                 else
                     this._downdlg.Close();
-            }
-            catch (Exception ex)
-            {
-                _logger.Error("更新包解压出错！", ex);
-            }
-            finally
-            {
-
             }
             
         }

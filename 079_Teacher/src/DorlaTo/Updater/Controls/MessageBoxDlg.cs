@@ -71,9 +71,10 @@ namespace DorlaTo.Updater.Controls
             {
                 case UpdateType.NONE:
                     // This case has no notes and no Cancel. The form is shortened, the button
-                    // panel is lifted 69 px to match, and OK is centred in the panel.
+                    // panel is lifted by the same amount to match, and OK is centred in the panel.
+                    int shrink = this.Height - 345;
                     this.Height = 345;
-                    this.btnPan.Location = new Point(this.btnPan.Location.X, this.btnPan.Location.Y - 69);
+                    this.btnPan.Location = new Point(this.btnPan.Location.X, this.btnPan.Location.Y - shrink);
                     this.infoLbl.Text = NONE_INFO;
                     // Centering reads the AutoSize label's width, so Text (and, for versionLbl,
                     // Font) must be set before Location.

@@ -351,6 +351,7 @@ namespace TeldaRia.Updater.Controls
 			// px button, x = 263, and the 14 px splitter sits at 298 - 12 - 15 - 14 = 257.
 			pbxClose.Location = new Point(this.Width - 20 - pbxClose.Width, 15);
 			pspliter.Location = new Point(this.Width - 12 - pbxClose.Width - pspliter.Width, pspliter.Location.Y);
+			base.OnSizeChanged(e);
 		}
 
 		public void SetCloseVisible(bool visible)

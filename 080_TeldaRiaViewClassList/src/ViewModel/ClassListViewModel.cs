@@ -293,7 +293,8 @@ namespace TeldaRia.View.ClassList.ViewModel
         {
             // With no class selected, nothing is requested and GetStudentListCompleted is not
             // raised.
-            if (CurrentClassInfo == null)
+            var classInfo = CurrentClassInfo;
+            if (classInfo == null)
                 return;
             try
             {
@@ -301,25 +302,25 @@ namespace TeldaRia.View.ClassList.ViewModel
                 Task.Factory.StartNew(() =>
                 {
                     // 获取班级史情况
-                    var classData = GetStuListByClassId(CurrentClassInfo.class_id);
+                    var classData = GetStuListByClassId(classInfo.class_id);
 
                     if (classData != null)
                     {
                         // The roster goes to the local service first. A failed post is only
                         // logged, and the class and group files are still written.
-                        ResetUsers(classData);
+                        ResetUsers(classData, classInfo);
 
                         // 报存班级到文件
-                        SaveClassToFile(CurrentClassInfo, classData.data);
+                        SaveClassToFile(classInfo, classData.data);
 
                         // 当前开课班级: 本地库中的该班级及其学生(答题器编号)
-                        GlobalVariant.CurrentClass = GetLocalClass(CurrentClassInfo, classData.data);
+                        GlobalVariant.CurrentClass = GetLocalClass(classInfo, classData.data);
 
                         // A null reply or a reply without classGroup gives null here, and that
                         // deletes any saved group.json for this class.
-                        ClassTransModel classGroup = GetGroupingInfo(classData.data)?.classGroup;
+                        ClassTransModel classGroup = GetGroupingInfo(classData.data, classInfo.class_id)?.classGroup;
                         
-                        SaveGroupToFile(classGroup);
+                        SaveGroupToFile(classGroup, classInfo.class_id);
                         
                         OnGetStudentListCompleted(true);
                     }
@@ -331,7 +332,10 @@ namespace TeldaRia.View.ClassList.ViewModel
                 }).ContinueWith(t =>
                   {
                       if (t.IsFaulted)
+                      {
                           Logger.Log.Error("TeldaRia.View.ClassList.ClassListViewModel.GetStudentListAsync方法异常.", t.Exception.GetBaseException());
+                          OnGetStudentListCompleted(false, "获取当前班级的学生列表失败");
+                      }
                   });
             }
             catch (Exception)
@@ -425,7 +429,7 @@ namespace TeldaRia.View.ClassList.ViewModel
         /// 重置用户列表
         /// </summary>
         /// <param name="classData">班级列表信息</param>
-        private void ResetUsers(ClassData classData)
+        private void ResetUsers(ClassData classData, ClassInfo classInfo)
         {
             // 发送班级信息给node
             var resetmdel = new Core.Interface.Model.Reset();
@@ -434,7 +438,7 @@ namespace TeldaRia.View.ClassList.ViewModel
             resetmdel.result = "";
             resetmdel.classInfo = new Core.Interface.Model.Classinfo()
             {
-                className = CurrentClassInfo.class_name,
+                className = classInfo.class_name,
                 students = classData.data.Select(stus => new Core.Interface.Model.Student()
                 {
                     uid = stus.user_id.ToString(),
@@ -484,6 +488,11 @@ namespace TeldaRia.View.ClassList.ViewModel
         #region 获取班级分组信息
         public DownloadResponseMessage GetGroupingInfo(StuInfo[] students)
         {
+            return GetGroupingInfo(students, this.CurrentClassInfo.class_id);
+        }
+
+        private DownloadResponseMessage GetGroupingInfo(StuInfo[] students, string classId)
+        {
             // Composition fills the imports, so it must run before _groupQuery and _groupSave are
             // used.
             PartLoader.ComposeParts(this);
@@ -493,7 +502,7 @@ namespace TeldaRia.View.ClassList.ViewModel
             string realHost = Path.Combine(host, "appclassgroup/getGroupInfoByTeaClaId.anys");
             
             // teacherId and class_id go into the query string without escaping.
-            Uri uri = new Uri(realHost + "?teacherId=" + this._teacherId + "&classId=" + this.CurrentClassInfo.class_id);
+            Uri uri = new Uri(realHost + "?teacherId=" + this._teacherId + "&classId=" + classId);
             // The 'as' cast gives null for any other reply type, and the null checks below handle
             // that.
             var result = _groupQuery.Value.Query(uri) as DownloadResponseMessage;
@@ -521,10 +530,10 @@ namespace TeldaRia.View.ClassList.ViewModel
         /// 班级分组信息存储到本地
         /// </summary>
         /// <param name="group"></param>
-        private void SaveGroupToFile(ClassTransModel group)
+        private void SaveGroupToFile(ClassTransModel group, string classId)
         {
             // This sits next to class.json in the same class directory.
-            string classFile = Path.Combine(GlobalVariant.UserDir, "classes", CurrentClassInfo.class_id, "group.json");
+            string classFile = Path.Combine(GlobalVariant.UserDir, "classes", classId, "group.json");
 
             if (group == null)
             {

@@ -87,7 +87,7 @@ namespace UnlockExeFile.Impl
             {
                 // The path is wrapped in quotes so a folder name containing spaces reaches the
                 // tool as one argument.
-                var processStartInfo = new ProcessStartInfo(binDir, string.Format(toolArgumentsFormat, "\"" + mainExeDir + "\""));
+                var processStartInfo = new ProcessStartInfo(binDir, string.Format(toolArgumentsFormat, "\"" + mainExeDir + new string('\\', mainExeDir.Length - mainExeDir.TrimEnd('\\').Length) + "\""));
                 processStartInfo.UseShellExecute = false;
                 processStartInfo.RedirectStandardError = true;
                 processStartInfo.RedirectStandardOutput = true;

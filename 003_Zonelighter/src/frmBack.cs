@@ -15,7 +15,7 @@ namespace Zonelighter
     {
         public string shape = "rect";
         public int bwidth, width, height, left, top, multi = 1;
-        public frmLighter guy;
+        public frmLighter searchlight;
         public Control border = new Form { FormBorderStyle = FormBorderStyle.None, StartPosition = FormStartPosition.Manual, ShowInTaskbar = false, BackColor = Color.FromArgb(24, 148, 190) };
 
         public frmBack()
@@ -32,10 +32,10 @@ namespace Zonelighter
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            // The searchlight stays above the cover; a resize drag on it only sets guy.clear and
-            // repaints it, so the hole follows its paints while clear is set.
-            guy.Owner = this;
-            guy.Paint += (s, a) => { if (guy.clear) DrawHole(); };
+            // The searchlight stays above the cover; a resize drag on it only sets searchlight.clear
+            // and repaints it, so the hole follows its paints while clear is set.
+            searchlight.Owner = this;
+            searchlight.Paint += (s, a) => { if (searchlight.clear) DrawHole(); };
         }
 
         /// <summary>Cuts the hole out of the cover and rings it with the border.</summary>

@@ -144,7 +144,7 @@ namespace Zonelighter
                 bak.height = 300;
             }
 
-            bak.guy = this;
+            bak.searchlight = this;
             bak.Show();
             bak.DrawHole();
             this.Refresh();

@@ -202,7 +202,7 @@ namespace PictureView
                 // change.
                 this.Topmost = true;
                 //超过最后一张
-                if ((int)value > _files?.Length - 1)
+                if (value > _files?.Length - 1)
                 {
                     f_index = _files.Length - 1;
                     ShowMsg("最后一张了");

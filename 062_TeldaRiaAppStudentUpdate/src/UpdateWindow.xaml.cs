@@ -129,16 +129,16 @@ namespace TeldaRia.App.StudentUpdate
                     // btnExport writes them.
                     using (ZipFile zipFile = new ZipFile(sourceFile, Encoding.Default))
                     {
-                        foreach (ZipEntry eter in zipFile)
+                        foreach (ZipEntry entry in zipFile)
                         {
                             // Entries that would land outside targetDir are logged and skipped,
                             // not extracted.
-                            if (!IsInsideDirectory(targetDir, eter.FileName))
+                            if (!IsInsideDirectory(targetDir, entry.FileName))
                             {
-                                Logger.Log.ErrorFormat("文件解压出错:{0}", eter.FileName);
+                                Logger.Log.ErrorFormat("文件解压出错:{0}", entry.FileName);
                                 continue;
                             }
-                            eter.Extract(targetDir, ExtractExistingFileAction.OverwriteSilently);
+                            entry.Extract(targetDir, ExtractExistingFileAction.OverwriteSilently);
                         }
                     }
                     // The callback runs only when the file exists and every entry was handled
@@ -219,8 +219,8 @@ namespace TeldaRia.App.StudentUpdate
         {
             // Lists names of students whose version differs from the remote VersionCode, parsed as
             // an int.
-            StudentWindow stu = new StudentWindow(_viewModel.UpdateInfos.Where(s=>s.version!=Convert.ToInt32(_viewModel.RemoteUpdateXml.VersionCode)).Select(stu1=>stu1.uname).ToArray());
-            stu.ShowDialog();
+            StudentWindow studentWindow = new StudentWindow(_viewModel.UpdateInfos.Where(s=>s.version!=Convert.ToInt32(_viewModel.RemoteUpdateXml.VersionCode)).Select(info=>info.uname).ToArray());
+            studentWindow.ShowDialog();
         }
 
         /// <summary>

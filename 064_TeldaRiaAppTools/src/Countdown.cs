@@ -19,8 +19,8 @@ namespace TeldaRia.App.Tools
         {
             // Resolved from the app domain base directory, while the other tools use
             // GlobalVariant.Root.
-            var eduTEduCountdown = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "Menus", "Countdown", "Countdown.exe");
-            StartExe(eduTEduCountdown, state);
+            var exePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "Menus", "Countdown", "Countdown.exe");
+            StartExe(exePath, state);
             if (state == MenuState.On)
                 UploadAction("倒计时");
         }

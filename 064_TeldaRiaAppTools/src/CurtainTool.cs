@@ -16,8 +16,8 @@ namespace TeldaRia.App.Tools
     {
         public void MenuClick(MenuState state, params object[] parameters)
         {
-            var eduTEduCountdown = Path.Combine(GlobalVariant.Root, "Plugins", "Menus", "CurtainTool", "CurtainTool.exe");
-            StartExe(eduTEduCountdown, state);
+            var exePath = Path.Combine(GlobalVariant.Root, "Plugins", "Menus", "CurtainTool", "CurtainTool.exe");
+            StartExe(exePath, state);
             if (state == MenuState.On)
                 UploadAction("幕布");
         }

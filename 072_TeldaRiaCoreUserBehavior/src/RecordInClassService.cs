@@ -112,9 +112,9 @@ namespace TeldaRia.Core.UserBehavior
         {
             try
             {
-                using (StreamReader sw = new StreamReader(fileName, Encoding.UTF8))
+                using (StreamReader reader = new StreamReader(fileName, Encoding.UTF8))
                 {
-                    return JsonConvert.DeserializeObject<T>(sw.ReadToEnd());
+                    return JsonConvert.DeserializeObject<T>(reader.ReadToEnd());
                 }
             }
             catch (Exception ex)

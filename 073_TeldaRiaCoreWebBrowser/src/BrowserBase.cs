@@ -98,8 +98,7 @@ namespace TeldaRia.Core.WebBrowser
             var res = FastReflectionCaches.MethodInvokerCache.Get(mi).Invoke(CurrentPage, argsArray.ToArray());
 
             if (!string.IsNullOrEmpty(am.callback) && res != null){
-                var jmToJs = am.id;
-                InvokeScript(JsonHelper.SerializeMsg(jmToJs, null, am.callback, new []{res}));
+                InvokeScript(JsonHelper.SerializeMsg(am.id, null, am.callback, new []{res}));
             }
         }
 

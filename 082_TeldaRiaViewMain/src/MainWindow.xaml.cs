@@ -122,13 +122,13 @@ namespace TeldaRia.View.Main
                         return;
                     }
                     //执行外部程序
-                    Process bsdProcess = new Process();
+                    Process accessSseProcess = new Process();
                     ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo(toolsFile);
                     psi.WorkingDirectory = Path.GetDirectoryName(toolsFile);
                     psi.UseShellExecute = false;
                     psi.WindowStyle = ProcessWindowStyle.Hidden;
-                    bsdProcess.StartInfo = psi;
-                    bsdProcess.Start();
+                    accessSseProcess.StartInfo = psi;
+                    accessSseProcess.Start();
                 })
                 .ContinueWith(t =>
                 {

@@ -125,7 +125,7 @@ namespace TeldaRia.Core.Interface.Model.UserBehavior
             this.FtpUsername = attr.Value;
 
             attr = xe.Attribute("Remotefilename");
-            this.Remotefilename = (string)attr.Value;
+            this.Remotefilename = attr.Value;
 
             // Key, TransTp and Bucket are optional and keep defaults when absent.
             attr = xe.Attribute("Key");
@@ -147,11 +147,11 @@ namespace TeldaRia.Core.Interface.Model.UserBehavior
 
         }
 
-        public static string GetXml(IEnumerable<FtpServerInf> ftosif)
+        public static string GetXml(IEnumerable<FtpServerInf> serverInfs)
         {
             XElement xEle = new XElement("FtpServerInfList");
 
-            foreach (FtpServerInf f in ftosif)
+            foreach (FtpServerInf f in serverInfs)
             {
                 xEle.Add(f.GetXElement());
             }

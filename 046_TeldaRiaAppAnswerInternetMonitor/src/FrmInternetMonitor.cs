@@ -82,10 +82,9 @@ namespace TeldaRia.App.AnswerInternetMonitor
             //2 解绑事件
             this.UnregisterEvent();
             //3 通知主视图
-            var Instance = Core.Common.ButtonStateManager.Instance.StateManager;
             // Sets the AnswerInternetMonitor menu entry to not selected, so the main view shows
             // the module as stopped.
-            Instance.Value.ChangeState(new StateManager.Interface.Model.MenuInfo
+            Core.Common.ButtonStateManager.Instance.StateManager.Value.ChangeState(new StateManager.Interface.Model.MenuInfo
             {
                 Key = "AnswerInternetMonitor",
                 SyncInfo = new StateManager.Interface.Model.SyncInfo

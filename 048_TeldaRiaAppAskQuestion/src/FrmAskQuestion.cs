@@ -38,7 +38,7 @@ namespace TeldaRia.App.AskQuestion
             ShowWebPage();
         }
 
-        /// <summary>Closes the window, as its own FrmQuizBase copy did.</summary>
+        /// <summary>Closes the window.</summary>
         protected override void btnClose_Click(object sender, EventArgs e)
         {
             this.Close();

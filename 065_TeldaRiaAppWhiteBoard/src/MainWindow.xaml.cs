@@ -330,9 +330,7 @@ namespace TeldaRia.App.WhiteBoard
         {
             // 清空原始画布 画一个新的path
             inkContent.Children.Clear();
-            System.Windows.Shapes.Path TrianglePath = new System.Windows.Shapes.Path();
-
-            return TrianglePath;
+            return new System.Windows.Shapes.Path();
         }
         #endregion
         #region 上下页

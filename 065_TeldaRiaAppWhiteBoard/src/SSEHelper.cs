@@ -78,8 +78,7 @@ namespace TeldaRia.App.WhiteBoard
                     }
                 }
                 Debug.WriteLine($"url:{url},post:{json}");
-                HttpWebResponse resp = request.GetResponse() as HttpWebResponse;
-                return resp;
+                return request.GetResponse() as HttpWebResponse;
             }
             catch (Exception)
             {

@@ -301,8 +301,7 @@ namespace TeldaRia.Core.Basic
         {
           foreach (UnicastIPAddressInformation ip in adapterProperties.UnicastAddresses)
           {
-            IPAddress ipTemp = ip.Address;
-            if (ipOnService.ToString() == ipTemp.ToString())
+            if (ipOnService.ToString() == ip.Address.ToString())
             {
               lock (LockObject)
               {

@@ -66,9 +66,7 @@ namespace TeldaRia.Terminator.WisdomClassroom
 
             try
             {
-                var parameterObject = JsonConvert.DeserializeObject<ParameterObject>(args[0]);
-
-                return parameterObject;
+                return JsonConvert.DeserializeObject<ParameterObject>(args[0]);
             }
             catch (Exception)
             {

@@ -22,11 +22,10 @@ namespace TeldaRia.View.Login
         {
             // Loads styles/{styleName}.xaml from TeldaRia.Core.Styles, e.g. "Button" gives
             // .../styles/Button.xaml; each call builds a new dictionary.
-            var dic = new ResourceDictionary
+            return new ResourceDictionary
             {
                 Source = new Uri(@"pack://application:,,,/TeldaRia.Core.Styles;component/styles/" + styleName + ".xaml", UriKind.RelativeOrAbsolute)
             };
-            return dic;
         }
     }
 }

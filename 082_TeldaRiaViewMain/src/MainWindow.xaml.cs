@@ -449,7 +449,7 @@ namespace TeldaRia.View.Main
             }
             if (syncInfo.Selected != null && menu.IsChecked != syncInfo.Selected)
             {
-                menu.IsChecked = (bool?)syncInfo.Selected;
+                menu.IsChecked = syncInfo.Selected;
             }
         }
 

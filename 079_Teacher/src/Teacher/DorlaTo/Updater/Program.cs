@@ -108,10 +108,9 @@ namespace Teacher.DorlaTo.Updater
                     // started.
                     if (path.Length > 1)
                     {
-                        string currentAppName = appName;
                         // The helper receives the application folder, the full executable path and
                         // the package path, each quoted, in that order.
-                        p.StartInfo.Arguments = string.Format("\"{0}\" \"{1}\" \"{2}\"", path, Path.Combine(path, currentAppName), GlobalVariant.Instance.MbUpdatePath);
+                        p.StartInfo.Arguments = string.Format("\"{0}\" \"{1}\" \"{2}\"", path, Path.Combine(path, appName), GlobalVariant.Instance.MbUpdatePath);
                         p.Start();
                     }
                 }

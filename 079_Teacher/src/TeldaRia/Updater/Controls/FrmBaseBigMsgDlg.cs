@@ -210,7 +210,7 @@ namespace TeldaRia.Updater.Controls
 				// ReleaseCapture drops the mouse capture the form took on button down.
 				// WM_SYSCOMMAND with SC_MOVE + HTCAPTION then makes Windows run its own move loop,
 				// as if the caption were dragged.
-				SendMessage(this.Handle, WM_SYSCOMMAND, ((int)(SC_MOVE + HTCAPTION)), 0);
+				SendMessage(this.Handle, WM_SYSCOMMAND, SC_MOVE + HTCAPTION, 0);
 				// Cleared so one press starts only one system move.
 				isMouseDown = false;
 			}

@@ -31,27 +31,27 @@ namespace TeldaRia.App.ZALBENIX
             // An unset flag with an unchecked menu is stored as false without posting; a click
             // matching the stored state returns early, so repeats post nothing.
             var isChecked = GlobalVariant.GetValue<bool?>("ScreenBroadcast");
-            var ext = state == MenuState.On;
-            if (!isChecked.HasValue && !ext)
+            var isOn = state == MenuState.On;
+            if (!isChecked.HasValue && !isOn)
             {
                 GlobalVariant.SetValue("ScreenBroadcast", false);
                 return;
             }
 
-            if (isChecked == ext)
+            if (isChecked == isOn)
                 return;
 
 
             // The flag is stored before the post and kept even if the post fails.
-            GlobalVariant.SetValue("ScreenBroadcast", ext);
-            this.Operator(ext);
+            GlobalVariant.SetValue("ScreenBroadcast", isOn);
+            this.Operator(isOn);
             ButtonStateManager.Instance.StateManager.Value.ChangeState(new MenuInfo
             {
                 Key = "ScreenBroadcast",
 
                 SyncInfo = new SyncInfo
                 {
-                    Selected = ext
+                    Selected = isOn
                 }
             });
         }

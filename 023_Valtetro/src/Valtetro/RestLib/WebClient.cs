@@ -68,18 +68,18 @@ namespace Valtetro.RestLib
             PrintRequest(request);
             SetLastSendTime();
             SetProxy();
-            WebResponse<T> rbreqx = new WebResponse<T>(base.Execute(request));
-            NetworkIsConnection(rbreqx);
-            return rbreqx;
+            WebResponse<T> response = new WebResponse<T>(base.Execute(request));
+            NetworkIsConnection(response);
+            return response;
         }
         public override IRestResponse Execute(IRestRequest request)
         {
             PrintRequest(request);
             SetLastSendTime();
             SetProxy();
-            IRestResponse trbreqx = base.Execute(request);
-            NetworkIsConnection(trbreqx);
-            return trbreqx;
+            IRestResponse response = base.Execute(request);
+            NetworkIsConnection(response);
+            return response;
         }
 
         private void SetLastSendTime()
@@ -106,12 +106,12 @@ namespace Valtetro.RestLib
         {
             var retval = new StringBuilder();
 
-            foreach (Parameter trp in request.Parameters)
+            foreach (Parameter parameter in request.Parameters)
             {
                 if (retval.Length > 1)
                     retval.Append("&");
 
-                retval.AppendFormat("{0}={1}", trp.Name, trp.Value.ToString());
+                retval.AppendFormat("{0}={1}", parameter.Name, parameter.Value.ToString());
             }
 
             return retval.ToString();
@@ -157,23 +157,23 @@ namespace Valtetro.RestLib
 
             // The lookup uses this client's CookieContainer, while a new cookie goes into the
             // shared Cookies. They are the same object once SetCookieContiner has run.
-            var tclc = cookies[name];
+            var cookie = cookies[name];
 
-            if (tclc == null)
+            if (cookie == null)
             {
-                tclc = new Cookie();
-                tclc.Name = name;
-                tclc.Value = value;
+                cookie = new Cookie();
+                cookie.Name = name;
+                cookie.Value = value;
                 // The leading dot lets the cookie be sent to subdomains of the host as well.
-                tclc.Domain = "." + uri.Host;
-                tclc.Path = path;
-                Cookies.Add(uri, tclc);
+                cookie.Domain = "." + uri.Host;
+                cookie.Path = path;
+                Cookies.Add(uri, cookie);
             }
             else
             {
-                tclc.Value = value;
-                tclc.Domain = "." + uri.Host;
-                tclc.Path = path;
+                cookie.Value = value;
+                cookie.Domain = "." + uri.Host;
+                cookie.Path = path;
             }  
         }
 
@@ -202,13 +202,13 @@ namespace Valtetro.RestLib
         public static String GetCasCook(String cookieName)
         {
             // Returns null when no cookie with that name exists for CasUri.
-            var tcl = Cookies.GetCookies(CasUri)[cookieName];
+            var cookie = Cookies.GetCookies(CasUri)[cookieName];
 
-            if (tcl == null) 
+            if (cookie == null) 
                 return null;
             else
             {
-                return tcl.Value;
+                return cookie.Value;
             }
         }
 

@@ -109,16 +109,16 @@ namespace MB
         /// </summary>
         private void cmdup_MouseMove(object sender, MouseEventArgs e)
         {
-            int newx;
-            int newwidth;
+            int newTop;
+            int newHeight;
 
             if (e.Button == MouseButtons.Left)
             {
-                newx = this.Top + e.Y;
-                newwidth = this.Height - e.Y;
+                newTop = this.Top + e.Y;
+                newHeight = this.Height - e.Y;
 
-                if (newwidth > cmdMenu.Height)
-                    this.SetFormAllInfos(this.Left, newx, this.Width, newwidth);
+                if (newHeight > cmdMenu.Height)
+                    this.SetFormAllInfos(this.Left, newTop, this.Width, newHeight);
             }
         }
 

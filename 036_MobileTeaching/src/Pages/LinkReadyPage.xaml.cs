@@ -48,13 +48,13 @@ namespace MobileTeaching.Pages
         {
             // The window is found by walking the visual tree, which is only complete once the page
             // has loaded.
-            var wndowPanel = GetAncestor<Window>(this);
-            if (wndowPanel.WindowState == WindowState.Minimized)
+            var window = GetAncestor<Window>(this);
+            if (window.WindowState == WindowState.Minimized)
             {
-                wndowPanel.WindowState = WindowState.Normal;
+                window.WindowState = WindowState.Normal;
             }
             // Stays on top while waiting for the phone to scan the code.
-            wndowPanel.Topmost = true;
+            window.Topmost = true;
         }
 
         private void TextBlock_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)

@@ -40,18 +40,18 @@ namespace MobileTeaching.Implements.Business
         }
         /// <summary>
         /// A missing or non-numeric setting yields port 0. Each setting is read into the property
-        /// of the same meaning, even though the local variable names are swapped.
+        /// of the same meaning.
         /// </summary>
         private void DetectPort(QrInfo qi)
         {
-            var strokeSyncServicePort = ConfigurationManager.AppSettings.Get("AnalogMouseEventServicePort");
-            int tmp;
-            int.TryParse(strokeSyncServicePort, out tmp);
-            qi.AnalogMousePort = tmp;
-            var analogMouseEventServicePort = ConfigurationManager.AppSettings.Get("StrokeSyncServicePort");
-            int tmp1;
-            int.TryParse(analogMouseEventServicePort, out tmp1);
-            qi.StrokeSyncPort = tmp1;
+            var analogMouseEventServicePort = ConfigurationManager.AppSettings.Get("AnalogMouseEventServicePort");
+            int analogMousePort;
+            int.TryParse(analogMouseEventServicePort, out analogMousePort);
+            qi.AnalogMousePort = analogMousePort;
+            var strokeSyncServicePort = ConfigurationManager.AppSettings.Get("StrokeSyncServicePort");
+            int strokeSyncPort;
+            int.TryParse(strokeSyncServicePort, out strokeSyncPort);
+            qi.StrokeSyncPort = strokeSyncPort;
         }
         public string QrCodeString()
         {

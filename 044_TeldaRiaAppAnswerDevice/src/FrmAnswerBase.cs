@@ -139,9 +139,9 @@ namespace TeldaRia.App.AnswerDevice
             e.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
             Graphics graphics = e.Graphics;
             Rectangle rect = new Rectangle(0, 0, this.Width, this.Height);
-            Pen blackPen = new Pen(new SolidBrush(ColorTranslator.FromHtml("#b5b5b5")), 2f);
-            graphics.DrawRectangle(blackPen, rect);
-            blackPen.Dispose();
+            Pen borderPen = new Pen(new SolidBrush(ColorTranslator.FromHtml("#b5b5b5")), 2f);
+            graphics.DrawRectangle(borderPen, rect);
+            borderPen.Dispose();
         }
 
 
@@ -207,20 +207,20 @@ namespace TeldaRia.App.AnswerDevice
             // These constants assume the designer size of 126x36. Each end is a 36x36 half circle
             // of radius 18, joined by straight top and bottom edges.
             int halfWidth = 36;
-            int leftRectWidth = 36;
+            int btnHeight = 36;
             int btnWidth = 126;
             int r = 18;
             System.Drawing.Drawing2D.GraphicsPath gp = new System.Drawing.Drawing2D.GraphicsPath();
             Pen borderPen = new Pen(new SolidBrush(bottomBackColor), 1f);
-            Rectangle leftRect = new Rectangle(0, 0, halfWidth, leftRectWidth);
-            Rectangle rightRect = new Rectangle(btnWidth - halfWidth, 0, halfWidth, leftRectWidth);
+            Rectangle leftRect = new Rectangle(0, 0, halfWidth, btnHeight);
+            Rectangle rightRect = new Rectangle(btnWidth - halfWidth, 0, halfWidth, btnHeight);
             Graphics graphic = e.Graphics;
             graphic.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
             graphic.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
             gp.AddArc(leftRect, 90, 180);
             gp.AddLine(new Point(r, 0), new Point(btnWidth - r, 0));
             gp.AddArc(rightRect, 270, 180);
-            gp.AddLine(new Point(r, leftRectWidth), new Point(btnWidth - r, leftRectWidth));
+            gp.AddLine(new Point(r, btnHeight), new Point(btnWidth - r, btnHeight));
 
             graphic.FillPath(new SolidBrush(ColorTranslator.FromHtml("#f89009")), gp);
             // Centers four 18px characters: x = (126 - 72) / 2 = 27, and y = (36 - 25) / 2 = 5.5.

@@ -65,9 +65,9 @@ namespace SystemSettings.ViewModel
 
         private T GetConfigNodeValue<T>(string nodeKey, T defaultValue)
         {
-            var mainwindow = Common.ConfigHelper.GetConfigFilePathFromAppConfig("appConfig");
+            var configFilePath = Common.ConfigHelper.GetConfigFilePathFromAppConfig("appConfig");
 
-            return Common.ConfigHelper.GetConfigNodeValue<T>(mainwindow, nodeKey, defaultValue);
+            return Common.ConfigHelper.GetConfigNodeValue<T>(configFilePath, nodeKey, defaultValue);
         }
     }
 }

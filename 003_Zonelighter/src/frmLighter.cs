@@ -21,8 +21,8 @@ namespace Zonelighter
         //窗体范围
         private Rectangle desk = SystemInformation.VirtualScreen;//获取操作系统参数，返回结果为虚拟屏幕尺寸
         //探照灯缩放
-        bool zm = false;
-        Point zp;
+        bool resizing = false;
+        Point resizeStart;
         public bool clear = false;
 
         Image vimg;
@@ -451,10 +451,10 @@ namespace Zonelighter
             {
 
                 //探照灯调整大小
-                zp = new Point();
-                zp.X = e.X;
-                zp.Y = e.Y;
-                zm = true;
+                resizeStart = new Point();
+                resizeStart.X = e.X;
+                resizeStart.Y = e.Y;
+                resizing = true;
             }
         }
 
@@ -462,7 +462,7 @@ namespace Zonelighter
         {
             if (e.Button == MouseButtons.Left)
             {
-                 zm = false;
+                 resizing = false;
                 clear = false;
                 this.Refresh();
                 
@@ -475,23 +475,24 @@ namespace Zonelighter
         {
             int left, top;
            
-            if (zm)
+            if (resizing)
             {
 
-                if (zp.X >= heart.X)
+                if (resizeStart.X >= heart.X)
                 {
-                    // zp is reset after each step, so width and height grow by the increment only.
+                    // resizeStart is reset after each step, so width and height grow by the increment
+                    // only.
                     // Dragging from (100,80) to (110,85) adds 10 to the width and 5 to the height,
                     // and lighter moves by the same amount to stay under the cursor.
-                    left = e.X - zp.X;
-                    top = e.Y - zp.Y;
+                    left = e.X - resizeStart.X;
+                    top = e.Y - resizeStart.Y;
                     // Points left of or above the form are ignored so that the size cannot shrink
                     // through negative coordinates.
                     if (e.X < 0 || e.Y < 0) return;
                     // lighter stays hidden during the resize, and frmLighter_MouseUp shows it
                     // again.
                     lighter.Visible = false;
-                    if (zp.Y >= heart.Y)
+                    if (resizeStart.Y >= heart.Y)
                     {
                         
                         
@@ -508,8 +509,8 @@ namespace Zonelighter
                         this.Refresh();
                         
                         
-                        zp.X = e.X;
-                        zp.Y = e.Y;
+                        resizeStart.X = e.X;
+                        resizeStart.Y = e.Y;
                     }
 
                 }
@@ -627,32 +628,26 @@ namespace Zonelighter
         /// </summary>
         public void SetWindowRegion()
         {
-            GraphicsPath FormPath;
             Rectangle rect = new Rectangle(0, 0, this.Width, this.Height);
 
-            FormPath = GetRoundedRectPath(rect, 20);
-            this.Region = new Region(FormPath);
+            this.Region = new Region(GetNotchedRectPath(rect, 20));
 
         }
 
         /// <summary> 
         /// 绘制缺角矩形路径 
         /// </summary> 
-        private GraphicsPath GetRoundedRectPath(Rectangle rect, int radius)
+        private GraphicsPath GetNotchedRectPath(Rectangle rect, int notch)
         {
-            // radius is used as a full side length. The path leaves out the top-left radius x
-            // radius square rather than rounding it.
-            int diameter = radius;
-            Rectangle arcRect = new Rectangle(rect.Location, rect.Size);
-
+            // The path leaves out the top-left notch x notch square.
             GraphicsPath path = new GraphicsPath();
            
 
             // The two rectangles touch without overlapping, so the filled region is their union
             // minus the top-left 20x20 square.
-            path.AddRectangle(new Rectangle(rect.Location.X + diameter, rect.Location.Y,rect.Width - diameter, rect.Height)); 
+            path.AddRectangle(new Rectangle(rect.Location.X + notch, rect.Location.Y,rect.Width - notch, rect.Height)); 
 
-            path.AddRectangle(new Rectangle(rect.Location.X, rect.Location.Y + diameter, diameter, rect.Height - diameter)); 
+            path.AddRectangle(new Rectangle(rect.Location.X, rect.Location.Y + notch, notch, rect.Height - notch)); 
             
             path.CloseFigure();
 

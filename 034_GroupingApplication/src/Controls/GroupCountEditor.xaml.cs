@@ -83,9 +83,9 @@ namespace Grouping.Application.Controls
                         new Uri("../image/" + App.skin + "/group_Editor.png", UriKind.Relative));
                 }
             }
-            catch (Exception exception4)
+            catch (Exception exception)
             {
-                MessageBox.Show(exception4.Message);
+                MessageBox.Show(exception.Message);
             }
 
         }
@@ -115,9 +115,9 @@ namespace Grouping.Application.Controls
                         new Uri("../image/" + App.skin + "/group_Editor.png", UriKind.Relative));
                 }
             }
-            catch (Exception exception5)
+            catch (Exception exception)
             {
-                MessageBox.Show(exception5.Message);
+                MessageBox.Show(exception.Message);
             }
         }
 

@@ -111,8 +111,8 @@ namespace Grouping.Application.Pages
 
             // Ungrouped means every student minus all grouped ones. Except also removes duplicates
             // within AllStudents.
-            IEnumerable<Student> eNumberable = App.Instance.ViewModelInstance.AllStudents.Except(allGroupedStudents, new Comparers.StudentComparer());//获取未分组(2个对象没有实现IEquality接口判断,必须添加判断接口规则)
-            List<GroupItem> unGroupItems = ConvertStudentsToGrouItems(eNumberable.ToList());
+            IEnumerable<Student> ungroupedStudents = App.Instance.ViewModelInstance.AllStudents.Except(allGroupedStudents, new Comparers.StudentComparer());//获取未分组(2个对象没有实现IEquality接口判断,必须添加判断接口规则)
+            List<GroupItem> unGroupItems = ConvertStudentsToGrouItems(ungroupedStudents.ToList());
 
             _unGroupCtrl.CountOfGroup = unGroupItems.Count;
             _unGroupCtrl.SetItems(unGroupItems);
@@ -120,16 +120,16 @@ namespace Grouping.Application.Pages
 
         private List<GroupItem> ConvertStudentsToGrouItems(List<Student> students)
         {
-            List<GroupItem> unGroupItems = new List<GroupItem>();
+            List<GroupItem> items = new List<GroupItem>();
             // A null list gives an empty result rather than an exception.
             if (students != null)
             {
                 foreach (var item in students)
                 {
-                    unGroupItems.Add(new GroupItem { Id = item.uid, DisplayText = item.uname });
+                    items.Add(new GroupItem { Id = item.uid, DisplayText = item.uname });
                 }
             }
-            return unGroupItems;
+            return items;
         }
 
         /// <summary>
@@ -184,12 +184,12 @@ namespace Grouping.Application.Pages
         private Dictionary<Group, List<Student>> GetGroupResult()
         {
 
-            List<GroupControl> gct = ItemsStackPanel.Children.OfType<GroupControl>().ToList();
+            List<GroupControl> groupControls = ItemsStackPanel.Children.OfType<GroupControl>().ToList();
 
             Dictionary<Group, List<Student>> groupDic = new Dictionary<Group, List<Student>>();
 
             //未分组以外的组
-            gct.ForEach(g =>
+            groupControls.ForEach(g =>
             {
                 if (g.GroupID != -1)
                 {

@@ -35,14 +35,14 @@ namespace Countdown_V2
             {
                 return Enumerable.Empty<string>();
             }
-            var minutes = root.Element(nodeName);
-            if (minutes == null)
+            var node = root.Element(nodeName);
+            if (node == null)
             {
                 return Enumerable.Empty<string>();
             }
             // Values are materialized here, so callers get a snapshot of the child elements' text;
             // an absent root or node yields an empty list rather than null.
-            return minutes.Elements().Select(s => s.Value).ToList();
+            return node.Elements().Select(s => s.Value).ToList();
         }
         /// <summary>
         /// Only entries that parse as int are offered as choices; blanks and non-numeric text are

@@ -251,7 +251,7 @@ namespace BasicBehaviorRecord
         }
         static private bool FtpIsExistsFile(string dirName, string ftpHostIP, string userName, string password)
         {
-            bool forSure = true;
+            bool exists = true;
             try
             {
                 FtpWebRequest reqFTP = GetRequest("ftp://" + ftpHostIP + "/" + dirName, userName, password);
@@ -263,9 +263,9 @@ namespace BasicBehaviorRecord
             }
             catch (Exception)
             {
-                forSure = false;
+                exists = false;
             }
-            return forSure;
+            return exists;
         }
         static private void MakeDir(string dirName, string ftpHostIP, string userName, string password)
         {

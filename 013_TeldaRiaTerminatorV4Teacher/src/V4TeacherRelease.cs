@@ -28,9 +28,9 @@ namespace TeldaRia.Terminator.V4Teacher
                 var request = WebRequest.Create("auth_logout", "appRequest", Method.POST);
                 request.AddWebParam("CASTGC", _castgcString);
                 request.AddWebParam("CASPRIVACY", "");
-                var jo = client.Execute<Hashtable>(request);
-                if (jo.AccessSccuessed) { Logger.Info("服务器退出成功"); }
-                else { Logger.Info("服务器退出失败－" + jo.PlatformError); }
+                var response = client.Execute<Hashtable>(request);
+                if (response.AccessSccuessed) { Logger.Info("服务器退出成功"); }
+                else { Logger.Info("服务器退出失败－" + response.PlatformError); }
             }
             catch (Exception ex)
             {

@@ -35,7 +35,7 @@ namespace MobileTeaching
         /// Capacity matches the title length passed to GetWindowText, so titles beyond 200
         /// characters are cut.
         /// </summary>
-        private readonly StringBuilder _sbwt = new StringBuilder(_titleLength);
+        private readonly StringBuilder _titleBuffer = new StringBuilder(_titleLength);
 
         private bool _isStoped;
 
@@ -190,17 +190,17 @@ namespace MobileTeaching
 
                 if (IsWindow(hwnd))
                 {
-                    _sbwt.Clear();
-                    GetWindowText(hwnd, _sbwt, _titleLength);
+                    _titleBuffer.Clear();
+                    GetWindowText(hwnd, _titleBuffer, _titleLength);
                     ProgramType type = GetProgramType(hwnd);
 
-                    Logger.Log?.Debug($"当前活动窗体类型：{type} 句柄:{hwnd}  标题:{_sbwt}");
+                    Logger.Log?.Debug($"当前活动窗体类型：{type} 句柄:{hwnd}  标题:{_titleBuffer}");
 
                     if (IsWindowFullScreen(hwnd))
                     {
                         // Focused fires on every tick while a full-screen window stays in front,
                         // not just once per change.
-                        OnFocused(type, _sbwt.ToString());
+                        OnFocused(type, _titleBuffer.ToString());
                     }
                 }
             }

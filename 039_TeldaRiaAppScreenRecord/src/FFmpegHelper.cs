@@ -132,18 +132,18 @@ namespace TeldaRia.App.ScreenRecord
 
 
                             // 遍历解析 "{device}" (Alternative name);
-                            var altName = line.IndexOf("Alternative name", StringComparison.Ordinal);
+                            var altNameIndex = line.IndexOf("Alternative name", StringComparison.Ordinal);
                             // The Alternative name line that follows virtual-audio-capturer is
                             // consumed here, so that device is never added.
-                            if (isVirtualAudio && altName > 0)
+                            if (isVirtualAudio && altNameIndex > 0)
                             {
                                 isVirtualAudio = false;
                             }
-                            else if (audioFlag == 1 && altName > 0)
+                            else if (audioFlag == 1 && altNameIndex > 0)
                             {
                                 // The value added is the quoted alternative name, not the friendly
                                 // name. A line without quotes adds an empty string.
-                                var value = regex.Match(line.Substring((altName + 1)).Trim()).Value;
+                                var value = regex.Match(line.Substring((altNameIndex + 1)).Trim()).Value;
                                 audioDeviceIdArr.Add(value);
                             }
                         }

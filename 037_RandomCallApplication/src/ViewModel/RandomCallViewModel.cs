@@ -142,9 +142,9 @@ namespace RandomCall.Application.ViewModel
            LoadRandomedStudents();
 
             // Except compares by StudentId and also removes duplicates from the roster.
-            var copyStudentList = StudentList.Except(_randomedStudents, new StudentComparer());
+            var unpickedStudents = StudentList.Except(_randomedStudents, new StudentComparer());
             Student student = null;
-            if (copyStudentList != null && copyStudentList.Count() == 0)
+            if (unpickedStudents != null && unpickedStudents.Count() == 0)
             {
                 // An empty roster makes Next(0) return 0, so indexing StudentList[0] throws here.
                 student = StudentList[GetRandomIndex(StudentList.Count)];
@@ -152,7 +152,7 @@ namespace RandomCall.Application.ViewModel
             }
             else
             {
-                student = copyStudentList.ElementAt(GetRandomIndex(copyStudentList.Count()));
+                student = unpickedStudents.ElementAt(GetRandomIndex(unpickedStudents.Count()));
             }
 
             // Added after the clear on a wrap-around, so the new round already contains this pick.

@@ -102,45 +102,45 @@ namespace RemoteControl.CommandInvoker
             Log.Info("RecordScreenCommandInvoker截获命令:" + cmd);
             Console.WriteLine("RecordScreenCommandInvoker截获命令:" + cmd);
             //具体调用逻辑...
-            InvokeStateManager.RecordScreenInvokeStateManager jsonOpen = this.Parse<InvokeStateManager.RecordScreenInvokeStateManager>(cmd);
+            InvokeStateManager.RecordScreenInvokeStateManager cmdObject = this.Parse<InvokeStateManager.RecordScreenInvokeStateManager>(cmd);
 
             // An error-free reply whose client is "Pc" (any case) is treated as an echo and
             // accepted without being forwarded to the recorder process.
-            if (string.IsNullOrEmpty(jsonOpen.error) && string.Equals(jsonOpen.client, "Pc", StringComparison.OrdinalIgnoreCase))
+            if (string.IsNullOrEmpty(cmdObject.error) && string.Equals(cmdObject.client, "Pc", StringComparison.OrdinalIgnoreCase))
             {
                 // Returns true so the base treats the echo as handled.
                 return true;
             }
             //解析录屏命令,并执行.
-            if (IsDeleteCommand(jsonOpen))
+            if (IsDeleteCommand(cmdObject))
             {
                 //删除录屏
-                NotifyRecordScreenProcessToDelete(jsonOpen);
+                NotifyRecordScreenProcessToDelete(cmdObject);
             }
-            else if (IsSaveCommand(jsonOpen))
+            else if (IsSaveCommand(cmdObject))
             {
                 //保存录屏
-                NotifyRecordScreenProcessToSave(jsonOpen);
+                NotifyRecordScreenProcessToSave(cmdObject);
             }
-            else if (IsSaveShareCommand(jsonOpen))
+            else if (IsSaveShareCommand(cmdObject))
             {
                 //保存并分享录屏
-                NotifyRecordScreenProcessToSave(jsonOpen);
+                NotifyRecordScreenProcessToSave(cmdObject);
             }
-            else if (IsStopCommand(jsonOpen))
+            else if (IsStopCommand(cmdObject))
             {
                 //停止录屏
-                NotifyRecordScreenProcessToStop(jsonOpen);
+                NotifyRecordScreenProcessToStop(cmdObject);
             }
-            else if (IsPauseCommand(jsonOpen))
+            else if (IsPauseCommand(cmdObject))
             {
                 //暂停录屏
-                NotifyRecordScreenProcessToPause(jsonOpen);
+                NotifyRecordScreenProcessToPause(cmdObject);
             }
-            else if (IsStartCommand(jsonOpen))
+            else if (IsStartCommand(cmdObject))
             {
                 //开始录屏
-                this.StartRecordScreenToMenuTool(jsonOpen);
+                this.StartRecordScreenToMenuTool(cmdObject);
             }
             // A command that matches none of the checks also reaches here and reports success.
             Console.WriteLine(string.Format("线程:{0} 录屏模块命令执行成功.",Thread.CurrentThread.ManagedThreadId));

@@ -221,8 +221,8 @@ namespace RemoteControl.CommandInvoker
                     //先check增量.
                     var change =
                         from old in StateMgr.Value.teams
-                        join n in teams on old.tid equals n.tid into eneity
-                        from e in eneity
+                        join n in teams on old.tid equals n.tid into matches
+                        from e in matches
                         where old.score != e.score
                         select new TeamInfo
                         {

@@ -21,24 +21,24 @@ namespace SystemSettings.Common
             {
                 if (isAuto)
                 {
-                    RegistryKey auto = Registry.CurrentUser;
+                    RegistryKey currentUser = Registry.CurrentUser;
                     // CreateSubKey opens the per-user Run key, creating it if it is absent. Values
                     // there start the given path at user logon.
-                    RegistryKey run = auto.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
+                    RegistryKey run = currentUser.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
                     // The fixed value name means only one entry exists, and saving again replaces
                     // the stored path.
                     run.SetValue(@"valtetro", appPath);
                     run.Close();
-                    auto.Close();
+                    currentUser.Close();
                 }
                 else
                 {
-                    RegistryKey auto = Registry.CurrentUser;
-                    RegistryKey run = auto.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
+                    RegistryKey currentUser = Registry.CurrentUser;
+                    RegistryKey run = currentUser.CreateSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
                     // Passing false means that deleting an absent value does not throw.
                     run.DeleteValue("valtetro", false);
                     run.Close();
-                    auto.Close();
+                    currentUser.Close();
                 }
             }
             catch (Exception)

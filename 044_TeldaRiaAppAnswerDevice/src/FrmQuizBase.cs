@@ -106,7 +106,7 @@ namespace TeldaRia.App.AnswerDevice
             {
                 e.Graphics.InterpolationMode = InterpolationMode.Low;
                 // Title band is 38 px high, with text drawn at (20,9) inside it.
-                e.Graphics.FillRectangle(new SolidBrush(ColorTranslator.FromHtml("#474246")), new Rectangle(0, 0, this.Width, 38));
+                e.Graphics.FillRectangle(new SolidBrush(ColorTranslator.FromHtml("#474246")), new Rectangle(0, 0, this.Width, titleHeight));
                 e.Graphics.DrawString(this.Text, new Font("微软雅黑", 16, FontStyle.Regular, GraphicsUnit.Pixel),
                         new SolidBrush(ColorTranslator.FromHtml("#ffffff")), new PointF(20, 9));
             } 

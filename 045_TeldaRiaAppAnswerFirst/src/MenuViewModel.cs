@@ -84,11 +84,11 @@ namespace TeldaRia.App.AnswerFirst
 
         protected override string GetParameter()
         {
-            string x = GetStudentsJson();
+            string json = GetStudentsJson();
             // Double quotes inside the JSON become single quotes so the whole payload can be
             // wrapped as one quoted command-line argument; the receiver must accept single-quoted
             // JSON.
-            return @"""" + x.Replace("'", "\\u0027").Replace(@"""", @"'") + @"""";
+            return @"""" + json.Replace("'", "\\u0027").Replace(@"""", @"'") + @"""";
         }
 
         protected override void ProcessStarted()

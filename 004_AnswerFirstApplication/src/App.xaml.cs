@@ -97,7 +97,7 @@ namespace AnswerFirst.Application
             // loader if nothing has built it yet.
             if (AnswerFirstClientLoader.Instance.AnswerFirstClient==null)
             {
-                var tb= HttpClient.Post("/classroomControl", new Model.AnswerFirst()
+                HttpClient.Post("/classroomControl", new Model.AnswerFirst()
                 {
                     type = "Race",
                     on = false

@@ -33,8 +33,7 @@ namespace AnswerFirst.Application
                     wc.Headers.Add(@"Content-Type", @"application/x-www-form-urlencoded");
                     byte[] postData = encoding.GetBytes(json);
                     byte[] responseData = wc.UploadData(new Uri(baseUrl + source), "POST", postData);
-                    string result = encoding.GetString(responseData);
-                    return result;
+                    return encoding.GetString(responseData);
                 }
             }
             catch (Exception ex)

@@ -43,7 +43,7 @@ namespace Countdown_V2
                 bmp.UriSource = new Uri("pack://application:,,,/images/Countdown.ico", UriKind.Absolute);
                 bmp.EndInit();
                 bmp.Freeze();
-                this.Icon = bmp as ImageSource;
+                this.Icon = bmp;
             }));
         }
 

@@ -216,7 +216,7 @@ namespace BasicBehaviorRecord
                     {
                         if (strm != null)
                         {
-                            ((IDisposable)strm).Dispose();
+                            strm.Dispose();
                         }
                     }
                 }
@@ -224,7 +224,7 @@ namespace BasicBehaviorRecord
                 {
                     if (fs != null)
                     {
-                        ((IDisposable)fs).Dispose();
+                        fs.Dispose();
                     }
                 }
                 return true;

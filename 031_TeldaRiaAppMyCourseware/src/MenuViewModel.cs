@@ -30,7 +30,7 @@ namespace TeldaRia.App.MyCourseware
             app_user user = GlobalVariant.GetUser();
             // The whole value is one quoted argument, so the inner JSON quotes must be written as
             // \".
-            return "\"classroom:{\\\"user_id\\\":\\\"" + EscapeArgument(Convert.ToString(user.id)) + "\\\",\\\"org_account\\\":\\\"" + EscapeArgument(user.org_account) + "\\\"}\"";
+            return "\"classroom:{\\\"user_id\\\":\\\"" + EscapeArgument(user.id) + "\\\",\\\"org_account\\\":\\\"" + EscapeArgument(user.org_account) + "\\\"}\"";
         }
 
         private static string EscapeArgument(string value)

@@ -130,7 +130,7 @@ namespace TeldaRia.App.ScreenRecord
         /// </summary>
         private void recordGrid_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            bool isVisible = (bool)Convert.ToBoolean(e.NewValue);
+            bool isVisible = Convert.ToBoolean(e.NewValue);
             _logger.Debug("recordGrid_IsVisibleChanged:" + isVisible);
             if (isVisible)
             {

@@ -67,7 +67,7 @@ namespace AnswerFirst.Application.ViewModel
                     // state is reset and the round started, in that order.
                     if (AnswerFirstClientLoader.Instance.AnswerFirstClient==null)
                     {
-                        var tb = HttpClient.Post("/classroomControl", new Model.AnswerFirst()
+                        HttpClient.Post("/classroomControl", new Model.AnswerFirst()
                         {
                             type = "Race",
                             on = false

@@ -110,8 +110,7 @@ namespace Grouping.Application.Controls
 
         private void GroupControl_PreviewDrop(object sender, DragEventArgs e)
         {
-            IDataObject data = new DataObject();
-            data = e.Data;
+            IDataObject data = e.Data;
             if (data.GetDataPresent(typeof(DragParameter)))
             {
                 DragParameter dp = data.GetData(typeof(DragParameter)) as DragParameter;
@@ -178,11 +177,10 @@ namespace Grouping.Application.Controls
 
         public List<GroupItem> GetItems()
         {
-            var l = ItemsWrapPanel.Children
+            return ItemsWrapPanel.Children
                 .OfType<Button>()
                 .Select(b => b.Tag as GroupItem)
                 .ToList();
-            return l;
         }
 
         private Button GetNewButton(GroupItem item)

@@ -523,7 +523,7 @@ namespace RandomCall.Application.ViewModel
             {
                 evaluate = CurrentStudent.Evaluation
                 ,
-                userId = Convert.ToInt32(CurrentStudent.StudentId)
+                userId = CurrentStudent.StudentId
                 ,
                 userName = CurrentStudent.StudentName
                 ,

@@ -410,8 +410,7 @@ namespace RemoteControl.CommandInvoker
             {
                 // Returns null on bad JSON. The string overloads below then pass null into the
                 // predicates, which throw a NullReferenceException.
-                var manager = Newtonsoft.Json.JsonConvert.DeserializeObject<CountdownInvokeStateManager>(command);
-                return manager;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<CountdownInvokeStateManager>(command);
             }
             catch (Exception ex)
             {

@@ -211,10 +211,10 @@ namespace RemoteControl.CommandInvoker
             int count = 10; //10次超时时间.
             try
             {
-                var resp = ((RandomCallCommandInvoker)Instance).IpcClient.Send("Start");
+                var resp = Instance.IpcClient.Send("Start");
                 while (resp.Contains("false") && count-- > 1)
                 {
-                    resp = ((RandomCallCommandInvoker)Instance).IpcClient.Send("Start");
+                    resp = Instance.IpcClient.Send("Start");
                     System.Threading.Thread.Sleep(100);
                 }
                 Logger.Log.Info("【点名】.【开始】.通知点名进程开始点名.通知结果:" + resp);
@@ -238,7 +238,7 @@ namespace RemoteControl.CommandInvoker
 
             try
             {
-                ((RandomCallCommandInvoker)Instance).IpcClient.Send("Evaluation");
+                Instance.IpcClient.Send("Evaluation");
                 Logger.Log.Info("【点名】.已通知点名进程已评分.");
                 Console.WriteLine("【点名】.已通知点名进程已评分.");
                 return true;

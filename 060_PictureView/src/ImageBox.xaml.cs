@@ -429,7 +429,6 @@ namespace PictureView
                 {
                     FileInfo fileInfo = new FileInfo(imageFile);
                     bytes = binReader.ReadBytes((int)fileInfo.Length);
-                    binReader.Close();
                 }
                 bitmap = new BitmapImage();
                 bitmap.BeginInit();

@@ -74,6 +74,10 @@ namespace TeldaRia.Core.Permission
                 result = GetDefaultPermission();
                 FilterRenJiao(result);
             }
+            else
+            {
+                result = JsonConvert.DeserializeObject<List<MenuPermission>>(jsonPermission);
+            }
 
             // Only the top-level entries are marked as root menus. Entries reached through
             // SubMenus keep whatever IsRootMenu the JSON gave them.

@@ -159,6 +159,18 @@ namespace TeldaRia.Tests.Menus
             Assert.DoesNotContain(menus, m => m.Item2.Name == "RenJiao");
         }
 
+        [Fact]
+        public void PermissionJsonFromTheServerGivesItsEntries()
+        {
+            Assert.NotEmpty(Permitted.Value);
+            var loader = new PermissionLoadHelper();
+            loader.LoadPermissionModuleAsync().Wait();
+            var menus = loader.PermissionCom.GetMenus("[{'Name':'Countdown','Enable':true},{'Name':'More','SubMenus':[{'Name':'MyCourseware'}]}]").ToList();
+            Assert.Equal(new[] { "Countdown", "More", "MyCourseware" }, menus.Select(m => m.Item2.Name));
+            Assert.True(menus[1].Item2.IsRootMenu);
+            Assert.False(menus[2].Item2.IsRootMenu);
+        }
+
         [Theory]
         [InlineData("RandomCall", "Plugins/Menus/RandomCall/RandomCall.Application.exe", "'students':[{'StudentId':7,'StudentName':'李\\u0027四'}]", "reset")]
         [InlineData("AnswerFirst", "Plugins/Menus/AnswerFirst/AnswerFirst.Application.exe", "'classId':'3001','className':'三年级一班','students':[{'StudentId':7", "reset")]

@@ -45,7 +45,8 @@ namespace TeldaRia.Tests.HelperPrograms
         {
             // 029's argument: its StartParameter as JSON with the double quotes turned into single ones.
             RandomCallViewModel.Start("{'MainProcessId':0,'teacherId':'1001','userDir':'" + UserDir + "','teacherName':'王老师','subject_id':'2','subject':'语文','grade_level_id':'3','grade_level':'三年级','classId':'c1','className':'一班','students':[{'StudentId':7,'StudentName':'张三'},{'StudentId':8,'StudentName':'李四'}],'RemoteParameter':null,'skin':'default'}");
-            var first = Pick();
+            // Started twice in one round: one spin, one student picked.
+            var first = Pick(2);
             var records = Path.Combine(UserDir, "RecordInClass");
             // Read once the service has written it (the file is there, empty, before).
             RecordInClassModel[] written = null;
@@ -64,18 +65,20 @@ namespace TeldaRia.Tests.HelperPrograms
 
             // The history the program keeps on exit; the next start picks the other student.
             RandomCallViewModel.Instance.SaveRandomRecord();
+            Assert.Equal(first.StudentId, JsonConvert.DeserializeObject<Student[]>(File.ReadAllText(Path.Combine(UserDir, "classes", "c1", "randomcallrecord.json"))).Single().StudentId);
             RandomCallViewModel.Instance.Dispose();
             Assert.NotEqual(first.StudentId, Pick().StudentId);
             RandomCallViewModel.Instance.Dispose();
             return first.StudentName;
         }
 
-        private static Student Pick()
+        private static Student Pick(int starts = 1)
         {
             var picked = new TaskCompletionSource<Student>();
             Action<Student> onPicked = s => picked.TrySetResult(s);
             RandomCallViewModel.Instance.CurrentStudentChanged += onPicked;
-            RandomCallViewModel.Instance.RandomStartCommand.Execute(null);
+            for (var i = 0; i < starts; i++)
+                RandomCallViewModel.Instance.RandomStartCommand.Execute(null);
             Assert.True(picked.Task.Wait(10000));
             RandomCallViewModel.Instance.CurrentStudentChanged -= onPicked;
             return picked.Task.Result;

@@ -337,11 +337,11 @@ namespace RandomCall.Application.ViewModel
                         {
                             RandomCallClientLoader.Instance.RandomCallClient?.RandomSelectToNode();
                         }
-                         RandomStudents();
-                        // Only one timer exists at a time, so a repeated start does not shorten
-                        // the 3-second spin.
+                        // Only one spin and one timer exist at a time, so a repeated start
+                        // neither shortens the 3-second spin nor picks a second student.
                         if (_timer == null)
                         {
+                            RandomStudents();
                             // Fires once after 3000 ms (a period of 0 means no repeat) on a thread
                             // pool thread and stops the spin.
                             _timer = new Timer((callback) =>

@@ -41,6 +41,7 @@ namespace TeldaRia.App.RandomCall.ViewModel
 
         string _forgroundColor;
         System.Threading.Timer _timer;
+        IAsyncResult _spin;
 
         /// <summary>
         /// A placeholder Student keeps bindings and the setter's id comparison working on a
@@ -101,7 +102,7 @@ namespace TeldaRia.App.RandomCall.ViewModel
                 }
                 OnCurrentStudentChanged(CurrentStudent);
             });
-            action.BeginInvoke(null, null);
+            _spin = action.BeginInvoke(null, null);
         }
 
 
@@ -117,9 +118,9 @@ namespace TeldaRia.App.RandomCall.ViewModel
         }
 
         /// <summary>
-        /// Waits on a pool thread until the round ends, then sends the answer with the chosen
-        /// student's id as AnswerResult. The try block only covers queuing the delegate, not the
-        /// work inside it.
+        /// Waits on a pool thread until the round ends and the picking loop has set its last
+        /// student, then sends the answer with that student's id as AnswerResult. The try block
+        /// only covers queuing the delegate, not the work inside it.
         /// </summary>
         void SaveRandomCallData()
         {
@@ -134,6 +135,7 @@ namespace TeldaRia.App.RandomCall.ViewModel
                             break;
                         }
                     }
+                    _spin.AsyncWaitHandle.WaitOne();
                     var currentAnswersCollection = new AnswersCollection();
                     currentAnswersCollection.QuestionType = QuestionType;
                     currentAnswersCollection.SumStudents = StudentList.Count.ToString();
@@ -308,13 +310,13 @@ namespace TeldaRia.App.RandomCall.ViewModel
             get
             {
                 // Each get returns a new command. The _timer null check stops a second click from
-                // arming another 3000 ms one-shot timer that ends the round.
+                // starting another picking loop and save, and another 3000 ms timer, in a round.
                 return new RelayCommand(() =>
                 {
-                    RandomStudents();
-					SaveRandomCallData();
                     if (_timer == null)
                     {
+                        RandomStudents();
+                        SaveRandomCallData();
                         _timer = new System.Threading.Timer((callback) =>
                         {
                             // _isCancelRandom is set first so both pool loops exit. The flags then
@@ -353,11 +355,13 @@ namespace TeldaRia.App.RandomCall.ViewModel
             }
         }
         /// <summary>
-        /// Clears the singleton and disposes any pending timer.
+        /// Clears the singleton and disposes any pending timer; a round still running ends, as
+        /// the timer would have ended it.
         /// </summary>
         public void Dispose()
         {
             IsEvaluated = true;
+            _isCancelRandom = true;
 			_randomCallViewModel = null;
             _timer?.Dispose();
         }

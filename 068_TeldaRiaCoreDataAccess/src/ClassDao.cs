@@ -117,7 +117,7 @@ namespace TeldaRia.Core.DataAccess
         }
         /// <summary>
         /// All rows go in one transaction: a failing row rolls back every row of the batch, and the
-        /// method then returns without throwing. An empty list commits nothing.
+        /// error goes on to the caller. An empty list commits nothing.
         /// </summary>
         public void InsertStudents(List<Student> models)
         {
@@ -143,9 +143,13 @@ namespace TeldaRia.Core.DataAccess
             catch
             {
                 sqLiteTransaction.Rollback();
+                throw;
             }
-            connUpdate.Close();
-            sqLiteTransaction.Dispose();
+            finally
+            {
+                connUpdate.Close();
+                sqLiteTransaction.Dispose();
+            }
         }
 
         public void UpdateClass(ClassModel model)

@@ -62,7 +62,7 @@ namespace TeldaRia.Core.DataAccess
             connUpdate.Open();
             SQLiteTransaction sqLiteTransaction = connUpdate.BeginTransaction();
             // One transaction for the batch: any failing row rolls back all of them, and the
-            // method returns without throwing.
+            // error goes on to the caller.
             try
             {
                 foreach (var model in models)
@@ -84,9 +84,13 @@ namespace TeldaRia.Core.DataAccess
             catch
             {
                 sqLiteTransaction.Rollback();
+                throw;
             }
-            connUpdate.Close();
-            sqLiteTransaction.Dispose();
+            finally
+            {
+                connUpdate.Close();
+                sqLiteTransaction.Dispose();
+            }
         }
         public List<QuestionRecord> GetQuestionRecordsByTeachID(int teachID = -1)
         {

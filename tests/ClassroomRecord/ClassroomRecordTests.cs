@@ -70,6 +70,12 @@ namespace TeldaRia.Tests.ClassroomRecord
             Assert.Equal(1, item.No);
             Assert.Equal("判断题", item.Record.QuestionType);
             Assert.Equal(new[] { "张三:1", "李四:未提交" }, vm.GetAnswerRecords(item.Record).Select(a => a.student.student_name + ":" + a.Answers));
+
+            // A batch with a row that can't be written stores none of it, and says so.
+            Assert.ThrowsAny<Exception>(() => QARecordService.Instance.InsertAnswerRecordList(new List<AnswerRecord> {
+                new AnswerRecord { student = new Student { student_name = "王五" }, Answers = "0", QuestionRecord = question },
+                new AnswerRecord { Answers = "1", QuestionRecord = question } }));
+            Assert.Equal(2, vm.GetAnswerRecords(item.Record).Count);
         }
     }
 }

@@ -381,8 +381,12 @@ namespace TeldaRia.App.StudentUpdate.ViewModel
 
         private void WebClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
-            if (e.Cancelled)
+            if (e.Cancelled || e.Error != null)
             {
+                if (!e.Cancelled)
+                {
+                    ErrorMsg("下载失败!");
+                }
                 IsDownloading = false;
                 return;
             }

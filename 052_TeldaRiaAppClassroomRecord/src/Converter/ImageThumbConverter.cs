@@ -23,8 +23,7 @@ namespace TeldaRia.App.ClassroomRecord.Converter
                     // A relative path is resolved against the process's current directory.
                     String pathFile = Path.GetFullPath(value.ToString());
                     BitmapImage bitMap = new BitmapImage();
-                    // A path to a missing file still returns an empty BitmapImage, not the
-                    // original value.
+                    // A path to a missing file returns the original value.
                     if (File.Exists(pathFile))
                     {
                         bitMap.BeginInit();
@@ -40,14 +39,15 @@ namespace TeldaRia.App.ClassroomRecord.Converter
                             // than the one that created it.
                             bitMap.Freeze();
                         }
+                        return bitMap;
                     }
-                    return bitMap;
                 }
             }
             catch (Exception)
             {
             }
-            // Reached when the value is null or blank, or when reading or decoding throws.
+            // Reached when the value is null or blank, when the file is missing, or when reading or
+            // decoding throws.
             return value;
         }
 

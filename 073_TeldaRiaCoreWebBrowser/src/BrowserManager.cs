@@ -27,7 +27,7 @@ namespace TeldaRia.Core.WebBrowser
         /// 2.设置浏览器引擎
         /// 3.设置浏览分发器
         /// </remarks>
-        public BrowserManager(BrowserType type = BrowserType.WebForms)
+        public BrowserManager(BrowserType type = BrowserType.webkit)
         {
             //1.设置浏览器工厂
             SetBrowserFactory(type);

@@ -261,6 +261,7 @@ namespace TeldaRia.App.ScreenRecord
             catch (Exception ex)
             {
                 logger.Error(ex.Message);
+                throw;
             }
         }
 

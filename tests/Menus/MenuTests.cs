@@ -162,6 +162,7 @@ namespace TeldaRia.Tests.Menus
         [Fact]
         public void PermissionJsonFromTheServerGivesItsEntries()
         {
+            // Permitted adds Plugins\Platform to the part catalogs, as the program's start does.
             Assert.NotEmpty(Permitted.Value);
             var loader = new PermissionLoadHelper();
             loader.LoadPermissionModuleAsync().Wait();
